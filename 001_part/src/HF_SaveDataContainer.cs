@@ -1,0 +1,414 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+/// <summary>
+/// Holds one save file's values in three typed tables; the file keeps ints, then floats, then
+/// strings, in that order.
+/// </summary>
+public class HF_SaveDataContainer
+{
+    public Dictionary<string, int> IntDataEntries = new Dictionary<string, int>();
+    public Dictionary<string, float> FloatDataEntries = new Dictionary<string, float>();
+    public Dictionary<string, string> StringDataEntries = new Dictionary<string, string>();
+
+    public void Save(string path)
+    {
+        try
+        {
+            using (FileStream fileStream = new FileStream(path, FileMode.Create))
+            {
+                string text = HF_SaveDataContainer.AddHashsum(HF_SaveDataContainer.ConvertToString(this));
+                using (StreamWriter streamWriter = new StreamWriter(fileStream))
+                {
+                    for (int i = 0; i < text.Length; i++)
+                    {
+                        streamWriter.Write(text[i]);
+                    }
+                    streamWriter.Flush();
+                }
+            }
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    public void SaveAndEncrypt(string path)
+    {
+        try
+        {
+            using (FileStream fileStream = new FileStream(path, FileMode.Create))
+            {
+                string input = HF_SaveDataContainer.ConvertToString(this);
+                string input2 = HF_SaveDataContainer.EncryptDecryptString(input);
+                string text = HF_SaveDataContainer.AddHashsum(input2);
+                using (StreamWriter streamWriter = new StreamWriter(fileStream))
+                {
+                    for (int i = 0; i < text.Length; i++)
+                    {
+                        streamWriter.Write(text[i]);
+                    }
+                    streamWriter.Flush();
+                }
+            }
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Writes each entry as key, '■', value, with '■' between entries and '²' closing each table,
+    /// so two '²' always appear even when tables are empty. Example: ints {a:1,b:2}, no floats,
+    /// string {n:x} gives "a■1■b■2²²n■x".
+    /// </summary>
+    private static string ConvertToString(HF_SaveDataContainer container)
+    {
+        string result = string.Empty;
+        int count = container.IntDataEntries.Count;
+        int count2 = container.FloatDataEntries.Count;
+        int count3 = container.StringDataEntries.Count;
+        string[] array = new string[count];
+        string[] array2 = new string[count2];
+        string[] array3 = new string[count3];
+        container.IntDataEntries.Keys.CopyTo(array, 0);
+        container.FloatDataEntries.Keys.CopyTo(array2, 0);
+        container.StringDataEntries.Keys.CopyTo(array3, 0);
+        int[] array4 = new int[count];
+        float[] array5 = new float[count2];
+        string[] array6 = new string[count3];
+        container.IntDataEntries.Values.CopyTo(array4, 0);
+        container.FloatDataEntries.Values.CopyTo(array5, 0);
+        container.StringDataEntries.Values.CopyTo(array6, 0);
+        for (int i = 0; i < count; i++)
+        {
+            result += array[i];
+            result += '\u25a0';
+            result += array4[i];
+            if (i != count - 1)
+            {
+                result += '\u25a0';
+            }
+        }
+        result += '\u00b2';
+        for (int j = 0; j < count2; j++)
+        {
+            result += array2[j];
+            result += '\u25a0';
+            result += array5[j];
+            if (j != count2 - 1)
+            {
+                result += '\u25a0';
+            }
+        }
+        result += '\u00b2';
+        for (int k = 0; k < count3; k++)
+        {
+            result += array3[k];
+            result += '\u25a0';
+            result += array6[k];
+            if (k != count3 - 1)
+            {
+                result += '\u25a0';
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Reads the same layout as ParseString, char by char from a stream; used after RecreateFile,
+    /// when the stream is empty and an empty container comes back.
+    /// </summary>
+    private static HF_SaveDataContainer ParseStream(Stream stream)
+    {
+        HF_SaveDataContainer hF_SaveDataContainer = new HF_SaveDataContainer();
+        using (StreamReader streamReader = new StreamReader(stream))
+        {
+            string text = string.Empty;
+            string text2 = string.Empty;
+            int num = 0;
+            bool flag = true;
+            while (!streamReader.EndOfStream)
+            {
+                char c = (char)streamReader.Read();
+                if (c == '■' || c == '²' || streamReader.EndOfStream)
+                {
+                    // '²' always starts a new key; '■' flips between reading a key and reading a
+                    // value.
+                    flag = ((c != '²') ? (!flag) : true);
+                    if (flag && text != string.Empty)
+                    {
+                        // The last char of the input has no separator after it, so it is appended
+                        // to the value here before storing.
+                        if (streamReader.EndOfStream)
+                        {
+                            text2 += c;
+                        }
+                        if (num == 0)
+                        {
+                            // Add throws on a repeated key and int.Parse throws on a non-number,
+                            // so a malformed body fails the whole load.
+                            hF_SaveDataContainer.IntDataEntries.Add(text, int.Parse(text2));
+                        }
+                        else if (num == 1)
+                        {
+                            hF_SaveDataContainer.FloatDataEntries.Add(text, float.Parse(text2));
+                        }
+                        else
+                        {
+                            hF_SaveDataContainer.StringDataEntries.Add(text, text2);
+                        }
+                        text = string.Empty;
+                        text2 = string.Empty;
+                    }
+                    if (c == '²')
+                    {
+                        num++;
+                    }
+                }
+                else if (flag)
+                {
+                    text += c;
+                }
+                else
+                {
+                    text2 += c;
+                }
+            }
+            return hF_SaveDataContainer;
+        }
+    }
+
+    /// <summary>
+    /// Splits the text made by ConvertToString back into the three tables; the table index grows by
+    /// one at each '²'.
+    /// </summary>
+    private static HF_SaveDataContainer ParseString(string data)
+    {
+        HF_SaveDataContainer hF_SaveDataContainer = new HF_SaveDataContainer();
+        string text = string.Empty;
+        string text2 = string.Empty;
+        int num = 0;
+        bool flag = true;
+        for (int i = 0; i < data.Length; i++)
+        {
+            char c = data[i];
+            if (c == '■' || c == '²' || i == data.Length - 1)
+            {
+                flag = ((c != '²') ? (!flag) : true);
+                if (flag && text != string.Empty)
+                {
+                    if (i == data.Length - 1)
+                    {
+                        text2 += c;
+                    }
+                    if (num == 0)
+                    {
+                        hF_SaveDataContainer.IntDataEntries.Add(text, int.Parse(text2));
+                    }
+                    else if (num == 1)
+                    {
+                        hF_SaveDataContainer.FloatDataEntries.Add(text, float.Parse(text2));
+                    }
+                    else
+                    {
+                        hF_SaveDataContainer.StringDataEntries.Add(text, text2);
+                    }
+                    text = string.Empty;
+                    text2 = string.Empty;
+                }
+                if (c == '²')
+                {
+                    num++;
+                }
+            }
+            else if (flag)
+            {
+                text += c;
+            }
+            else
+            {
+                text2 += c;
+            }
+        }
+        return hF_SaveDataContainer;
+    }
+
+    /// <summary>
+    /// Checks and strips the checksum, then parses. On any failure, including a bad checksum, the
+    /// file is wiped to empty and an empty container is returned.
+    /// </summary>
+    public static HF_SaveDataContainer Load(string path)
+    {
+        try
+        {
+            using (FileStream stream = new FileStream(path, FileMode.Open))
+            {
+                using (StreamReader streamReader = new StreamReader(stream))
+                {
+                    string input = HF_SaveDataContainer.CheckAndRemoveHashsum(streamReader.ReadToEnd());
+                    if (input == null)
+                    {
+                        // Set before throwing so the controller can see that data was lost.
+                        HF_SaveController.thereIsCorruptedFile = true;
+                        throw new Exception("Save data corrupted");
+                    }
+                    return HF_SaveDataContainer.ParseString(input);
+                }
+            }
+        }
+        catch (Exception)
+        {
+            HF_SaveDataContainer.RecreateFile(path);
+            using (FileStream stream2 = new FileStream(path, FileMode.Open))
+            {
+                return HF_SaveDataContainer.ParseStream(stream2);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Like Load, but descrambles after the checksum. The size and checksum limits apply only when
+    /// the path, minus its last six chars, ends in "profile"; for other files a bad checksum leaves
+    /// null here.
+    /// </summary>
+    public static HF_SaveDataContainer LoadAndDecrypt(string path)
+    {
+        try
+        {
+            using (FileStream fileStream = new FileStream(path, FileMode.Open))
+            {
+                if (fileStream.Length > HF_Constants.MaxProfileFileLength && path.Remove(path.Length - 6).EndsWith("profile"))
+                {
+                    HF_SaveController.thereIsCorruptedFile = true;
+                    throw new Exception("Save data corrupted");
+                }
+                using (StreamReader streamReader = new StreamReader(fileStream))
+                {
+                    string text = HF_SaveDataContainer.CheckAndRemoveHashsum(streamReader.ReadToEnd());
+                    if (text == null && path.Remove(path.Length - 6).EndsWith("profile"))
+                    {
+                        HF_SaveController.thereIsCorruptedFile = true;
+                        throw new Exception("Save data corrupted");
+                    }
+                    string text2 = text;
+                    return HF_SaveDataContainer.LoadFromText(HF_SaveDataContainer.EncryptDecryptString(text2));
+                }
+            }
+        }
+        catch (Exception)
+        {
+            // The file was just made empty, so this yields an empty container.
+            HF_SaveDataContainer.RecreateFile(path);
+            using (FileStream stream = new FileStream(path, FileMode.Open))
+            {
+                string text2 = HF_SaveDataContainer.EncryptDecryptStream(stream);
+                return HF_SaveDataContainer.LoadFromText(text2);
+            }
+        }
+    }
+
+    public static HF_SaveDataContainer LoadFromText(string text)
+    {
+        return HF_SaveDataContainer.ParseString(text);
+    }
+
+    public static void RecreateFile(string path)
+    {
+        File.Delete(path);
+        using (StreamWriter streamWriter = File.CreateText(path))
+        {
+            streamWriter.Close();
+        }
+    }
+
+    /// <summary>
+    /// Reads the whole stream from the start, drops line breaks, and XORs the result.
+    /// </summary>
+    public static string EncryptDecryptStream(Stream stream)
+    {
+        if (!stream.CanRead)
+        {
+            return null;
+        }
+        stream.Seek(0L, SeekOrigin.Begin);
+        using (StreamReader streamReader = new StreamReader(stream))
+        {
+            string text = string.Empty;
+            while (!streamReader.EndOfStream)
+            {
+                text += streamReader.ReadLine();
+            }
+            return HF_SaveDataContainer.EncryptDecryptString(text);
+        }
+    }
+
+    /// <summary>
+    /// XOR with 0x81 on every char; running it twice gives back the input, so one method both
+    /// scrambles and unscrambles.
+    /// </summary>
+    public static string EncryptDecryptString(string input)
+    {
+        StringBuilder stringBuilder = new StringBuilder();
+        for (int i = 0; i < input.Length; i++)
+        {
+            stringBuilder.Append((char)(input[i] ^ 0x81));
+        }
+        return stringBuilder.ToString();
+    }
+
+    /// <summary>
+    /// Prepends one char holding the XOR of all chars. Example: "ab" gives (char)('a'^'b') + "ab".
+    /// Empty input stays empty.
+    /// </summary>
+    public static string AddHashsum(string input)
+    {
+        if (input.Length > 0)
+        {
+            char c = input[0];
+            for (int i = 1; i < input.Length; i++)
+            {
+                c ^= input[i];
+            }
+            input = input.Insert(0, c.ToString());
+        }
+        return input;
+    }
+
+    /// <summary>
+    /// Expects the checksum char first and XORs the rest. A one-char input reads past the end and
+    /// throws.
+    /// </summary>
+    public static bool CheckHashsum(string input)
+    {
+        if (input.Length == 0)
+        {
+            return true;
+        }
+        char c = input[1];
+        for (int i = 2; i < input.Length; i++)
+        {
+            c ^= input[i];
+        }
+        return c == input[0];
+    }
+
+    /// <summary>
+    /// Returns the body without its checksum char, or null when it does not match. Empty input
+    /// passes as empty.
+    /// </summary>
+    public static string CheckAndRemoveHashsum(string input)
+    {
+        if (input.Length == 0)
+        {
+            return input;
+        }
+        if (HF_SaveDataContainer.CheckHashsum(input))
+        {
+            return input.Remove(0, 1);
+        }
+        return null;
+    }
+}
