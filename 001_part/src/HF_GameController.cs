@@ -979,14 +979,14 @@ public class HF_GameController : MonoBehaviour
                 tk2dSystem.currentAssetBundle.Unload(true);
 
             DlcStateContainer packStateContainer = AdSystemBridge.instance.GetDlc(HF_UIMapController.Instance.packs[HF_UIMapController.Instance.CurrentPack].dlcPackCode.ToString(), true);
-            if (packStateContainer.state != DlcState.READY)
+            if (packStateContainer.state != DlcState.Ready)
             {
                 packStateContainer = AdSystemBridge.instance.UpdateDlc(HF_UIMapController.Instance.packs[HF_UIMapController.Instance.CurrentPack].dlcPackCode.ToString());
                 
                 // UpdateDlc returns a container whose state changes over time; this waits only
-                // while it reports LOADED and continues on any other state, so the file opened
+                // while it reports Loading and continues on any other state, so the file opened
                 // below may not exist when the update fails.
-                while (packStateContainer.state == DlcState.LOADED)
+                while (packStateContainer.state == DlcState.Loading)
                 {
                     yield return null;
                 }

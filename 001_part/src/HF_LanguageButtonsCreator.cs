@@ -73,9 +73,9 @@ public class HF_LanguageButtonsCreator : MonoBehaviour
 			if (locfiles[i].Contains(".loc") && locfiles[i].StartsWith("lang"))
 			{
 				string language = HF_LanguageButtonsCreator.GetLanguage(Path.GetFileName(locfiles[i]));
-				// Non-Simple configs keep a language only if the config name, lowercased, contains
+				// Configs other than LC_Multi keep a language only if the config name, lowercased, contains
 				// its code.
-				if (this.buildtype == HF_LocalizationController.LocsConfig.Simple || this.buildtype.ToString().ToLower().Contains(language))
+				if (this.buildtype == HF_LocalizationController.LocsConfig.LC_Multi || this.buildtype.ToString().ToLower().Contains(language))
 				{
 					languageList.Add(language);
 				}

@@ -46,8 +46,8 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
             if (Orders[0].Length > 0) {
                 FillCloudByOrderInfo(0);
                 needed += o.Contains(":")
-                    ? HF_InteractableManager.Instance.GetSumOfAllItemsById(getIds(0).ToArray(), true)
-                    : HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { o }, false);
+                    ? HF_InteractableManager.Instance.GetSumOfAllItemsById(getIds(0).ToArray(), 1)
+                    : HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { o }, 0);
 
                 allEmpty = true;
 
@@ -57,8 +57,8 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
                 o = Orders[1];
                 FillCloudByOrderInfo(1);
                 needed += o.Contains(":")
-                    ? HF_InteractableManager.Instance.GetSumOfAllItemsById(getIds(1).ToArray(), true)
-                    : HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { o }, false);
+                    ? HF_InteractableManager.Instance.GetSumOfAllItemsById(getIds(1).ToArray(), 1)
+                    : HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { o }, 0);
 
                 allEmptysecond = true;
             }
@@ -99,7 +99,7 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
         // time at which the order closed.
         _chr.OrderState = -1;
 
-        HF_OrdersController.Instance.UpdateActiveOrders(_chr.Id < 29);
+        HF_OrdersController.Instance.UpdateActiveOrders(_chr.Id < 29, true);
 
         _progressBar.Value = Mathf.Lerp(0, 1, Mathf.InverseLerp(0, MaxTime, TimeLeft));
 
@@ -188,7 +188,7 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
                     // The second branch accepts an empty combined item when the order's first part
                     // is empty. It indexes [1], so it assumes the order has at least one part
                     // after the base.
-                    if (combined.IdsMatches(getIds(orderId).ToArray(), true) ||
+                    if (combined.IdsMatches(getIds(orderId).ToArray(), 1) ||
                         (getIds(orderId).ToArray().Length > 0 && string.IsNullOrEmpty(getIds(orderId).ToArray()[1]) &&
                          combined.IsEmpty())) {
 
@@ -221,7 +221,7 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
 
 
                 if (target && isOrderSecond) {
-                    if (combined.IdsMatches(getIds(orderId).ToArray(), true) ||
+                    if (combined.IdsMatches(getIds(orderId).ToArray(), 1) ||
                         (getIds(orderId).ToArray().Length > 0 && string.IsNullOrEmpty(getIds(orderId).ToArray()[1]) &&
                          combined.IsEmpty())) {
 
@@ -364,8 +364,8 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
         }
 
         var priceById = order.Contains(":")
-            ? HF_InteractableManager.Instance.GetSumOfAllItemsById(getIds(orderNum).ToArray(), true)
-            : HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { order }, false);
+            ? HF_InteractableManager.Instance.GetSumOfAllItemsById(getIds(orderNum).ToArray(), 1)
+            : HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { order }, 0);
 
         if (order.Contains("Premium") && !IsScenario) {
             // The premium price is looked up from Orders[0] with its last character cut off,
@@ -520,7 +520,7 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
                         HF_Combined c = clone.GetComponent<HF_Combined>();
                         c.transform.localPosition = target + c.GetOffset(orderId <= 0 ? -1 : 1);
 
-                        c.SetComponentsByID(getIds(orderId).ToArray(), true, true);
+                        c.SetComponentsByID(getIds(orderId).ToArray(), 1, true);
 
                         c.OnBecameImage(Orders[1].Length > 0, !(orderId == 0));
                         break;
@@ -587,7 +587,7 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
                 }
 
                 if (target && isOrderFirst) {
-                    if (combined.IdsMatches(getIds(orderId).ToArray(), true) ||
+                    if (combined.IdsMatches(getIds(orderId).ToArray(), 1) ||
                         (getIds(orderId).ToArray().Length > 0 && string.IsNullOrEmpty(getIds(orderId).ToArray()[1]) &&
                          combined.IsEmpty())) {
                         return true;
@@ -614,7 +614,7 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
 
 
                 if (target && isOrderSecond) {
-                    if (combined.IdsMatches(getIds(orderId).ToArray(), true) ||
+                    if (combined.IdsMatches(getIds(orderId).ToArray(), 1) ||
                         (getIds(orderId).ToArray().Length > 0 && string.IsNullOrEmpty(getIds(orderId).ToArray()[1]) &&
                          combined.IsEmpty())) {
                         return true;

@@ -149,7 +149,7 @@ public class HF_OrdersController : MonoBehaviour
         HF_Achievement[] achievements = HF_AchievementsController.Instance.achievements;
         for (int i = 0; i < achievements.Length; i++)
         {
-            if (achievements[i].ID == HF_AchievementsController.AchievementIDs.TenPassangers || achievements[i].ID == HF_AchievementsController.AchievementIDs.FiftyPassengers)
+            if (achievements[i].ID == HF_AchievementsController.AchievementIDs.FirstPassenger || achievements[i].ID == HF_AchievementsController.AchievementIDs.FiftyPassengers)
             {
                 achievements[i].Progress += 1f;
             }

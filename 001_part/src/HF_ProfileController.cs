@@ -155,7 +155,7 @@ public class HF_ProfileController : MonoBehaviour
 
             // The corruption popup is shown only for a slot that the create button marked in
             // PlayerPrefs; clearing the mark makes it appear once per bad slot.
-            if ((loadResult != ProfileDataReadResult.Ok) && PlayerPrefs.GetInt("Profile" + i) == 1)
+            if ((loadResult != ProfileDataReadResult.NoError) && PlayerPrefs.GetInt("Profile" + i) == 1)
             {
                 Invoke("ProfileCorruptedPopUp", 0.1f);
                 PlayerPrefs.SetInt("Profile" + i, 0);

@@ -207,7 +207,7 @@ public class HF_Tutorial : MonoBehaviour
         {
             return false;
         }
-        if (Tutorials[CurrentStep + 1].GetInteractionType() == HF_InteractionType.Press)
+        if (Tutorials[CurrentStep + 1].GetInteractionType() == HF_TutorialInteractionType.Dragging)
         {
             return true;
         }

@@ -40,7 +40,7 @@ public class HF_UIDownloadDlcPopUp : MonoBehaviour {
 			SetProgress(0,0, 0);
 			return;
 		}
-		if(dlcContainer.state == DlcState.loading || dlcContainer.state == DlcState.readyToShowMessage){
+		if(dlcContainer.state == DlcState.Loading || dlcContainer.state == DlcState.Ready){
 			// Megabytes done are truncated from total times progress. Example: 0.5 of 37 shows
 			// 18/37.
 			SetProgress((int)(dlcContainer.total*dlcContainer.progress),dlcContainer.total,dlcContainer.progress);
@@ -49,7 +49,7 @@ public class HF_UIDownloadDlcPopUp : MonoBehaviour {
 
 	private void OnClick(tk2dButton source){
 		// Only a download still in progress is cancelled. Other states just close the pop-up.
-		if (AdSystemBridge.instance && (dlcContainer.state == DlcState.loading)){
+		if (AdSystemBridge.instance && (dlcContainer.state == DlcState.Loading)){
 			AdSystemBridge.instance.CancelDlc(dlcContainer);
 		}
 

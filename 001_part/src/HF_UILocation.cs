@@ -334,7 +334,7 @@ public class HF_UILocation : MapElement {
         if (i > 14) {
             var pack = HF_UIMapControllerInst.packs[HF_ProfileController.Instance.CurrentProfile.RelaxTutorialPack];
             int locationNumber = HF_ProfileController.Instance.CurrentProfile.RelaxTutorialLocation + 1;
-            if (pack.UnlockLocation(locationNumber, animate: true)) {
+            if (pack.UnlockLocation(locationNumber, fully: true)) {
                 pack.locations[locationNumber].ButHideLineAnyway();
             }
             else {
@@ -347,7 +347,7 @@ public class HF_UILocation : MapElement {
 
             HF_UILevel.SetSelectBoardToLast();
 
-            if(HF_UIMapControllerInst && !HF_UIMapControllerInst.UnlockNextLevel(animate: true))
+            if(HF_UIMapControllerInst && !HF_UIMapControllerInst.UnlockNextLevel(locationIfLastLevel: true))
                 HF_UIMapControllerInst.RedrawLocationFlag();
         }
 
@@ -376,7 +376,7 @@ public class HF_UILocation : MapElement {
         if (i > 14) {
             if(HF_UIMapControllerInst) {
                 HF_UIMapController.Instance.CurrentLevel = i - 1;
-                if(!HF_UIMapControllerInst.UnlockNextLevel(animate: true))
+                if(!HF_UIMapControllerInst.UnlockNextLevel(locationIfLastLevel: true))
                     HF_UIMapControllerInst.RedrawLocationFlag();
             }
         } else {
@@ -384,7 +384,7 @@ public class HF_UILocation : MapElement {
             levels[i].Enable();
             HF_UILevel.SetSelectBoardToLast();
 
-            if(HF_UIMapControllerInst && !HF_UIMapControllerInst.UnlockNextLevel(animate: true))
+            if(HF_UIMapControllerInst && !HF_UIMapControllerInst.UnlockNextLevel(locationIfLastLevel: true))
                 HF_UIMapControllerInst.RedrawLocationFlag();
         }
 

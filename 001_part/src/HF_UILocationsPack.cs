@@ -263,7 +263,7 @@ public class HF_UILocationsPack : MapElement
 
         // Zoom and click are enabled only when the extra content is installed. Otherwise OnClick
         // goes to the download path.
-        if (packDlcState != null && packDlcState.state == DlcState.INSTALLED)
+        if (packDlcState != null && packDlcState.state == DlcState.Ready)
         {
             zoom.enabled = true;
             act.enabled = true;
@@ -333,7 +333,7 @@ public class HF_UILocationsPack : MapElement
 
 		HF_ProfileController.Instance.Save();
 
-        if (AdSystemBridge.instance && packDlcState.state != DlcState.INSTALLED)
+        if (AdSystemBridge.instance && packDlcState.state != DlcState.Ready)
         {
             packDlcState = AdSystemBridge.instance.UpdateDlc(dlcPackCode.ToString());
 
@@ -530,7 +530,7 @@ public class HF_UILocationsPack : MapElement
 		{
             // "HawaiiBtn" never needs a download. For other packs, no connection or no response
             // from the ad system server stops here with a message.
-            if (AdSystemBridge.instance && gameObject.name != "HawaiiBtn" && packDlcState.state != DlcState.INSTALLED)
+            if (AdSystemBridge.instance && gameObject.name != "HawaiiBtn" && packDlcState.state != DlcState.Ready)
             {
                 Debug.Log("Internet reachibility " + Application.internetReachability);
 

@@ -138,7 +138,7 @@ public class HF_UIMapController : MonoBehaviour
 
         // In the Standard and Mac_Standard editions the last two packs are left out of the
         // all-levels check. With 7 packs, only packs 0 to 4 are scanned.
-        int MaxPack = HF_Constants.edition == HF_Constants.Edition.Mac_Standard || HF_Constants.edition == HF_Constants.Edition.Standard ? packs.Length - 2 :
+        int MaxPack = HF_Constants.edition == HF_Constants.Edition.Mac_Standard || HF_Constants.edition == HF_Constants.Edition.PC_Standard ? packs.Length - 2 :
             packs.Length;
 
         bool err2 = true;

@@ -278,7 +278,7 @@ namespace UnityEngine
 
 		/// <summary>Calls a script's method by name, as the engine's messages do; false when the
 		/// script has none.</summary>
-		internal static bool Call(Component target, string name, object value)
+		internal static bool Call(object target, string name, object value)
 		{
 			MethodInfo[] methods = Methods(target.GetType(), name);
 			if (methods.Length == 0) return false;

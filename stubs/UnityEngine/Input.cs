@@ -15,12 +15,24 @@ namespace UnityEngine
 		Menu = 319, Mouse0 = 323, Mouse1, Mouse2
 	}
 
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public Vector2 position;
+		public TouchPhase phase;
+		public int fingerId;
+	}
+
 	public static class Input
 	{
 		static HashSet<KeyCode> queued = new HashSet<KeyCode>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
+		/// <summary>This machine has no touch screen.</summary>
 		public static int touchCount { get { return 0; } }
+		public static bool touchSupported { get { return false; } }
+		public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
 		public static bool multiTouchEnabled;
 		public static string inputString { get; private set; } = "";
 

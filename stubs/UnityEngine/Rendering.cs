@@ -5,6 +5,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
+		public bool castShadows, receiveShadows;
 		public Material material = new Material();
 		public Material sharedMaterial;
 		public Bounds bounds;
@@ -16,6 +17,9 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
+		readonly System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
+		public void SetFloat(string name, float value) { floats[name] = value; }
+		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
 	}
 
 	public class Texture : Object
@@ -34,6 +38,8 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public bool isPlaying { get { return false; } }
+		public bool IsPlaying(string name) { return false; }
+		public void Rewind() { }
 		public bool Play() { return false; }
 		public bool Play(string animation) { return false; }
 		public void Stop() { }
@@ -41,6 +47,7 @@ namespace UnityEngine
 
 	public class ParticleEmitter : Component
 	{
+		public bool enabled = true;
 		public bool emit;
 		public void Emit() { }
 		public void ClearParticles() { }
@@ -51,6 +58,81 @@ namespace UnityEngine
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
 		public float orthographicSize = 1f;
 		public bool orthographic = true;
+		public int cullingMask = -1;
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		/// <summary>Viewport (0..1) to world, for an orthographic camera at its own position.</summary>
+		public Vector3 ViewportToWorldPoint(Vector3 p)
+		{
+			return transform.position + new Vector3((p.x - 0.5f) * 2f * orthographicSize * aspect, (p.y - 0.5f) * 2f * orthographicSize, p.z);
+		}
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, -10f), Vector3.forward); }
 	}
+}
+
+namespace UnityEngine
+{
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(System.Type type)
+		{
+			var o = (ScriptableObject)System.Activator.CreateInstance(type, true);
+			Engine.Call(o, "Awake", null);
+			Engine.Call(o, "OnEnable", null);
+			return o;
+		}
+	}
+	public class MeshRenderer : Renderer { }
+	public class ParticleRenderer : Renderer { }
+	public class GUIStyleState
+	{
+		public Color textColor;
+	}
+
+	public class GUIStyle
+	{
+		public int fontSize;
+		public GUIStyleState normal = new GUIStyleState();
+	}
+
+	/// <summary>A curve of straight pieces between its keys.</summary>
+	public class AnimationCurve
+	{
+		readonly float[] times, values;
+		AnimationCurve(float[] times, float[] values) { this.times = times; this.values = values; }
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve(new[] { timeStart, timeEnd }, new[] { valueStart, valueEnd });
+		}
+		public float Evaluate(float time)
+		{
+			if (time <= times[0]) return values[0];
+			for (int i = 1; i < times.Length; i++)
+				if (time <= times[i]) return Mathf.Lerp(values[i - 1], values[i], Mathf.InverseLerp(times[i - 1], times[i], time));
+			return values[values.Length - 1];
+		}
+	}
+
+	// Android's Java objects: nothing of Java runs here; calls do nothing and answer defaults.
+	public class AndroidJavaObject
+	{
+		public AndroidJavaObject(string className, params object[] args) { }
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return Answer<T>(); }
+		public T GetStatic<T>(string fieldName) { return Answer<T>(); }
+		static T Answer<T>()
+		{
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject("java.lang.Object");
+			return default(T);
+		}
+	}
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+	public class AndroidJavaProxy
+	{
+		public AndroidJavaProxy(string javaInterface) { }
+	}
+	public delegate void AndroidJavaRunnable();
 }

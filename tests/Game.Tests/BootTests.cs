@@ -1,3 +1,5 @@
+namespace GameTests;
+
 using UnityEngine;
 using Xunit;
 

@@ -1,10 +1,11 @@
 // Starts the game as the start does, on a fresh engine and a save folder of its own.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GameTests;
+
 using System;
 using System.IO;
 using UnityEngine;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public abstract class GameRun : IDisposable
 {

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// The relax (easy) mode switch of the settings. A change is only marked here; leaving the settings
+/// or the pause hands the switch's state to the current profile.
+/// </summary>
+public class HF_DifficultyButton : MonoBehaviour
+{
+    public static HF_DifficultyButton Instance { get; private set; }
+
+    /// <summary>
+    /// Set when the player flips the switch, cleared once the profile has taken the new mode.
+    /// </summary>
+    public static bool GameModeChanged = false;
+
+    public HF_UIToggleRadioButton easyButton;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    void OnEnable()
+    {
+        if (HF_ProfileController.Instance && HF_ProfileController.Instance.CurrentProfile)
+            easyButton.IsOn = HF_ProfileController.Instance.CurrentProfile.easyMode;
+        easyButton.OnRadioToggle += OnToggle;
+    }
+
+    void OnDisable()
+    {
+        easyButton.OnRadioToggle -= OnToggle;
+    }
+
+    private void OnToggle(tk2dUIToggleButton source)
+    {
+        GameModeChanged = true;
+    }
+}

@@ -1,0 +1,3 @@
+// The game's own namespaces, named by `using` lines.
+namespace HF_Utilities { }
+namespace HappyFunTools { }
