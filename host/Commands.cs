@@ -1,9 +1,13 @@
 // The start's typed commands, one a line, standing in for mouse and keyboard:
-//   key KEYCODE    press a key for one frame        wait SECONDS   run frames
-//   show           print the loaded scene
+//   click NAME        press the button (or UI item) on the object of that name or path
+//   type NAME TEXT    type into the text input of that name or path
+//   key KEYCODE       press a key for one frame
+//   wait SECONDS      run frames
+//   show              print the screen state and the texts of the active objects
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public class Commands
@@ -22,6 +26,15 @@ public class Commands
 		string argument = words.Length > 1 ? words[1] : "";
 		switch (words[0])
 		{
+			case "click":
+				Click(argument);
+				break;
+			case "type":
+				string[] parts = argument.Split(new[] { ' ' }, 2);
+				tk2dUITextInput input = Find(parts[0])?.GetComponent<tk2dUITextInput>();
+				if (input == null) output.WriteLine("no text input: " + parts[0]);
+				else input.Text = parts.Length > 1 ? parts[1] : "";
+				break;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
 				Engine.Frame();
@@ -30,11 +43,47 @@ public class Commands
 				Engine.Run(float.Parse(argument, CultureInfo.InvariantCulture));
 				break;
 			case "show":
-				output.WriteLine("scene: " + Application.loadedLevelName);
+				Show();
 				break;
 			default:
 				output.WriteLine("unknown command: " + words[0]);
 				break;
 		}
+	}
+
+	/// <summary>The active object of that name, or at that path ("AccountsPopUp/btn_back").</summary>
+	static GameObject Find(string nameOrPath)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Transform>()
+			.Select(t => t.gameObject)
+			.FirstOrDefault(go => go.name == nameOrPath || PathOf(go.transform).EndsWith("/" + nameOrPath));
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	void Click(string name)
+	{
+		GameObject go = Find(name);
+		if (go == null)
+		{
+			output.WriteLine("nothing active named " + name);
+			return;
+		}
+		tk2dButton button = go.GetComponent<tk2dButton>();
+		tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+		if (button != null) button.SimulateClick();
+		else if (item != null) item.SimulateClick();
+		else output.WriteLine(name + " is not a button");
+	}
+
+	void Show()
+	{
+		output.WriteLine("scene: " + Application.loadedLevelName);
+		if (HF_UIController.Instance != null) output.WriteLine("screen: " + HF_UIController.Instance.CurrentState);
+		foreach (tk2dTextMesh text in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
+			if (!string.IsNullOrEmpty(text.text)) output.WriteLine("  " + PathOf(text.transform).TrimStart('/') + ": " + text.text);
 	}
 }

@@ -1,7 +1,9 @@
 // The start: the two boot scenes, built as the engine would read them from the scene files, which
 // are not written. Only the objects that the boot and menu jobs reach, with the inspector fields
-// those jobs read.
+// those jobs read; nothing for locations, levels or cutscenes.
+using System;
 using UnityEngine;
+using static SceneBuilder;
 
 public static class Scenes
 {
@@ -12,14 +14,182 @@ public static class Scenes
 	{
 		Engine.RegisterScene(First, BuildFirst);
 		Engine.RegisterScene(Startup, BuildStartup);
+		Resources.Add("DummyCollider", Engine.Prefab(() => Obj("DummyCollider", (Transform)null, typeof(BoxCollider))));
 	}
 
 	static void BuildFirst()
 	{
-		new GameObject("LoadStartUp", typeof(LoadStartUp));
+		Obj("LoadStartUp", (Transform)null, typeof(LoadStartUp));
+		Obj("AdSystemBridge", (Transform)null, typeof(AdSystemBridge), typeof(DontDestroy));
+		Obj("QualityManager", (Transform)null, typeof(HF_QualityManager));
+		Obj("AppFocus", (Transform)null, typeof(HF_AppFocus));
+		GameObject blockAll = Obj("BlockAll", (Transform)null, typeof(HF_BlockAll));
+		Set(blockAll.GetComponent<HF_BlockAll>(), "Blockers", Obj("Blockers", blockAll, typeof(BoxCollider)));
 	}
 
 	static void BuildStartup()
 	{
+		GameObject camera = Obj("Main Camera", (Transform)null, typeof(Camera), typeof(tk2dCamera));
+		camera.tag = "MainCamera";
+
+		Obj("SaveController", (Transform)null, typeof(HF_SaveController));
+		Obj("SaveWrapper", (Transform)null, typeof(HF_SaveWrapper));
+		Obj("LocalizationController", (Transform)null, typeof(HF_LocalizationController));
+
+		GameObject audio = Obj("AudioController", (Transform)null, typeof(HF_AudioController));
+		Obj("Music", audio, typeof(AudioSource), typeof(AudioSource));
+		Obj("Sounds", audio, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
+
+		GameObject ui = Obj("UI", (Transform)null, typeof(HF_UIController));
+		var uiController = ui.GetComponent<HF_UIController>();
+		Set(uiController, "_currentState", HF_UIScreenState.Null);
+		uiController.MenuMusic = Resources.Load<AudioClip>("Sounds/menu_music");
+		GameObject map = BuildUI(ui, uiController);
+
+		GameObject profiles = Obj("ProfileController", (Transform)null, typeof(HF_ProfileController));
+		BuildAccounts(ui, profiles.GetComponent<HF_ProfileController>(), map.GetComponent<HF_UIMapController>());
+
+		GameObject game = Obj("GameController", (Transform)null, typeof(HF_GameController));
+		Set(game.GetComponent<HF_GameController>(), "_game", Obj("_game", game));
+		Hidden("InGame", game);
+		Obj("Waypoints", game, typeof(HF_WaypointsController));
+
+		Obj("LevelController", (Transform)null, typeof(HF_LevelController));
+		Obj("AchievementsController", (Transform)null, typeof(HF_AchievementsController));
+		GameObject loading = Obj("LoadingScreen", (Transform)null, typeof(HF_LoadingScreen));
+		Hidden("Visible", loading);
+	}
+
+	/// <summary>HF_UIController's screens, one child each, named after the HF_UIScreenState that
+	/// shows it; returns the world map.</summary>
+	static GameObject BuildUI(GameObject ui, HF_UIController uiController)
+	{
+		GameObject menu = Hidden("MainMenu", ui);
+		Text("ProfileName", menu).gameObject.AddComponent<HF_UICurrentProfileToText>();
+		var balance = Text("Balance", menu).gameObject.AddComponent<HF_UILabel>();
+		Set(uiController, "BalanceLabels", new[] { balance });
+		Set(Button("btn_play", menu, "play_btn", typeof(HF_UISwitchScreenState)).GetComponent<HF_UISwitchScreenState>(), "State", HF_UIScreenState.WorldMapPopUp);
+		ShowPopUpButton("btn_settings", menu, "settings_btn", HF_UIScreenState.SettingsPopUp);
+		ShowPopUpButton("btn_achievements", menu, "achievements_btn", HF_UIScreenState.AchievementsPopUp);
+		ShowPopUpButton("btn_exit", menu, "exit_btn", HF_UIScreenState.ExitPopUp);
+
+		GameObject info = Hidden("InfoPopUp", ui, typeof(HF_UIInfoPopUp));
+		Set(info.GetComponent<HF_UIInfoPopUp>(), "text", Text("Message", info));
+		Set(info.GetComponent<HF_UIInfoPopUp>(), "confirmButton", Button("btn_ok", info, "btn_ok", typeof(HF_BackButton)));
+
+		GameObject yesNo = Hidden("YesNoPopUp", ui, typeof(HF_UIYesNoPopUp));
+		Set(yesNo.GetComponent<HF_UIYesNoPopUp>(), "text", Text("Message", yesNo));
+		Set(yesNo.GetComponent<HF_UIYesNoPopUp>(), "confirmButton", Button("btn_yes", yesNo, "btn_yes", typeof(HF_BackButton)));
+		Set(yesNo.GetComponent<HF_UIYesNoPopUp>(), "cancelButton", Button("btn_no", yesNo, "btn_no", typeof(HF_BackButton)));
+
+		GameObject exit = Hidden("ExitPopUp", ui, typeof(HF_UIInfoPopUp));
+		Set(exit.GetComponent<HF_UIInfoPopUp>(), "text", Text("Message", exit, "exit_lbl"));
+		tk2dButton exitYes = Button("btn_yes", exit, "btn_yes", typeof(HF_UIExitButton));
+		Set(exitYes.GetComponent<HF_UIExitButton>(), "screenFiller", Hidden("ScreenFiller", exit));
+		Set(exit.GetComponent<HF_UIInfoPopUp>(), "confirmButton", Button("btn_no", exit, "btn_no", typeof(HF_BackButton)));
+
+		BuildSettings(ui, uiController);
+
+		GameObject achievements = Hidden("AchievementsPopUp", ui);
+		Button("btn_back", achievements, "btn_back", typeof(HF_BackButton));
+
+		GameObject worldMap = Hidden("WorldMapPopUp", ui);
+		GameObject map = Obj("Map", worldMap, typeof(HF_UIMapController));
+		Set(map.GetComponent<HF_UIMapController>(), "zoomOutButton", Button("btn_zoomout", map, null, typeof(HF_UIZoomAfterClick)));
+		Button("btn_back", worldMap, "btn_back", typeof(HF_BackButton));
+		Set(uiController, "levelsButtons", Obj("Levels", worldMap));
+
+		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.HUD, HF_UIScreenState.Pause, HF_UIScreenState.LevelEnd, HF_UIScreenState.UnlockPopUp, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp, HF_UIScreenState.DownloadDLCPopUp })
+			Button("btn_back", Hidden(state.ToString(), ui), "btn_back", typeof(HF_BackButton));
+		return map;
+	}
+
+	static tk2dButton ShowPopUpButton(string name, GameObject parent, string textId, HF_UIScreenState state)
+	{
+		tk2dButton button = Button(name, parent, textId, typeof(HF_UIShowPopUp));
+		Set(button.GetComponent<HF_UIShowPopUp>(), "State", state);
+		return button;
+	}
+
+	/// <summary>The settings: volume sliders, relax mode, the switches and the language list.</summary>
+	static void BuildSettings(GameObject ui, HF_UIController uiController)
+	{
+		GameObject settings = Hidden("SettingsPopUp", ui);
+		GameObject window = Obj("Window", settings);
+		Set(uiController, "Sound", Obj("Sound", window, typeof(tk2dUIScrollbar)).GetComponent<tk2dUIScrollbar>());
+		Set(uiController, "Music", Obj("Music", window, typeof(tk2dUIScrollbar)).GetComponent<tk2dUIScrollbar>());
+
+		GameObject difficulty = Obj("Difficulty", window, typeof(HF_DifficultyButton));
+		HF_UIToggleRadioButton easy = Toggle("btn_easy", difficulty, "relax_btn");
+		HF_UIToggleRadioButton normal = Toggle("btn_normal", difficulty, "normal_btn");
+		Set(easy.gameObject.AddComponent<HF_UIDoubleToggleButton>(), "secondButton", normal);
+		difficulty.GetComponent<HF_DifficultyButton>().easyButton = easy;
+
+		Set(Obj("Fullscreen", window, typeof(HF_UISwitchFullscreen)).GetComponent<HF_UISwitchFullscreen>(), "toggleControl", Toggle("btn_fullscreen", window, "fullscreen_btn"));
+		Set(Obj("Cursor", window, typeof(HF_UISwitchCursor)).GetComponent<HF_UISwitchCursor>(), "toggleControl", Toggle("btn_cursor", window, "cursor_btn"));
+
+		GameObject languages = Hidden("_Languages", settings);
+		tk2dButton langButton = Button("btn_lang", window, "language_btn", typeof(HF_UISetActiveOnClick));
+		Set(langButton.GetComponent<HF_UISetActiveOnClick>(), "ToActivate", new[] { languages });
+		Set(langButton.GetComponent<HF_UISetActiveOnClick>(), "ToHide", new[] { window });
+		tk2dButton langBack = Button("btn_back", languages, "btn_back", typeof(HF_UISetActiveOnClick));
+		Set(langBack.GetComponent<HF_UISetActiveOnClick>(), "ToActivate", new[] { window });
+		Set(langBack.GetComponent<HF_UISetActiveOnClick>(), "ToHide", new[] { languages });
+		Obj("ScrollableArea", languages, typeof(tk2dUIScrollableArea));
+		GameObject list = Obj("List", languages);
+		var creator = Obj("LanguageButtonsCreator", (Transform)null, typeof(HF_LanguageButtonsCreator)).GetComponent<HF_LanguageButtonsCreator>();
+		creator.backBtn = langBack;
+		creator.ParentToCreate = list.transform;
+		creator.scrollbar = Hidden("Scrollbar", languages, typeof(tk2dUIScrollbar)).GetComponent<tk2dUIScrollbar>();
+		creator.betweenLength = 10f;
+		creator.blockHeight = 10f;
+		creator.LanguageButton = Engine.Prefab(() => Obj("LanguageButton", (Transform)null, typeof(tk2dSpriteFromTexture), typeof(tk2dButton), typeof(HF_ChangeLanguageButton)));
+
+		Button("btn_back", window, "btn_back", typeof(HF_BackButton));
+	}
+
+	static HF_UIToggleRadioButton Toggle(string name, GameObject parent, string textId)
+	{
+		GameObject go = Obj(name, parent, typeof(tk2dUIItem), typeof(HF_UIToggleRadioButton));
+		Text("Text", go, textId);
+		var toggle = go.GetComponent<HF_UIToggleRadioButton>();
+		toggle.uiItem = go.GetComponent<tk2dUIItem>();
+		return toggle;
+	}
+
+	/// <summary>The profile screens: three slots with their delete buttons, creating a profile and
+	/// confirming a delete.</summary>
+	static void BuildAccounts(GameObject ui, HF_ProfileController profiles, HF_UIMapController map)
+	{
+		GameObject accounts = Hidden("AccountsPopUp", ui);
+		var slots = new tk2dButton[3];
+		var deletes = new tk2dButton[3];
+		for (int i = 0; i < 3; i++)
+		{
+			slots[i] = Button("btn_profile" + (i + 1), accounts, null);
+			Text("Name", slots[i].gameObject);
+			deletes[i] = Button("btn_delete" + (i + 1), accounts, "delete_btn");
+		}
+		Button("btn_back", accounts, "btn_back", typeof(HF_BackButton));
+		Set(profiles, "mapController", map);
+		Set(profiles, "profileButtons", slots);
+		Set(profiles, "profileDeleteButtons", deletes);
+		Set(profiles, "stateAfterSelect", HF_UIScreenState.MainMenu);
+		Set(profiles, "createState", HF_UIScreenState.CreateAccountPopUp);
+		Set(profiles, "deleteState", HF_UIScreenState.DeleteAccountPopUp);
+		Set(profiles, "profileScreenButton", ShowPopUpButton("btn_profile", ui.transform.Find("MainMenu").gameObject, "profiles_btn", HF_UIScreenState.AccountsPopUp));
+
+		GameObject create = Hidden("CreateAccountPopUp", ui);
+		GameObject input = Obj("NameInput", create, typeof(tk2dUITextInput));
+		input.GetComponent<tk2dUITextInput>().forProfileCreation = true;
+		tk2dButton createButton = Button("btn_create", create, "create_btn", typeof(HF_ProfileCreateButton));
+		Set(createButton.GetComponent<HF_ProfileCreateButton>(), "nameInput", input.GetComponent<tk2dUITextInput>());
+		Set(createButton.GetComponent<HF_ProfileCreateButton>(), "easyModeToggle", Toggle("btn_relax", create, "relax_btn"));
+		Button("btn_back", create, "btn_back", typeof(HF_BackButton));
+
+		GameObject delete = Hidden("DeleteAccountPopUp", ui);
+		Text("Message", delete, "delete_profile_lbl");
+		Button("btn_yes", delete, "btn_yes", typeof(HF_ProfileDeleteButton), typeof(HF_BackButton));
+		Button("btn_no", delete, "btn_no", typeof(HF_BackButton));
 	}
 }

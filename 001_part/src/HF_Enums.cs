@@ -18,6 +18,7 @@ public enum HF_UIScreenState
     HelpPopUp,
     AccountsPopUp,
     CreateAccountPopUp,
+    DeleteAccountPopUp,
     SettingsPopUp,
     AchievementsPopUp,
     UpgradesPopUp,

@@ -915,9 +915,10 @@ public class HF_Profile : ScriptableObject
             Language = languageString;
 
             this.offerTriggers = new Dictionary<string, bool>();
-            // Everything after '*' is the offer trigger list, stored as key^value pairs joined by
-            // '&'. The '*' separator relies on the language text never containing '*'.
-            string offerTrgs = str.Substring(lastSeparatorIndex + 1);
+            // Everything after '*' up to the check character is the offer trigger list, stored as
+            // key^value pairs joined by '&'. The '*' separator relies on the language text never
+            // containing '*'.
+            string offerTrgs = str.Substring(lastSeparatorIndex + 1, str.Length - lastSeparatorIndex - 2);
 
             string[] offerTriggers = offerTrgs.Split('&');
             foreach (var one in offerTriggers)

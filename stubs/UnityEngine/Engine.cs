@@ -95,12 +95,28 @@ namespace UnityEngine
 		}
 
 		internal static IEnumerable<GameObject> Objects() { return objects.Where(g => !g.destroyed).ToList(); }
-		internal static void Register(GameObject go) { objects.Add(go); }
+		internal static void Register(GameObject go)
+		{
+			if (prefabs > 0) go.isPrefab = true;
+			else objects.Add(go);
+		}
+
+		static int prefabs;
+
+		/// <summary>Makes a prefab: an asset outside the scene that gets no messages and is found
+		/// by no search, only copied by Instantiate.</summary>
+		public static GameObject Prefab(Func<GameObject> build)
+		{
+			prefabs++;
+			try { return build(); }
+			finally { prefabs--; }
+		}
 		static GameObject root(this GameObject go) { return go.transform.root.gameObject; }
 
 		internal static void ComponentAdded(Component c)
 		{
-			if (!(c is MonoBehaviour m)) return;
+			InitSerialized(c);
+			if (!(c is MonoBehaviour m) || c.gameObject.isPrefab) return;
 			if (building > 0) toWake.Add(m);
 			else if (c.gameObject.activeInHierarchy) Wake(m);
 		}
@@ -121,6 +137,7 @@ namespace UnityEngine
 
 		internal static void ActivationChanged(GameObject go, bool nowActive)
 		{
+			if (go.isPrefab) return;
 			foreach (GameObject g in go.SelfAndDescendants(true).ToList())
 			{
 				if (g != go && !g.activeSelf) continue;
@@ -395,6 +412,7 @@ namespace UnityEngine
 		/// pointed at the copy.</summary>
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
+			if (ReferenceEquals(original, null) || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (!(original is GameObject) && !(original is Component))
 			{
 				var copy = (Object)Activator.CreateInstance(original.GetType(), true);
@@ -439,14 +457,36 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// <summary>The fields the engine serializes: public or [SerializeField], and not
+		/// [NonSerialized], readonly or the engine's own.</summary>
+		static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (Type t = type; t != null && IsCopiedStubType(t); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+						yield return f;
+		}
+
 		static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
 		{
-			for (Type t = from.GetType(); t != null && IsCopiedStubType(t); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
-					f.SetValue(to, Remap(f.GetValue(from), map));
-				}
+			foreach (FieldInfo f in SerializedFields(from.GetType()))
+				f.SetValue(to, Remap(f.GetValue(from), map));
+		}
+
+		/// <summary>As the engine's serializer leaves a new script: no serialized string, array,
+		/// list or serializable class is null.</summary>
+		static void InitSerialized(Component c)
+		{
+			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			{
+				if (f.GetValue(c) != null) continue;
+				Type t = f.FieldType;
+				if (t == typeof(string)) f.SetValue(c, "");
+				else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+				else if (t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsSerializable && !t.Assembly.GetName().Name.StartsWith("System") && t.GetConstructor(Type.EmptyTypes) != null)
+					f.SetValue(c, Activator.CreateInstance(t));
+			}
 		}
 
 		static bool IsCopiedStubType(Type t)

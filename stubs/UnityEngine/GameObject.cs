@@ -11,7 +11,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool dontDestroyOnLoad;
+		internal bool dontDestroyOnLoad, isPrefab;
 		bool active = true;
 		public int layer;
 		public string tag = "Untagged";
