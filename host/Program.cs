@@ -6,7 +6,7 @@ using UnityEngine;
 public static class Program
 {
 	/// <summary>Seconds of frames run after the start and after each command.</summary>
-	const float Settle = 0.5f;
+	public const float Settle = 1f;
 
 	public static int Main(string[] args)
 	{

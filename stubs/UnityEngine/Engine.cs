@@ -41,15 +41,18 @@ namespace UnityEngine
 		internal static int SceneIndex(string name) { return sceneOrder.IndexOf(name); }
 		internal static string SceneName(int index) { return index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : null; }
 
-		/// <summary>Forgets every object, scene and timer: a new start of the engine.</summary>
+		/// <summary>Destroys every object and forgets every scene and timer: a new start of the engine.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in objects.ToList())
+				if (go.transform.parent == null) DestroyNow(go);
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
 			scenes.Clear(); sceneOrder.Clear(); pendingLoads.Clear(); toWake.Clear();
 			building = 0; frameCount = 0;
 			Time.Reset();
 			Application.Reset();
 			Input.Reset();
+			Resources.Reset();
 		}
 
 		/// <summary>Loads a scene now, as the engine does with the first scene of a build.</summary>

@@ -1,33 +1,95 @@
-// Starts the game as the start does, on a fresh engine and a save folder of its own.
+// Starts the game as the start does, on a fresh engine and a save folder of its own, and types the
+// start's commands.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GameTests;
 
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 public abstract class GameRun : IDisposable
 {
 	protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	readonly StringWriter output = new StringWriter();
+	Commands commands;
 
 	protected GameRun()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataFolder);
-		Engine.Reset();
-		Scenes.Register();
+		StartEngine();
 	}
 
-	/// <summary>Loads the first scene and runs frames until the menu's scene has been loaded.</summary>
+	/// <summary>A new start of the program: a fresh engine, and the game's static state as a new
+	/// process has it.</summary>
+	void StartEngine()
+	{
+		Engine.Reset();
+		HF_UIAnimatingWindow.windows.Clear();
+		HF_BlockAll.Activated = false;
+		HF_DifficultyButton.GameModeChanged = false;
+		Scenes.Register();
+		commands = new Commands(output);
+	}
+
+	/// <summary>Loads the first scene and runs frames until the menu is up.</summary>
 	protected void Boot()
 	{
 		Engine.LoadFirstScene(Scenes.First);
-		Engine.Run(1f);
+		Engine.Run(1.5f);
+	}
+
+	/// <summary>Quits, lets the saves finish, and starts the game again.</summary>
+	protected void Restart()
+	{
+		Engine.Run(Program.Settle);
+		Engine.Quit();
+		WaitForSaves();
+		StartEngine();
+		Boot();
+	}
+
+	/// <summary>Profiles are saved on a thread of their own; a save asked for while one runs is
+	/// dropped.</summary>
+	protected static void WaitForSaves()
+	{
+		Thread.Sleep(300);
+	}
+
+	/// <summary>Types commands as the start reads them; returns what the last one printed.</summary>
+	protected string Do(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			output.GetStringBuilder().Clear();
+			commands.Run(line);
+			Engine.Run(Program.Settle);
+		}
+		return output.ToString();
+	}
+
+	protected static HF_UIScreenState Screen
+	{
+		get { return HF_UIController.Instance.CurrentState; }
+	}
+
+	/// <summary>The text shown by the text mesh at that path under the UI.</summary>
+	protected static string Shown(string path)
+	{
+		return HF_UIController.Instance.transform.Find(path).GetComponent<tk2dTextMesh>().text;
+	}
+
+	protected void CreateProfile(string name)
+	{
+		Do("type NameInput " + name, "click btn_create");
 	}
 
 	public void Dispose()
 	{
+		Engine.Run(Program.Settle);
 		Engine.Quit();
+		WaitForSaves();
 		Engine.Reset();
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
