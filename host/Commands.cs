@@ -1,6 +1,7 @@
 // The start's typed commands, one a line, standing in for mouse and keyboard:
 //   click NAME        press the button (or UI item) on the object of that name or path
-//   type NAME TEXT    type into the text input of that name or path
+//   type NAME TEXT    type into the text input of that name or path, or drag the slider of that
+//                     name to a position from 0 to 1
 //   key KEYCODE       press a key for one frame
 //   wait SECONDS      run frames
 //   show              print the screen state and the texts of the active objects
@@ -30,10 +31,7 @@ public class Commands
 				Click(argument);
 				break;
 			case "type":
-				string[] parts = argument.Split(new[] { ' ' }, 2);
-				tk2dUITextInput input = Find(parts[0])?.GetComponent<tk2dUITextInput>();
-				if (input == null) output.WriteLine("no text input: " + parts[0]);
-				else input.Text = parts.Length > 1 ? parts[1] : "";
+				Type(argument.Split(new[] { ' ' }, 2));
 				break;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
@@ -77,6 +75,15 @@ public class Commands
 		if (button != null) button.SimulateClick();
 		else if (item != null) item.SimulateClick();
 		else output.WriteLine(name + " is not a button");
+	}
+
+	void Type(string[] parts)
+	{
+		GameObject go = Find(parts[0]);
+		string text = parts.Length > 1 ? parts[1] : "";
+		if (go != null && go.GetComponent<tk2dUITextInput>() != null) go.GetComponent<tk2dUITextInput>().Text = text;
+		else if (go != null && go.GetComponent<tk2dUIScrollbar>() != null) go.GetComponent<tk2dUIScrollbar>().Value = float.Parse(text, CultureInfo.InvariantCulture);
+		else output.WriteLine("no text input or slider: " + parts[0]);
 	}
 
 	void Show()

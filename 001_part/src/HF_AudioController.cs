@@ -488,9 +488,7 @@ public class HF_AudioController : MonoBehaviour {
 				t.source.Stop();
 				t.source.clip = t.toPlay;
 				t.source.time = 0;
-				// SoundsVolume is 0..100 while AudioSource volume is 0..1, so this setter clamps
-				// it to full volume.
-				t.source.volume = SoundsVolume;
+				t.source.volume = SoundsVolume / 100;
 				t.source.Play();
 				_inFade.Remove(t);
 				break;
@@ -505,7 +503,7 @@ public class HF_AudioController : MonoBehaviour {
 		if (clip == null && _phrasesSource != null)
 		{
 			_phrasesSource.Stop();
-			_phrasesSource.volume = SoundsVolume;
+			_phrasesSource.volume = SoundsVolume / 100;
 			_phrasesSource.clip = null;
 			_phrasesSource = null;
 			_inFade = null;
@@ -517,7 +515,7 @@ public class HF_AudioController : MonoBehaviour {
 	        AudioSource src = GetFreeSource(_soundsSources);
 	        if(src != null) {
 	            _phrasesSource = src;
-	            _phrasesSource.volume = SoundsVolume;
+	            _phrasesSource.volume = SoundsVolume / 100;
 	        } else {
 	            return;
 	        }

@@ -386,7 +386,7 @@ public class HF_LocalizationController : MonoBehaviour
             return "pl";
             case "turkish":
             return "tr";
-            case "indonesia":
+            case "indonesian":
             return "id";
             default:
             return "en";

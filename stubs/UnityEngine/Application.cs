@@ -90,6 +90,7 @@ namespace UnityEngine
 		{
 			quitRequested = false;
 			lastOpenedURL = null;
+			systemLanguage = SystemLanguage.English;
 			loadedLevel = -1;
 			loadedLevelName = "";
 		}

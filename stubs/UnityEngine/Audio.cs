@@ -9,8 +9,10 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
+		float sourceVolume = 1f;
 		public AudioClip clip;
-		public float volume = 1f;
+		/// <summary>From 0 to 1; the engine clamps what it is given.</summary>
+		public float volume { get { return sourceVolume; } set { sourceVolume = Mathf.Clamp01(value); } }
 		public float pitch = 1f;
 		public float time;
 		public bool loop;
