@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The relax (easy) mode switch of the settings. A change is only marked here; leaving the settings
-/// or the pause hands the switch's state to the current profile.
+/// The relax (easy) mode switch of the settings. In the menus a change goes to the current profile
+/// at once; during a level it is only marked, and leaving the settings or the pause, ending or
+/// restarting the level hands the switch's state to the profile.
 /// </summary>
 public class HF_DifficultyButton : MonoBehaviour
 {
@@ -34,6 +35,9 @@ public class HF_DifficultyButton : MonoBehaviour
 
     private void OnToggle(tk2dUIToggleButton source)
     {
-        GameModeChanged = true;
+        if (HF_GameController.Instance.State == GameState.Menu)
+            HF_ProfileController.Instance.SetCurrentDifficulty(easyButton.IsOn);
+        else
+            GameModeChanged = true;
     }
 }

@@ -60,10 +60,13 @@ namespace adsystem
 	{
 		static readonly Queue<Action> callbacks = new Queue<Action>();
 		public static EMarket Market { get; private set; }
+		/// <summary>Kept: the game told the SDK that it quits.</summary>
+		public static bool QuitReported { get; private set; }
 
 		public static void CreateAdSystemInstance(EMarket market, int flags)
 		{
 			Market = market;
+			QuitReported = false;
 			callbacks.Clear();
 		}
 
@@ -82,7 +85,11 @@ namespace adsystem
 		}
 
 		public static void OnApplicationPause(bool paused) { }
-		public static void OnApplicationQuit() { callbacks.Clear(); }
+		public static void OnApplicationQuit()
+		{
+			QuitReported = true;
+			callbacks.Clear();
+		}
 	}
 
 	public class Parameters
