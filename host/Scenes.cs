@@ -99,7 +99,11 @@ public static class Scenes
 		Button("btn_back", worldMap, "btn_back", typeof(HF_BackButton));
 		Set(uiController, "levelsButtons", Obj("Levels", worldMap));
 
-		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.HUD, HF_UIScreenState.Pause, HF_UIScreenState.LevelEnd, HF_UIScreenState.UnlockPopUp, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp, HF_UIScreenState.DownloadDLCPopUp })
+		GameObject hud = Hidden("HUD", ui);
+		Set(uiController, "TargetProgressBar", Obj("TargetBar", hud, typeof(tk2dUIProgressBar)).GetComponent<tk2dUIProgressBar>());
+		Set(uiController, "PointLabels", new[] { Text("Points", hud).gameObject.AddComponent<HF_UILabel>() });
+
+		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.Pause, HF_UIScreenState.LevelEnd, HF_UIScreenState.UnlockPopUp, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp, HF_UIScreenState.DownloadDLCPopUp })
 			Button("btn_back", Hidden(state.ToString(), ui), "btn_back", typeof(HF_BackButton));
 		return map;
 	}

@@ -278,7 +278,7 @@ public class HF_UILocationsPack : MapElement
         // saves.
         if (isBought && 
             (!HF_ProfileController.Instance.CurrentProfile.IsLocationUnlocked(number, 0) ||
-	            HF_ProfileController.Instance.CurrentProfile.IsLevelUnlocked (number, 0, 0)))
+	            !HF_ProfileController.Instance.CurrentProfile.IsLevelUnlocked (number, 0, 0)))
         {
             if (!HF_ProfileController.Instance.CurrentProfile.IsPackUnlocked(number))
             {

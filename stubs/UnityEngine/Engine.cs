@@ -216,8 +216,9 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
-		/// <summary>Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, then
-		/// the destroys and scene loads asked for during the frame.</summary>
+		/// <summary>Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, the
+		/// message after rendering (nothing is drawn), then the destroys and scene loads asked for
+		/// during the frame.</summary>
 		public static void Frame()
 		{
 			frameCount++;
@@ -235,6 +236,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines();
 			foreach (MonoBehaviour m in live) if (IsRunning(m) && m.started) Call(m, "LateUpdate", null);
+			foreach (MonoBehaviour m in live) if (IsRunning(m) && m.started) Call(m, "OnRenderObject", null);
 			EndOfFrame();
 		}
 
@@ -477,19 +479,35 @@ namespace UnityEngine
 		}
 
 		/// <summary>As the engine's serializer leaves a new script: no serialized string, array,
-		/// list or serializable class is null.</summary>
-		static void InitSerialized(Component c)
+		/// list or serializable class is null, in the script and in the classes it holds.</summary>
+		static void InitSerialized(object target, int depth = 0)
 		{
-			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			if (depth > 4) return;
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
-				if (f.GetValue(c) != null) continue;
 				Type t = f.FieldType;
-				if (t == typeof(string)) f.SetValue(c, "");
-				else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
-				else if (t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsSerializable && !t.Assembly.GetName().Name.StartsWith("System") && t.GetConstructor(Type.EmptyTypes) != null)
-					f.SetValue(c, Activator.CreateInstance(t));
+				object value = f.GetValue(target);
+				if (value == null)
+				{
+					if (t == typeof(string)) value = "";
+					else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
+					else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(t);
+					else if (IsSerializableClass(t)) value = Activator.CreateInstance(t);
+					f.SetValue(target, value);
+				}
+				if (value is Array array && IsSerializableClass(t.GetElementType()))
+					for (int i = 0; i < array.Length; i++)
+					{
+						if (array.GetValue(i) == null) array.SetValue(Activator.CreateInstance(t.GetElementType()), i);
+						InitSerialized(array.GetValue(i), depth + 1);
+					}
+				else if (value != null && IsSerializableClass(t)) InitSerialized(value, depth + 1);
 			}
+		}
+
+		static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsSerializable && !t.Assembly.GetName().Name.StartsWith("System") && t.GetConstructor(Type.EmptyTypes) != null;
 		}
 
 		static bool IsCopiedStubType(Type t)
