@@ -25,7 +25,21 @@ public class Commands
 		string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return;
 		string argument = words.Length > 1 ? words[1] : "";
-		switch (words[0])
+		try
+		{
+			Run(words[0], argument);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+	}
+
+	/// <summary>As the engine does with input: an error in what a click starts is printed, and
+	/// the game goes on.</summary>
+	void Run(string command, string argument)
+	{
+		switch (command)
 		{
 			case "click":
 				Click(argument);
@@ -44,7 +58,7 @@ public class Commands
 				Show();
 				break;
 			default:
-				output.WriteLine("unknown command: " + words[0]);
+				output.WriteLine("unknown command: " + command);
 				break;
 		}
 	}
