@@ -54,10 +54,29 @@ public static class Scenes
 		Hidden("InGame", game);
 		Obj("Waypoints", game, typeof(HF_WaypointsController));
 
+		BuildStore(Obj("InAppsController", (Transform)null, typeof(HF_InAppsController)).GetComponent<HF_InAppsController>());
 		Obj("LevelController", (Transform)null, typeof(HF_LevelController));
 		Obj("AchievementsController", (Transform)null, typeof(HF_AchievementsController));
 		GameObject loading = Obj("LoadingScreen", (Transform)null, typeof(HF_LoadingScreen));
 		Hidden("Visible", loading);
+	}
+
+	/// <summary>The store's products, with the prices shown while the store gives none.</summary>
+	static void BuildStore(HF_InAppsController store)
+	{
+		var products = store.inAppsInfo.currentPlatform.products;
+		foreach (HF_InAppsProductType type in Enum.GetValues(typeof(HF_InAppsProductType)))
+		{
+			bool offer = type.ToString().EndsWith("Offer");
+			products.Add(new HF_InAppsProduct
+			{
+				type = type,
+				productId = type.ToString().ToLowerInvariant(),
+				defaultPrice = offer ? "$1.99" : "$2.99",
+				isOffer = offer,
+				baseProduct = offer ? products.Find(p => type.ToString() == p.type + "Offer") : null
+			});
+		}
 	}
 
 	/// <summary>HF_UIController's screens, one child each, named after the HF_UIScreenState that

@@ -36,7 +36,6 @@ public class HF_InAppsController : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        DontDestroyOnLoad(this);
     }
 
     void Start()

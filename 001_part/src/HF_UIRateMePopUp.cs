@@ -161,9 +161,7 @@ public class HF_UIRateMePopUp : HF_UIPopUpBase
 		if (PlayerPrefs.GetInt(RATE_DELAY, 0) != 0)
 			return;
 
-		// The check is strictly greater than, so the prompt can show up to four times before it
-		// stops.
-		if (PlayerPrefs.GetInt(SHOW_TIMES, 0) > SHOW_TIMES_BEFORE_OFF)
+		if (PlayerPrefs.GetInt(SHOW_TIMES, 0) >= SHOW_TIMES_BEFORE_OFF)
 			return;
 
 		if (PlayerPrefs.GetInt(RATED, 0) != 0)
