@@ -122,7 +122,12 @@ public static class Scenes
 		Set(uiController, "TargetProgressBar", Obj("TargetBar", hud, typeof(tk2dUIProgressBar)).GetComponent<tk2dUIProgressBar>());
 		Set(uiController, "PointLabels", new[] { Text("Points", hud).gameObject.AddComponent<HF_UILabel>() });
 
-		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.Pause, HF_UIScreenState.LevelEnd, HF_UIScreenState.UnlockPopUp, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp, HF_UIScreenState.DownloadDLCPopUp })
+		GameObject download = Hidden("DownloadDLCPopUp", ui, typeof(HF_UIDownloadDlcPopUp));
+		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "progressBar", Obj("ProgressBar", download, typeof(tk2dClippedSprite)).GetComponent<tk2dClippedSprite>());
+		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "counter", Text("Counter", download));
+		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "stopButton", Button("btn_stop", download, "btn_stop"));
+
+		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.Pause, HF_UIScreenState.LevelEnd, HF_UIScreenState.UnlockPopUp, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp })
 			Button("btn_back", Hidden(state.ToString(), ui), "btn_back", typeof(HF_BackButton));
 		return map;
 	}
