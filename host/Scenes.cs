@@ -112,24 +112,53 @@ public static class Scenes
 		GameObject achievements = Hidden("AchievementsPopUp", ui);
 		Button("btn_back", achievements, "btn_back", typeof(HF_BackButton));
 
-		GameObject worldMap = Hidden("WorldMapPopUp", ui);
-		GameObject map = Obj("Map", worldMap, typeof(HF_UIMapController));
+		GameObject map = Hidden("WorldMapPopUp", ui, typeof(HF_UIMapController));
 		Set(map.GetComponent<HF_UIMapController>(), "zoomOutButton", Button("btn_zoomout", map, null, typeof(HF_UIZoomAfterClick)));
-		Button("btn_back", worldMap, "btn_back", typeof(HF_BackButton));
-		Set(uiController, "levelsButtons", Obj("Levels", worldMap));
+		Button("btn_back", map, "btn_back", typeof(HF_BackButton));
+		Set(uiController, "levelsButtons", Obj("Levels", map));
 
 		GameObject hud = Hidden("HUD", ui);
 		Set(uiController, "TargetProgressBar", Obj("TargetBar", hud, typeof(tk2dUIProgressBar)).GetComponent<tk2dUIProgressBar>());
 		Set(uiController, "PointLabels", new[] { Text("Points", hud).gameObject.AddComponent<HF_UILabel>() });
+
+		BuildLevelEnd(ui, uiController);
 
 		GameObject download = Hidden("DownloadDLCPopUp", ui, typeof(HF_UIDownloadDlcPopUp));
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "progressBar", Obj("ProgressBar", download, typeof(tk2dClippedSprite)).GetComponent<tk2dClippedSprite>());
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "counter", Text("Counter", download));
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "stopButton", Button("btn_stop", download, "btn_stop"));
 
-		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.Pause, HF_UIScreenState.LevelEnd, HF_UIScreenState.UnlockPopUp, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp })
+		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.Pause, HF_UIScreenState.UnlockPopUp, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp })
 			Button("btn_back", Hidden(state.ToString(), ui), "btn_back", typeof(HF_BackButton));
 		return map;
+	}
+
+	/// <summary>The results of a level: its counters, the stewardess's mood, continue and menu.</summary>
+	static void BuildLevelEnd(GameObject ui, HF_UIController uiController)
+	{
+		GameObject end = Hidden("LevelEnd", ui, typeof(HF_UILevelEnd));
+		foreach (string label in new[] { "FlightNumber", "ServedCustomers", "LostCustomers", "Proceeds", "Gratuity", "Obtained" })
+			Set(uiController, label, Text(label, end).gameObject.AddComponent<HF_UILabel>());
+		uiController.CurrBalance = Text("CurrBalance", end).gameObject.AddComponent<HF_UILabel>();
+		Set(uiController, "VeryHappyStew", Hidden("VeryHappyStew", end, typeof(HF_Animations)));
+		Set(uiController, "HappyStew", Hidden("HappyStew", end));
+		Set(uiController, "UnhappyStew", Hidden("UnhappyStew", end));
+		Set(uiController, "EndStar", Hidden("EndStar", end));
+		tk2dButton next = Button("btn_continue", end, "btn_continue");
+		tk2dButton menu = Button("btn_menu", end, "btn_menu");
+		Set(uiController, "BtnContinue", next);
+		Set(uiController, "BtnMenu", menu);
+
+		var levelEnd = end.GetComponent<HF_UILevelEnd>();
+		Set(levelEnd, "buttons", new[] { next, menu });
+		Set(levelEnd, "counters", new[] { Counter("ProceedsCounter", end), Counter("GratuityCounter", end), Counter("PointsCounter", end) });
+		Set(levelEnd, "balance", Counter("BalanceCounter", end));
+		Set(levelEnd, "countersTimeOffset", new[] { 0f, 0.5f, 1f });
+	}
+
+	static HF_AnimatedCounter Counter(string name, GameObject parent)
+	{
+		return Obj(name, parent, typeof(tk2dTextMesh), typeof(HF_AnimatedCounter)).GetComponent<HF_AnimatedCounter>();
 	}
 
 	static tk2dButton ShowPopUpButton(string name, GameObject parent, string textId, HF_UIScreenState state)

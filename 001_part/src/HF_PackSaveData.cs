@@ -136,8 +136,11 @@ public class HF_LevelSaveData
     public bool StarTarget;
     public bool Target;
     public bool Tutorial;
-    public int Score;
-    public int LostCustomers;
+    /// <summary>
+    /// -1 until the level is first finished.
+    /// </summary>
+    public int Score = -1;
+    public int LostCustomers = -1;
 
     public override string ToString()
     {

@@ -128,7 +128,10 @@ public class HF_UILocationsPack : MapElement
 	{
 		// "HawaiiBtn" is always treated as bought, so it does not subscribe to purchase success.
 		if (gameObject.name != "HawaiiBtn")
+		{
 			productPack.OnPurchaseSuccess += OnPurchased;
+			HF_InAppsController.Instance.OnPurchaseSuccess += CheckForBoughtStatus;
+		}
 	}
 
 	/// <summary>
@@ -141,6 +144,8 @@ public class HF_UILocationsPack : MapElement
 		{
 			uiHoverItem.OnToggleHover -= OnToggleHover;
 		}
+		if (HF_InAppsController.Instance)
+			HF_InAppsController.Instance.OnPurchaseSuccess -= CheckForBoughtStatus;
 
 		base.OnDestroy();
 	}

@@ -13,10 +13,13 @@ public abstract class GameRun : IDisposable
 {
 	protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 	readonly StringWriter output = new StringWriter();
+	/// <summary>What the game printed to the console (Debug.Log).</summary>
+	protected readonly StringWriter console = new StringWriter();
 	Commands commands;
 
 	protected GameRun()
 	{
+		Console.SetOut(console);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataFolder);
 		StartEngine();
 	}

@@ -14,6 +14,7 @@ public class LevelTests : GameRun
 	[Fact]
 	public void TheLevelFileIsReadOnceTheLoadingScreenCoversTheView()
 	{
+		MapRig.Build();
 		Do("click btn_play");
 		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 1");
 		Engine.Run(0.2f);

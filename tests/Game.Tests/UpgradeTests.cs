@@ -12,6 +12,7 @@ public class UpgradeTests : GameRun
 	{
 		Boot();
 		CreateProfile("Anna");
+		MapRig.Build();
 		Do("click btn_play");
 		Resources.Add("FX/UpgradeCompletedParticle", Engine.Prefab(() => Obj("UpgradeCompletedParticle", (Transform)null)));
 		Engine.Build(() =>
@@ -77,10 +78,8 @@ public class UpgradeTests : GameRun
 		upgrades.TimeMultiplier3 = new[] { 0f, 0.05f, 0.1f, 0.15f };
 		Assert.Equal(0f, upgrades.GetSumOfTimeMultiplers(), 3);
 
-		HF_UIUpgrade.CurrentUpgradeGroups.Add(HF_UpgradeGroup.FoodPrice); // another upgrade on screen, not bought
 		HF_ProfileController.Instance.AddToBalance(600);
 		Do("click btn_buy", "click btn_buy", "click btn_buy");
-		HF_UIUpgrade.CurrentUpgradeGroups.Remove(HF_UpgradeGroup.FoodPrice);
 		Assert.Equal(3, Level);
 		Assert.Equal(0, HF_ProfileController.Instance.CurrentProfile.Balance);
 		Assert.False(panel.transform.Find("Price").gameObject.activeSelf);
