@@ -51,10 +51,11 @@ public static class Scenes
 
 		GameObject game = Obj("GameController", (Transform)null, typeof(HF_GameController));
 		Set(game.GetComponent<HF_GameController>(), "_game", Obj("_game", game));
-		Hidden("InGame", game);
+		Hidden("InGame", game, typeof(HF_OrdersController));
 		Obj("Waypoints", game, typeof(HF_WaypointsController));
 
 		BuildStore(Obj("InAppsController", (Transform)null, typeof(HF_InAppsController)).GetComponent<HF_InAppsController>());
+		Obj("BuyManager", (Transform)null, typeof(HF_UIBuyManager), typeof(HF_BuyManager));
 		Obj("LevelController", (Transform)null, typeof(HF_LevelController));
 		Obj("AchievementsController", (Transform)null, typeof(HF_AchievementsController));
 		GameObject loading = Obj("LoadingScreen", (Transform)null, typeof(HF_LoadingScreen));
@@ -116,19 +117,32 @@ public static class Scenes
 		Set(map.GetComponent<HF_UIMapController>(), "zoomOutButton", Button("btn_zoomout", map, null, typeof(HF_UIZoomAfterClick)));
 		Button("btn_back", map, "btn_back", typeof(HF_BackButton));
 		Set(uiController, "levelsButtons", Obj("Levels", map));
+		Obj("OfferTriggers", map, typeof(HF_OfferTriggerManager));
 
 		GameObject hud = Hidden("HUD", ui);
 		Set(uiController, "TargetProgressBar", Obj("TargetBar", hud, typeof(tk2dUIProgressBar)).GetComponent<tk2dUIProgressBar>());
 		Set(uiController, "PointLabels", new[] { Text("Points", hud).gameObject.AddComponent<HF_UILabel>() });
+		GameObject timer = Obj("Timer", hud, typeof(HF_UILevelTimer));
+		Set(timer.GetComponent<HF_UILevelTimer>(), "_hour", Obj("Hour", timer).transform);
+		Set(timer.GetComponent<HF_UILevelTimer>(), "_radialMask", Obj("RadialMask", timer, typeof(MeshRenderer)).GetComponent<MeshRenderer>());
+		GameObject start = Obj("LevelStartPopUp", hud, typeof(HF_UILevelStartPopUp));
+		Hidden("Visual", start, typeof(Animation));
+		Set(start.GetComponent<HF_UILevelStartPopUp>(), "_levelName", Text("LevelName", start).gameObject.AddComponent<HF_UILabel>());
+		Set(start.GetComponent<HF_UILevelStartPopUp>(), "_goal", Text("Goal", start));
+		Set(start.GetComponent<HF_UILevelStartPopUp>(), "_starGoal", Text("StarGoal", start));
+		GameObject end = Obj("LevelEndPopUp", hud, typeof(HF_UILevelEndPopUp));
+		Hidden("Visual", end, typeof(Animation));
+		Set(end.GetComponent<HF_UILevelEndPopUp>(), "_levelName", Text("LevelName", end).gameObject.AddComponent<HF_UILabel>());
 
 		BuildLevelEnd(ui, uiController);
+		BuildUnlockPopUp(ui);
 
 		GameObject download = Hidden("DownloadDLCPopUp", ui, typeof(HF_UIDownloadDlcPopUp));
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "progressBar", Obj("ProgressBar", download, typeof(tk2dClippedSprite)).GetComponent<tk2dClippedSprite>());
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "counter", Text("Counter", download));
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "stopButton", Button("btn_stop", download, "btn_stop"));
 
-		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.Pause, HF_UIScreenState.UnlockPopUp, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp })
+		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.Pause, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp })
 			Button("btn_back", Hidden(state.ToString(), ui), "btn_back", typeof(HF_BackButton));
 		return map;
 	}
@@ -154,6 +168,21 @@ public static class Scenes
 		Set(levelEnd, "counters", new[] { Counter("ProceedsCounter", end), Counter("GratuityCounter", end), Counter("PointsCounter", end) });
 		Set(levelEnd, "balance", Counter("BalanceCounter", end));
 		Set(levelEnd, "countersTimeOffset", new[] { 0f, 0.5f, 1f });
+	}
+
+	/// <summary>The offer to buy a pack: one caption of the buy button and one message for each
+	/// offer the pop-up knows.</summary>
+	static void BuildUnlockPopUp(GameObject ui)
+	{
+		GameObject popUp = Hidden("UnlockPopUp", ui, typeof(HF_UIUnlockPopUp));
+		var unlock = popUp.GetComponent<HF_UIUnlockPopUp>();
+		unlock.text = Text("Message", popUp);
+		GameObject window = Obj("UnlockPopUp", popUp);
+		tk2dButton ok = Button("btn_ok", window, null, typeof(HF_BackButton));
+		foreach (string name in unlock.buttonNames) Text(name.Substring(name.LastIndexOf('/') + 1), ok.gameObject, name.Substring(name.LastIndexOf('/') + 1).ToLowerInvariant());
+		foreach (string name in unlock.messageNames) Text(name.Substring(name.LastIndexOf('/') + 1), window, name.Substring(name.LastIndexOf('/') + 1).ToLowerInvariant());
+		Set(unlock, "confirmButton", ok);
+		Set(unlock, "cancelButton", Button("btn_cancel", window, "proposal_no", typeof(HF_BackButton)));
 	}
 
 	static HF_AnimatedCounter Counter(string name, GameObject parent)

@@ -71,8 +71,8 @@ public class HF_ButtonRestartLevel: MonoBehaviour {
         HF_AudioController.Instance.KillAllSounds(0.2f);
         HF_UIController.Instance.AllowBackKeys = false;
 
-        // Both branches start DelayedRestart; the delayed branch is guarded by
-        // delayedOnButtonCalling and the other by delayedRestartCalling.
+        // The delayed branch starts DelayedOnButton, guarded by delayedOnButtonCalling; the other
+        // starts DelayedRestart, guarded by delayedRestartCalling.
         if (HF_UILevelEnd.Instance && HF_UILevelEnd.Instance.ShouldDelay() && allowDelay) {
             if (!delayedOnButtonCalling) {
                 HF_BlockAll.Activated = true;
@@ -81,7 +81,7 @@ public class HF_ButtonRestartLevel: MonoBehaviour {
                 // Coroutines cannot start on an inactive object, so the restart is skipped if the
                 // button is hidden.
                 if (gameObject.activeInHierarchy)
-                    StartCoroutine(DelayedRestart());
+                    StartCoroutine(DelayedOnButton());
             }
         }
         else {
