@@ -122,6 +122,7 @@ public static class Scenes
 		GameObject hud = Hidden("HUD", ui);
 		Set(uiController, "TargetProgressBar", Obj("TargetBar", hud, typeof(tk2dUIProgressBar)).GetComponent<tk2dUIProgressBar>());
 		Set(uiController, "PointLabels", new[] { Text("Points", hud).gameObject.AddComponent<HF_UILabel>() });
+		Set(uiController, "OrdersLeftLabels", Text("OrdersLeft", hud).gameObject.AddComponent<HF_UILabel>());
 		GameObject timer = Obj("Timer", hud, typeof(HF_UILevelTimer));
 		Set(timer.GetComponent<HF_UILevelTimer>(), "_hour", Obj("Hour", timer).transform);
 		Set(timer.GetComponent<HF_UILevelTimer>(), "_radialMask", Obj("RadialMask", timer, typeof(MeshRenderer)).GetComponent<MeshRenderer>());

@@ -1,0 +1,93 @@
+namespace GameTests;
+
+using UnityEngine;
+using Xunit;
+using static SceneBuilder;
+
+public class LevelEndTests : GameRun
+{
+	readonly HF_UIMapController map;
+	HF_Profile Profile { get { return HF_ProfileController.Instance.CurrentProfile; } }
+
+	public LevelEndTests()
+	{
+		Boot();
+		CreateProfile("Anna");
+		map = MapRig.Build();
+		Do("click btn_play", "click HawaiiBtn");
+	}
+
+	/// <summary>The first level of Hawaii played to its end with the points given: the level's
+	/// objects as loading leaves them, then the timer's end.</summary>
+	void PlayLevel(int points)
+	{
+		HF_GameController game = HF_GameController.Instance;
+		Obj("HawaiiLocation", game.Game);
+		game.transform.Find("InGame").gameObject.SetActive(true);
+		game.CurrentLevelLocation = "HawaiiLocation";
+		game.CurrentLevelName = "Level 1";
+		HF_LevelController.Instance.Level = HF_Level.LoadFromText(((TextAsset)Resources.Load("Levels/Hawaii/Level 1")).text);
+		game.State = GameState.Game;
+		HF_UIController.Instance.CurrentState = HF_UIScreenState.HUD;
+		Engine.Run(Program.Settle);
+		HF_LevelController.Instance.ServCustomers = 3;
+		HF_LevelController.Instance.Points = points;
+		HF_LevelController.Instance.LevelEnded();
+		Engine.Run(Program.Settle);
+	}
+
+	[Fact]
+	public void AReachedTargetPaysTheBalanceKeepsTheResultAndUnlocksTheNextLevel()
+	{
+		PlayLevel(130);
+		Assert.Equal(HF_UIScreenState.LevelEnd, Screen);
+		Assert.Equal(130, Profile.Balance);
+		Assert.Equal("Flight 1 passed", Shown("LevelEnd/FlightNumber"));
+		Assert.Equal("3", Shown("LevelEnd/ServedCustomers"));
+		Assert.True(HF_UIController.Instance.transform.Find("LevelEnd/HappyStew").gameObject.activeSelf);
+		Assert.True(HF_UIController.Instance.transform.Find("LevelEnd/btn_continue").gameObject.activeSelf);
+		Assert.Equal(130, Profile.GetScore(0, 0, 0));
+		Assert.True(Profile.GetTarget(0, 0, 0));
+		Assert.False(Profile.GetStarTarget(0, 0, 0));
+		Assert.True(Profile.IsLevelUnlocked(0, 0, 1));
+		Assert.Equal(0, HF_GameController.Instance.LosingInRow);
+	}
+
+	[Fact]
+	public void TheStarTargetIsKeptAndRelaxModeMarksTheLevel()
+	{
+		Profile.easyMode = true;
+		PlayLevel(170);
+		Assert.True(Profile.GetStarTarget(0, 0, 0));
+		Assert.True(Profile.GetRelaxed(0, 0, 0));
+		Assert.True(HF_UIController.Instance.transform.Find("LevelEnd/VeryHappyStew").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AMissedTargetCountsALossAndUnlocksNothing()
+	{
+		PlayLevel(50);
+		Assert.Equal(50, Profile.Balance);
+		Assert.Equal("Flight 1 failed", Shown("LevelEnd/FlightNumber"));
+		Assert.False(HF_UIController.Instance.transform.Find("LevelEnd/btn_continue").gameObject.activeSelf);
+		Assert.True(HF_UIController.Instance.transform.Find("LevelEnd/UnhappyStew").gameObject.activeSelf);
+		Assert.Equal(-1, Profile.GetScore(0, 0, 0));
+		Assert.False(Profile.IsLevelUnlocked(0, 0, 1));
+		Assert.Equal(1, HF_GameController.Instance.LosingInRow);
+	}
+
+	[Fact]
+	public void MenuReturnsToTheMapAndContinueStartsTheNextLevel()
+	{
+		PlayLevel(130);
+		Do("click btn_menu");
+		Assert.Equal(HF_UIScreenState.WorldMapPopUp, Screen);
+		Assert.Equal(GameState.Menu, HF_GameController.Instance.State);
+
+		Profile.CutscenePlayed(0, 0, true);
+		PlayLevel(130);
+		Do("click btn_continue");
+		Assert.Equal("Level 2", HF_GameController.Instance.CurrentLevelName);
+		Assert.Equal(GameState.Game, HF_GameController.Instance.State);
+	}
+}
