@@ -495,7 +495,6 @@ public class HF_Item : HF_Interactable
 
 
         HF_InteractionController.Instance.Dragging = sharedDragTexture.GetComponent<HF_Interactable>();
-		FireOnClick();
     }
     //child is moved or trashed, need to hide last child
     public void OnChildDestroy()

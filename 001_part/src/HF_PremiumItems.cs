@@ -374,7 +374,7 @@ public class HF_PremiumItems : MonoBehaviour
     {
         // A chair qualifies only if its next scripted order is further away than one booklet
         // duration (with upgrades) plus the interval, so the booklet can finish first.
-        float diration = HF_Utils.dcsec(Duration * HF_Upgrades.Instance.GetSumOfTimeMultiplers() + IntervalBetweenOrders);
+        float diration = Duration * HF_Upgrades.Instance.GetSumOfTimeMultiplers() + HF_Utils.dcsec(IntervalBetweenOrders);
         var houRowOfChairsArray = HF_ChairsManager.Instance.RowOfChairs;
 
         List<HF_Chair> chairsNoOrdersList = new List<HF_Chair>();

@@ -7,8 +7,9 @@ public class HF_Safe : HF_Interactable
 	
 	public static HF_Safe Instance { get; private set; }
 	
-	void Awake() 
+	protected override void Awake() 
 	{
+		base.Awake();
 		// The last instance to wake replaces any earlier one.
 		Instance = this;
 	}
