@@ -57,6 +57,11 @@ public static class Scenes
 		BuildStore(Obj("InAppsController", (Transform)null, typeof(HF_InAppsController)).GetComponent<HF_InAppsController>());
 		Obj("BuyManager", (Transform)null, typeof(HF_UIBuyManager), typeof(HF_BuyManager));
 		Obj("LevelController", (Transform)null, typeof(HF_LevelController));
+		Obj("CutsceneCharacters", (Transform)null, typeof(HF_CutsceneCharacters)).GetComponent<HF_CutsceneCharacters>().characterColors = new[]
+		{
+			new HF_CutsceneCharacterColor { character = HF_CutsceneCharacters.Characters.Emily, color = new Color(1f, 0.6f, 0.8f) },
+			new HF_CutsceneCharacterColor { character = HF_CutsceneCharacters.Characters.Dad, color = new Color(0.5f, 0.7f, 1f) }
+		};
 		Obj("AchievementsController", (Transform)null, typeof(HF_AchievementsController));
 		GameObject loading = Obj("LoadingScreen", (Transform)null, typeof(HF_LoadingScreen));
 		Hidden("Visible", loading);
