@@ -6,7 +6,7 @@ using static SceneBuilder;
 
 public class UpgradeTests : GameRun
 {
-	HF_UIUpgrade panel;
+	readonly HF_UIUpgrade panel;
 
 	public UpgradeTests()
 	{
@@ -14,6 +14,14 @@ public class UpgradeTests : GameRun
 		CreateProfile("Anna");
 		MapRig.Build();
 		Do("click btn_play");
+		panel = BuildPanel();
+		Engine.Run(0.1f);
+	}
+
+	/// <summary>An upgrade panel of the upgrades screen (a prefab of the location, not written).</summary>
+	public static HF_UIUpgrade BuildPanel()
+	{
+		HF_UIUpgrade panel = null;
 		Resources.Add("FX/UpgradeCompletedParticle", Engine.Prefab(() => Obj("UpgradeCompletedParticle", (Transform)null)));
 		Engine.Build(() =>
 		{
@@ -22,16 +30,15 @@ public class UpgradeTests : GameRun
 			Hidden("ToolTip", go);
 			Obj("Completed", go);
 			var label = Obj("Label", Obj("Price", go), typeof(tk2dTextMesh), typeof(HF_UILabel));
-			var p = go.AddComponent<HF_UIUpgrade>();
-			p.Group = HF_UpgradeGroup.InteriorTime1;
-			p.Prices = new[] { 100, 200, 300, 0 };
-			p.StarImages = new[] { Obj("Star1", go), Obj("Star2", go), Obj("Star3", go) };
-			p.ContentImages = new[] { Obj("Content0", go), Obj("Content1", go), Obj("Content2", go), Obj("Content3", go) };
-			Set(p, "_priceLabel", label.GetComponent<HF_UILabel>());
-			Set(p, "_buyButton", Button("btn_buy", go, null));
-			panel = p;
+			panel = go.AddComponent<HF_UIUpgrade>();
+			panel.Group = HF_UpgradeGroup.InteriorTime1;
+			panel.Prices = new[] { 100, 200, 300, 0 };
+			panel.StarImages = new[] { Obj("Star1", go), Obj("Star2", go), Obj("Star3", go) };
+			panel.ContentImages = new[] { Obj("Content0", go), Obj("Content1", go), Obj("Content2", go), Obj("Content3", go) };
+			Set(panel, "_priceLabel", label.GetComponent<HF_UILabel>());
+			Set(panel, "_buyButton", Button("btn_buy", go, null));
 		});
-		Engine.Run(0.1f);
+		return panel;
 	}
 
 	int Level

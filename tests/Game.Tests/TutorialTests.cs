@@ -1,0 +1,84 @@
+namespace GameTests;
+
+using UnityEngine;
+using Xunit;
+using static SceneBuilder;
+
+public class TutorialTests : GameRun
+{
+	public TutorialTests()
+	{
+		Boot();
+		CreateProfile("Anna");
+	}
+
+	static GameObject Cloud(string name, GameObject parent, string textId)
+	{
+		GameObject cloud = Hidden(name, parent, typeof(HF_TutorialCloud));
+		Set(cloud.GetComponent<HF_TutorialCloud>(), "_lbl", Text("Text", cloud, textId));
+		return cloud;
+	}
+
+	[Fact]
+	public void TheMapTutorialPointsAtThePackThenBackAtTheMap()
+	{
+		HF_UIMapController map = MapRig.Build();
+		GameObject hint1 = null, hint2 = null;
+		Engine.Build(() =>
+		{
+			GameObject tutorial = Hidden("_tutorial", map.gameObject, typeof(HF_TutorialInMap));
+			hint1 = Cloud("Hint1", tutorial, "btn_ok");
+			hint2 = Cloud("Hint2", tutorial, "btn_back");
+			Set(tutorial.GetComponent<HF_TutorialInMap>(), "_hint1", hint1);
+			Set(tutorial.GetComponent<HF_TutorialInMap>(), "_hint2", hint2);
+			tutorial.GetComponent<HF_TutorialInMap>()._btnBackToMap = map.zoomOutButton;
+		});
+		Do("click btn_play");
+		Assert.True(hint1.activeInHierarchy);
+		Assert.False(hint2.activeSelf);
+
+		Do("click HawaiiBtn");
+		Assert.False(hint1.activeSelf);
+		Assert.True(hint2.activeSelf);
+		Do("click btn_zoomout");
+		Assert.True(hint1.activeSelf);
+		Assert.False(hint2.activeSelf);
+
+		HF_ProfileController.Instance.CurrentProfile.CutscenePlayed(0, 0, true);
+		Do("click WorldMapPopUp/btn_back", "click btn_play");
+		Assert.False(map.transform.Find("_tutorial").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheUpgradesTutorialShowsItsWindowThenItsHintAndEndsAtTheFirstPurchase()
+	{
+		GameObject window = null, hint = null;
+		Engine.Build(() =>
+		{
+			GameObject tutorial = Obj("UpgradesTutorial", HF_UIController.Instance.gameObject, typeof(HF_TutorialInUpgradesPopUp));
+			window = Cloud("Window", tutorial, "btn_ok");
+			hint = Cloud("Hint", tutorial, "btn_back");
+			Set(tutorial.GetComponent<HF_TutorialInUpgradesPopUp>(), "_window", window);
+			Set(tutorial.GetComponent<HF_TutorialInUpgradesPopUp>(), "_hint", hint);
+			Set(tutorial.GetComponent<HF_TutorialInUpgradesPopUp>(), "_btnWindowOk", Button("btn_tutorial_ok", window, null));
+		});
+		Engine.Run(Program.Settle);
+		Assert.True(window.activeSelf);
+		Assert.False(hint.activeSelf);
+		Assert.False(HF_UIController.Instance.AllowBackKeys);
+
+		Do("click btn_tutorial_ok");
+		Assert.False(window.activeSelf);
+		Assert.True(hint.activeSelf);
+
+		MapRig.Build();
+		Do("click btn_play");
+		UpgradeTests.BuildPanel();
+		HF_ProfileController.Instance.AddToBalance(100);
+		Do("click btn_buy");
+		Assert.Null(HF_TutorialInUpgradesPopUp.Instance);
+		Assert.True(HF_ProfileController.Instance.CurrentProfile.IsCanBuyFirstUpgrade);
+		Assert.True(HF_UIController.Instance.AllowBackKeys);
+		Assert.True(HF_UIController.Instance.AllowKeyUsing);
+	}
+}
