@@ -40,11 +40,14 @@ public static class Scenes
 		Obj("Music", audio, typeof(AudioSource), typeof(AudioSource));
 		Obj("Sounds", audio, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
 
+		// Made before the UI, so its Start hooks the pause screen's buttons first: resume is
+		// handled before the button's back step leaves the pause screen.
+		var pause = Obj("PauseController", (Transform)null, typeof(HF_PauseController)).GetComponent<HF_PauseController>();
 		GameObject ui = Obj("UI", (Transform)null, typeof(HF_UIController));
 		var uiController = ui.GetComponent<HF_UIController>();
 		Set(uiController, "_currentState", HF_UIScreenState.Null);
 		uiController.MenuMusic = Resources.Load<AudioClip>("Sounds/menu_music");
-		GameObject map = BuildUI(ui, uiController);
+		GameObject map = BuildUI(ui, uiController, pause);
 
 		GameObject profiles = Obj("ProfileController", (Transform)null, typeof(HF_ProfileController));
 		BuildAccounts(ui, profiles.GetComponent<HF_ProfileController>(), map.GetComponent<HF_UIMapController>());
@@ -87,7 +90,7 @@ public static class Scenes
 
 	/// <summary>HF_UIController's screens, one child each, named after the HF_UIScreenState that
 	/// shows it; returns the world map.</summary>
-	static GameObject BuildUI(GameObject ui, HF_UIController uiController)
+	static GameObject BuildUI(GameObject ui, HF_UIController uiController, HF_PauseController pause)
 	{
 		GameObject menu = Hidden("MainMenu", ui);
 		Text("ProfileName", menu).gameObject.AddComponent<HF_UICurrentProfileToText>();
@@ -140,6 +143,7 @@ public static class Scenes
 		Hidden("Visual", end, typeof(Animation));
 		Set(end.GetComponent<HF_UILevelEndPopUp>(), "_levelName", Text("LevelName", end).gameObject.AddComponent<HF_UILabel>());
 
+		BuildPause(ui, hud, pause);
 		BuildLevelEnd(ui, uiController);
 		BuildUnlockPopUp(ui);
 
@@ -148,9 +152,23 @@ public static class Scenes
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "counter", Text("Counter", download));
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "stopButton", Button("btn_stop", download, "btn_stop"));
 
-		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.Pause, HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp })
+		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp })
 			Button("btn_back", Hidden(state.ToString(), ui), "btn_back", typeof(HF_BackButton));
 		return map;
+	}
+
+	/// <summary>Pause: the HUD's pause button; resume, restart and leave, the last two with their
+	/// confirm.</summary>
+	static void BuildPause(GameObject ui, GameObject hud, HF_PauseController controller)
+	{
+		GameObject pause = Hidden("Pause", ui);
+		Set(controller, "pauseButtons", new[] { Button("btn_pause", hud, null) });
+		Set(controller, "resumeButtons", new[]
+		{
+			Button("btn_resume", pause, "btn_resume", typeof(HF_BackButton)),
+			Button("btn_restart", pause, "btn_restart", typeof(HF_ButtonRestartLevel)),
+			Button("btn_leave", pause, "btn_leave", typeof(HF_ButtonEndLevel))
+		});
 	}
 
 	/// <summary>The results of a level: its counters, the stewardess's mood, continue and menu.</summary>

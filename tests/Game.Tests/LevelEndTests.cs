@@ -17,9 +17,9 @@ public class LevelEndTests : GameRun
 		Do("click btn_play", "click HawaiiBtn");
 	}
 
-	/// <summary>The first level of Hawaii played to its end with the points given: the level's
-	/// objects as loading leaves them, then the timer's end.</summary>
-	void PlayLevel(int points)
+	/// <summary>The first level of Hawaii as loading leaves it running: its location under the
+	/// game, the level read, the HUD up.</summary>
+	public static void EnterLevel()
 	{
 		HF_GameController game = HF_GameController.Instance;
 		Obj("HawaiiLocation", game.Game);
@@ -30,6 +30,12 @@ public class LevelEndTests : GameRun
 		game.State = GameState.Game;
 		HF_UIController.Instance.CurrentState = HF_UIScreenState.HUD;
 		Engine.Run(Program.Settle);
+	}
+
+	/// <summary>The first level of Hawaii played to its end with the points given.</summary>
+	void PlayLevel(int points)
+	{
+		EnterLevel();
 		HF_LevelController.Instance.ServCustomers = 3;
 		HF_LevelController.Instance.Points = points;
 		HF_LevelController.Instance.LevelEnded();
