@@ -131,6 +131,17 @@ public static class Scenes
 		Set(uiController, "TargetProgressBar", Obj("TargetBar", hud, typeof(tk2dUIProgressBar)).GetComponent<tk2dUIProgressBar>());
 		Set(uiController, "PointLabels", new[] { Text("Points", hud).gameObject.AddComponent<HF_UILabel>() });
 		Set(uiController, "OrdersLeftLabels", Text("OrdersLeft", hud).gameObject.AddComponent<HF_UILabel>());
+		GameObject hudMap = Obj("HUDMap", hud, typeof(HF_HUDMapController));
+		Set(hudMap.GetComponent<HF_HUDMapController>(), "_stewardess", Obj("Stewardess", hudMap).transform);
+		Set(hudMap.GetComponent<HF_HUDMapController>(), "_stewardessDummies", new[] { Obj("Dummy1", hudMap).transform, Obj("Dummy2", hudMap).transform, Obj("Dummy3", hudMap).transform });
+		foreach (string arrow in new[] { "RedUpArrow", "RedDownArrow", "UpArrow", "DownArrow" })
+		{
+			GameObject go = Obj(arrow, hud, typeof(MeshRenderer), typeof(BoxCollider), typeof(HF_ArrowToMoveInCabin));
+			Set(go.GetComponent<HF_ArrowToMoveInCabin>(), "isUpTexture", arrow.Contains("Up"));
+			Set(go.GetComponent<HF_ArrowToMoveInCabin>(), "isDownTexture", arrow.Contains("Down"));
+			Set(go.GetComponent<HF_ArrowToMoveInCabin>(), "isRed", arrow.StartsWith("Red"));
+			Set(uiController, arrow, go.GetComponent<HF_ArrowToMoveInCabin>());
+		}
 		GameObject timer = Obj("Timer", hud, typeof(HF_UILevelTimer));
 		Set(timer.GetComponent<HF_UILevelTimer>(), "_hour", Obj("Hour", timer).transform);
 		Set(timer.GetComponent<HF_UILevelTimer>(), "_radialMask", Obj("RadialMask", timer, typeof(MeshRenderer)).GetComponent<MeshRenderer>());

@@ -2,6 +2,7 @@ namespace GameTests;
 
 using UnityEngine;
 using Xunit;
+using static SceneBuilder;
 
 public class LevelTests : GameRun
 {
@@ -35,6 +36,38 @@ public class LevelTests : GameRun
 		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 2");
 		Engine.Run(0.2f);
 		Assert.Same(level, HF_LevelController.Instance.Level);
+	}
+
+	[Fact]
+	public void TheStartPopUpShowsTheTargetsThenOrdersAndTheTimerBegin()
+	{
+		MapRig.Build();
+		Do("click btn_play", "click HawaiiBtn");
+		HF_ProfileController.Instance.CurrentProfile.IsFirstLaunchOfFirstLevel = false;
+		// The location is a scene of its own, not written: a root tagged Respawn holding it.
+		Engine.RegisterScene("HawaiiLocation", () =>
+		{
+			GameObject root = Obj("HawaiiLocationScene", (Transform)null);
+			root.tag = "Respawn";
+			GameObject location = Obj("HawaiiLocation", root, typeof(HF_LocationSounds), typeof(HF_LocationTiming), typeof(HF_ChairsManager), typeof(HF_InteractableManager), typeof(HF_Upgrades));
+			location.GetComponent<HF_LocationTiming>().PT = 100;
+			location.GetComponent<HF_LocationTiming>().TT = 50;
+			location.GetComponent<HF_Upgrades>().TimeMultiplier1 = new[] { 1f, 0.9f, 0.8f, 0.7f };
+			location.GetComponent<HF_Upgrades>().TimeMultiplier2 = new float[0];
+			location.GetComponent<HF_Upgrades>().TimeMultiplier3 = new float[0];
+		});
+		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 1");
+		Engine.Run(1.5f);
+
+		Assert.Equal(HF_UIScreenState.HUD, Screen);
+		Assert.Equal("Flight 1", Shown("HUD/LevelStartPopUp/LevelName"));
+		Assert.Equal("100", Shown("HUD/LevelStartPopUp/Goal"));
+		Assert.Equal("160", Shown("HUD/LevelStartPopUp/StarGoal"));
+		Assert.Equal("3", Shown("HUD/OrdersLeft"));
+		Assert.Same(HF_GameController.Instance.Game.transform.GetChild(0).gameObject, GameObject.Find("HawaiiLocation"));
+		Assert.False(HF_UILevelTimer.Instance.IsDisabled());
+		Assert.Equal(1.6f + 15f, HF_LevelController.Instance.LevelTime, 3);
+		Assert.Equal(GameState.Game, HF_GameController.Instance.State);
 	}
 
 	[Fact]
