@@ -54,7 +54,7 @@ public static class Scenes
 
 		GameObject game = Obj("GameController", (Transform)null, typeof(HF_GameController));
 		Set(game.GetComponent<HF_GameController>(), "_game", Obj("_game", game));
-		Hidden("InGame", game, typeof(HF_OrdersController));
+		Hidden("InGame", game, typeof(HF_OrdersController), typeof(HF_InteractionController), typeof(HF_PassengersController));
 		Obj("Waypoints", game, typeof(HF_WaypointsController));
 
 		BuildStore(Obj("InAppsController", (Transform)null, typeof(HF_InAppsController)).GetComponent<HF_InAppsController>());

@@ -10,6 +10,12 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
+		public TextAsset() { }
+		public TextAsset(string text)
+		{
+			this.text = text;
+			bytes = System.Text.Encoding.UTF8.GetBytes(text);
+		}
 		public string text { get; internal set; }
 		public byte[] bytes { get; internal set; }
 	}

@@ -1,0 +1,96 @@
+// A location's scene and the prefabs its level spawns, which are not written: the Hawaii location
+// (a root tagged Respawn holding it) with its timing, upgrades, four chairs in two rows and the
+// cola and lemonade stands; the order clouds, the passengers and the points label.
+namespace GameTests;
+
+using UnityEngine;
+using static SceneBuilder;
+
+public static class LocationRig
+{
+	public const int ColaPrice = 10, LemonadePrice = 15;
+
+	/// <summary>Registers the location scene and its prefabs; a level started there loads them.</summary>
+	public static void Register()
+	{
+		Resources.Add("PointsToAdd", Engine.Prefab(() =>
+		{
+			GameObject points = Obj("PointsToAdd", (Transform)null);
+			Text("Text", Obj("Holder", points));
+			return points;
+		}));
+		foreach (HF_CloudType type in new[] { HF_CloudType.Up, HF_CloudType.Down })
+			Resources.Add("OrderCloud" + type, Engine.Prefab(() => OrderCloud("OrderCloud" + type)));
+		for (int number = 1; number <= 3; number++)
+		{
+			string name = "psg." + number;
+			Resources.Add("Characters/" + name, Engine.Prefab(() => Obj(name, (Transform)null, typeof(HF_Passenger))));
+		}
+		Engine.RegisterScene("HawaiiLocation", Build);
+	}
+
+	static GameObject OrderCloud(string name)
+	{
+		GameObject cloud = Obj(name, (Transform)null);
+		Obj("Middle", cloud);
+		GameObject bar = Obj("ProgressBar", cloud, typeof(tk2dUIProgressBar));
+		Obj("Sprite", bar, typeof(tk2dClippedSprite));
+		var orderCloud = cloud.AddComponent<HF_OrderCloud>();
+		Set(orderCloud, "_progressBar", bar.GetComponent<tk2dUIProgressBar>());
+		Set(orderCloud, "_progressBarSprite", bar.GetComponentInChildren<tk2dClippedSprite>());
+		return cloud;
+	}
+
+	static void Build()
+	{
+		GameObject root = Obj("HawaiiLocationScene", (Transform)null);
+		root.tag = "Respawn";
+		GameObject location = Obj("HawaiiLocation", root, typeof(HF_LocationSounds), typeof(HF_LocationTiming), typeof(HF_Upgrades), typeof(HF_ChairsManager), typeof(HF_InteractableManager), typeof(HF_PassengersList));
+		location.GetComponent<HF_LocationTiming>().PT = 100;
+		location.GetComponent<HF_LocationTiming>().TT = 50;
+		var upgrades = location.GetComponent<HF_Upgrades>();
+		upgrades.TimeMultiplier1 = new[] { 1f, 0.9f, 0.8f, 0.7f };
+		upgrades.TimeMultiplier2 = new float[0];
+		upgrades.TimeMultiplier3 = new float[0];
+
+		GameObject chairs = Obj("Chairs", location);
+		GameObject section = Obj("1", chairs);
+		for (int row = 1; row <= 2; row++)
+		{
+			GameObject rowGo = Obj(row.ToString(), section);
+			for (int seat = 1; seat <= 2; seat++)
+			{
+				GameObject slot = Obj(seat.ToString(), rowGo);
+				slot.transform.localPosition = new Vector3(seat * 10, row * 10, 0);
+				GameObject chair = Obj("Chair", slot, typeof(HF_Chair));
+				foreach (string anchor in new[] { "PsgAnchor", "OrderUpAnchor", "OrderDownAnchor" }) Obj(anchor, chair);
+			}
+		}
+		location.GetComponent<HF_ChairsManager>()._chairsParent = chairs.transform;
+
+		GameObject items = Obj("Items", location);
+		Stand(items, "cola", ColaPrice);
+		Stand(items, "lemonade", LemonadePrice);
+		location.GetComponent<HF_InteractableManager>()._items = items.transform;
+	}
+
+	/// <summary>A stand of glasses that never runs out; a glass is dragged from it.</summary>
+	static void Stand(GameObject parent, string id, int price)
+	{
+		GameObject stand = Obj(id, parent, typeof(HF_Item));
+		var item = stand.GetComponent<HF_Item>();
+		item.Id = id;
+		item.Price = price;
+		item.IsInfinite = true;
+		item.Sprites = new System.Collections.Generic.List<GameObject> { Obj("Glass", stand) };
+		Hidden("DragTexture", stand, typeof(HF_ItemChild));
+	}
+
+	/// <summary>A glass taken from the stand of that id, as a drag from it starts.</summary>
+	public static HF_Interactable TakeGlass(string id)
+	{
+		var stand = (HF_Item)HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Item, id);
+		stand.OnChildDown(stand.Sprites[0]);
+		return HF_InteractionController.Instance.Dragging;
+	}
+}

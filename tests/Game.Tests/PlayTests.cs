@@ -1,0 +1,116 @@
+namespace GameTests;
+
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : GameRun
+{
+	HF_Profile Profile { get { return HF_ProfileController.Instance.CurrentProfile; } }
+
+	public PlayTests()
+	{
+		Boot();
+		CreateProfile("Anna");
+		MapRig.Build();
+		Do("click btn_play", "click HawaiiBtn");
+		Profile.IsFirstLaunchOfFirstLevel = false;
+		LocationRig.Register();
+	}
+
+	void Start(string level)
+	{
+		HF_GameController.Instance.StartLevel("HawaiiLocation", level);
+		Engine.Run(1.5f);
+	}
+
+	static HF_Chair Chair(int id)
+	{
+		return HF_ChairsManager.Instance.GetChair(id);
+	}
+
+	static HF_OrderCloud Cloud(int chair)
+	{
+		return Chair(chair).GetComponentInChildren<HF_OrderCloud>();
+	}
+
+	[Fact]
+	public void PassengersAreSeatedAndOrdersComeOnTheirSchedule()
+	{
+		Start("Level 1");
+		Assert.NotNull(Chair(11).GetComponentInChildren<HF_Passenger>());
+		Assert.NotNull(Chair(21).GetComponentInChildren<HF_Passenger>());
+		Assert.Null(Chair(22).GetComponentInChildren<HF_Passenger>());
+		Assert.Equal("cola", Cloud(11).Orders[0]);
+		Assert.Null(Cloud(12));
+
+		Engine.Run(1f);
+		Assert.Equal("lemonade", Cloud(12).Orders[0]);
+		Assert.Null(Cloud(21));
+		Engine.Run(1f);
+		Assert.Equal(new[] { "cola", "lemonade" }, Cloud(21).Orders);
+	}
+
+	[Fact]
+	public void TheRightItemPaysItsPriceAndTipAndAWrongOneIsRefused()
+	{
+		Start("Level 1");
+		HF_OrderCloud cloud = Cloud(11);
+		Assert.False(cloud.OnInteraction(LocationRig.TakeGlass("lemonade")));
+		Assert.Equal(0, HF_LevelController.Instance.Points);
+
+		Assert.True(cloud.OnInteraction(LocationRig.TakeGlass("cola")));
+		Engine.Frame();
+		Assert.Equal(LocationRig.ColaPrice, HF_LevelController.Instance.Proceeds);
+		Assert.True(HF_LevelController.Instance.Gratuity > 0);
+		Assert.Equal(LocationRig.ColaPrice + HF_LevelController.Instance.Gratuity, HF_LevelController.Instance.Points);
+		Assert.Equal(1, HF_LevelController.Instance.ServCustomers);
+		Assert.Null(Cloud(11));
+		Assert.Equal("2", Shown("HUD/OrdersLeft"));
+	}
+
+	[Fact]
+	public void RowsOutOfReachFromTheCurrentWaypointCannotBeServed()
+	{
+		Start("Level 1");
+		HF_WaypointsController.Instance.CurrentWaypoint = (int)WPts.left;
+		Assert.False(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
+		HF_WaypointsController.Instance.CurrentWaypoint = (int)WPts.start;
+		Assert.False(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
+		HF_WaypointsController.Instance.CurrentWaypoint = (int)WPts.right;
+		Assert.True(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
+	}
+
+	/// <summary>A level of one cola order at chair 11: it waits its tip window, then its patience.</summary>
+	void StartOneOrderLevel()
+	{
+		Resources.Add("Levels/Hawaii/Level 2", new TextAsset(@"<HF_Level>
+  <Target>10</Target><StarTarget>20</StarTarget>
+  <Passengers><HF_PassengerPlace ChairId=""11"" PassengerNumber=""1"" /></Passengers>
+  <Orders><HF_Order ChairId=""11"" Time=""0"" Order1=""cola"" Order2="""" /></Orders>
+</HF_Level>"));
+		Start("Level 2");
+	}
+
+	[Fact]
+	public void ALateServeEarnsNoTip()
+	{
+		StartOneOrderLevel();
+		Engine.Run(8f);
+		Assert.True(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
+		Assert.Equal(0, HF_LevelController.Instance.Gratuity);
+		Assert.Equal(LocationRig.ColaPrice, HF_LevelController.Instance.Points);
+	}
+
+	[Fact]
+	public void AnOrderLeftTooLongLosesTheCustomer()
+	{
+		StartOneOrderLevel();
+		Engine.Run(20f);
+		Assert.NotNull(Cloud(11));
+		Engine.Run(1.5f);
+		Assert.Null(Cloud(11));
+		Assert.Equal(1, HF_LevelController.Instance.LostCustomers);
+		Assert.Equal(0, HF_LevelController.Instance.Points);
+		Assert.Equal("0", Shown("HUD/OrdersLeft"));
+	}
+}
