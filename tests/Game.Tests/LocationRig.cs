@@ -20,7 +20,19 @@ public static class LocationRig
 			return points;
 		}));
 		foreach (HF_CloudType type in new[] { HF_CloudType.Up, HF_CloudType.Down })
-			Resources.Add("OrderCloud" + type, Engine.Prefab(() => OrderCloud("OrderCloud" + type)));
+		{
+			Resources.Add("OrderCloud" + type, Engine.Prefab(() => OrderCloud<HF_OrderCloud>("OrderCloud" + type)));
+			Resources.Add("VIPOrderCloud" + type, Engine.Prefab(() => OrderCloud<HF_OrderCloudVIP>("VIPOrderCloud" + type)));
+			Resources.Add("AlarmOrderCloud" + type, Engine.Prefab(() =>
+			{
+				GameObject cloud = OrderCloud<HF_OrderCloudAlarm>("AlarmOrderCloud" + type);
+				var alarm = cloud.GetComponent<HF_OrderCloudAlarm>();
+				Set(alarm, "_timeLeftLabel", Obj("TimeLeft", cloud, typeof(tk2dTextMesh), typeof(MeshRenderer)).GetComponent<tk2dTextMesh>());
+				Set(alarm, "SpriteOfState1", Obj("Sleeping", cloud));
+				Set(alarm, "SpriteOfState2", Hidden("Awake", cloud));
+				return cloud;
+			}));
+		}
 		for (int number = 1; number <= 3; number++)
 		{
 			string name = "psg." + number;
@@ -29,13 +41,13 @@ public static class LocationRig
 		Engine.RegisterScene("HawaiiLocation", Build);
 	}
 
-	static GameObject OrderCloud(string name)
+	static GameObject OrderCloud<T>(string name) where T : HF_OrderCloudBase
 	{
 		GameObject cloud = Obj(name, (Transform)null);
 		Obj("Middle", cloud);
 		GameObject bar = Obj("ProgressBar", cloud, typeof(tk2dUIProgressBar));
 		Obj("Sprite", bar, typeof(tk2dClippedSprite));
-		var orderCloud = cloud.AddComponent<HF_OrderCloud>();
+		var orderCloud = cloud.AddComponent<T>();
 		Set(orderCloud, "_progressBar", bar.GetComponent<tk2dUIProgressBar>());
 		Set(orderCloud, "_progressBarSprite", bar.GetComponentInChildren<tk2dClippedSprite>());
 		return cloud;
@@ -48,6 +60,7 @@ public static class LocationRig
 		GameObject location = Obj("HawaiiLocation", root, typeof(HF_LocationSounds), typeof(HF_LocationTiming), typeof(HF_Upgrades), typeof(HF_ChairsManager), typeof(HF_InteractableManager), typeof(HF_PassengersList));
 		location.GetComponent<HF_LocationTiming>().PT = 100;
 		location.GetComponent<HF_LocationTiming>().TT = 50;
+		location.GetComponent<HF_LocationTiming>().UniqueOrderTiming = 150;
 		var upgrades = location.GetComponent<HF_Upgrades>();
 		upgrades.TimeMultiplier1 = new[] { 1f, 0.9f, 0.8f, 0.7f };
 		upgrades.TimeMultiplier2 = new float[0];

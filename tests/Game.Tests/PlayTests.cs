@@ -80,15 +80,35 @@ public class PlayTests : GameRun
 		Assert.True(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
 	}
 
+	/// <summary>A level of its own (Level 2 of Hawaii) with the orders given, a passenger at each.</summary>
+	void StartLevelWith(int vipOrders, params string[] orders)
+	{
+		string xml = "<HF_Level><Target>10</Target><StarTarget>20</StarTarget><VipOrdersNumber>" + vipOrders + "</VipOrdersNumber><Passengers>";
+		foreach (string order in orders) xml += "<HF_PassengerPlace ChairId=\"" + order.Split(' ')[0] + "\" PassengerNumber=\"1\" />";
+		xml += "</Passengers><Orders>";
+		foreach (string order in orders)
+		{
+			string[] parts = order.Split(' ');
+			xml += "<HF_Order ChairId=\"" + parts[0] + "\" Time=\"" + parts[1] + "\" Order1=\"" + parts[2] + "\" Order2=\"\" />";
+		}
+		Resources.Add("Levels/Hawaii/Level 2", new TextAsset(xml + "</Orders></HF_Level>"));
+		Start("Level 2");
+	}
+
 	/// <summary>A level of one cola order at chair 11: it waits its tip window, then its patience.</summary>
 	void StartOneOrderLevel()
 	{
-		Resources.Add("Levels/Hawaii/Level 2", new TextAsset(@"<HF_Level>
-  <Target>10</Target><StarTarget>20</StarTarget>
-  <Passengers><HF_PassengerPlace ChairId=""11"" PassengerNumber=""1"" /></Passengers>
-  <Orders><HF_Order ChairId=""11"" Time=""0"" Order1=""cola"" Order2="""" /></Orders>
-</HF_Level>"));
-		Start("Level 2");
+		StartLevelWith(0, "11 0 cola");
+	}
+
+	[Fact]
+	public void AVipOrderPaysHalfAsMuchAgain()
+	{
+		StartLevelWith(1, "11 0 cola", "12 0 lemonade");
+		Assert.IsType<HF_OrderCloudVIP>(Chair(12).GetComponentInChildren<HF_OrderCloudBase>());
+		Assert.True(Chair(12).GetComponentInChildren<HF_OrderCloudBase>().OnInteraction(LocationRig.TakeGlass("lemonade")));
+		Assert.Equal((int)(LocationRig.LemonadePrice * 1.5f), HF_LevelController.Instance.Proceeds);
+		Assert.True(HF_LevelController.Instance.Gratuity > 0);
 	}
 
 	[Fact]
@@ -112,5 +132,23 @@ public class PlayTests : GameRun
 		Assert.Equal(1, HF_LevelController.Instance.LostCustomers);
 		Assert.Equal(0, HF_LevelController.Instance.Points);
 		Assert.Equal("0", Shown("HUD/OrdersLeft"));
+	}
+
+	[Fact]
+	public void AnAlarmIsAnsweredOnlyOnceItsCountdownEnds()
+	{
+		StartLevelWith(0, "11 0 sleep!2-3", "12 0 sleep!2-3");
+		var early = Chair(11).GetComponentInChildren<HF_OrderCloudAlarm>();
+		early.OnInteraction();
+		Assert.Equal(1, HF_LevelController.Instance.LostCustomers);
+		Assert.Equal(0, HF_LevelController.Instance.Points);
+
+		Engine.Run(2.5f);
+		var late = Chair(12).GetComponentInChildren<HF_OrderCloudAlarm>();
+		Assert.True(late.transform.Find("Awake").gameObject.activeSelf);
+		late.OnInteraction();
+		Assert.Equal(1, HF_LevelController.Instance.ServCustomers);
+		Assert.Equal(7, HF_LevelController.Instance.Proceeds);
+		Assert.True(HF_LevelController.Instance.Points > 7);
 	}
 }
