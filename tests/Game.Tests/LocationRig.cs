@@ -1,5 +1,5 @@
 // A location's scene and the prefabs its level spawns, which are not written: the Hawaii location
-// (a root tagged Respawn holding it) with its timing, upgrades, four chairs in two rows and the
+// (a root tagged Respawn holding it) with its timing, upgrades, lamps, four chairs in two rows and the
 // cola and lemonade stands; the order clouds, the passengers and the points label.
 namespace GameTests;
 
@@ -57,7 +57,7 @@ public static class LocationRig
 	{
 		GameObject root = Obj("HawaiiLocationScene", (Transform)null);
 		root.tag = "Respawn";
-		GameObject location = Obj("HawaiiLocation", root, typeof(HF_LocationSounds), typeof(HF_LocationTiming), typeof(HF_Upgrades), typeof(HF_ChairsManager), typeof(HF_InteractableManager), typeof(HF_PassengersList));
+		GameObject location = Obj("HawaiiLocation", root, typeof(HF_LocationSounds), typeof(HF_LocationTiming), typeof(HF_Upgrades), typeof(HF_ChairsManager), typeof(HF_InteractableManager), typeof(HF_PassengersList), typeof(HF_LampsController));
 		location.GetComponent<HF_LocationTiming>().PT = 100;
 		location.GetComponent<HF_LocationTiming>().TT = 50;
 		location.GetComponent<HF_LocationTiming>().UniqueOrderTiming = 150;

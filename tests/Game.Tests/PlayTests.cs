@@ -151,4 +151,20 @@ public class PlayTests : GameRun
 		Assert.Equal(7, HF_LevelController.Instance.Proceeds);
 		Assert.True(HF_LevelController.Instance.Points > 7);
 	}
+
+	[Fact]
+	public void MovingAlongTheCabinChangesWhichRowsCanBeServed()
+	{
+		Start("Level 1");
+		Assert.Equal((int)WPts.right, HF_WaypointsController.Instance.CurrentWaypoint);
+		GameObject.Find("UI/HUD/UpArrow").GetComponent<HF_ArrowToMoveInCabin>().OnInteraction();
+		Engine.Run(3f);
+		Assert.Equal((int)WPts.left, HF_WaypointsController.Instance.CurrentWaypoint);
+		Assert.False(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
+
+		GameObject.Find("UI/HUD/DownArrow").GetComponent<HF_ArrowToMoveInCabin>().OnInteraction();
+		Engine.Run(3f);
+		Assert.Equal((int)WPts.right, HF_WaypointsController.Instance.CurrentWaypoint);
+		Assert.True(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
+	}
 }
