@@ -1,5 +1,5 @@
 // A location's scene and the prefabs its level spawns, which are not written: the Hawaii location
-// (a root tagged Respawn holding it) with its timing, upgrades, lamps, four chairs in two rows and the
+// (a root tagged Respawn holding it) with its timing, upgrades, lamps, trash, four chairs in two rows and the
 // cola and lemonade stands; the order clouds, the passengers and the points label.
 namespace GameTests;
 
@@ -80,6 +80,8 @@ public static class LocationRig
 			}
 		}
 		location.GetComponent<HF_ChairsManager>()._chairsParent = chairs.transform;
+
+		Obj("Trash", location, typeof(MeshRenderer), typeof(HF_Trash)).transform.localPosition = new Vector3(0, -10, 0);
 
 		GameObject items = Obj("Items", location);
 		Stand(items, "cola", ColaPrice);

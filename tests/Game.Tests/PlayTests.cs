@@ -167,4 +167,22 @@ public class PlayTests : GameRun
 		Assert.Equal((int)WPts.right, HF_WaypointsController.Instance.CurrentWaypoint);
 		Assert.True(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
 	}
+
+	[Fact]
+	public void TheTrashTakesAGlassFromTheSixthLevelOn()
+	{
+		Start("Level 1");
+		Assert.Null(HF_Trash.Instance);
+		Assert.False(HF_GameController.Instance.Game.transform.Find("HawaiiLocation/Trash").gameObject.activeSelf);
+
+		HF_GameController.Instance.EndLevel(true, false, false);
+		HF_UILevel.SelectedLevelNumber = 5;
+		StartOneOrderLevel();
+		HF_Interactable glass = LocationRig.TakeGlass("cola");
+		Assert.True(HF_Trash.Instance.OnInteraction(glass));
+		Engine.Frame();
+		Assert.False(glass);
+		Assert.Equal(0, HF_LevelController.Instance.Points);
+		Assert.NotNull(Cloud(11));
+	}
 }
