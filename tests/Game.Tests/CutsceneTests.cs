@@ -10,10 +10,7 @@ public class CutsceneTests : GameRun
 
 	public CutsceneTests()
 	{
-		Boot();
-		CreateProfile("Anna");
-		MapRig.Build();
-		Do("click btn_play", "click HawaiiBtn");
+		BootToHawaii();
 		// The cutscene is a scene of its own, not written: a root tagged Cutscene with the script.
 		Engine.RegisterScene("HawaiiCutscene", () =>
 		{

@@ -83,6 +83,16 @@ public abstract class GameRun : IDisposable
 		return HF_UIController.Instance.transform.Find(path).GetComponent<tk2dTextMesh>().text;
 	}
 
+	/// <summary>Boots, creates a profile, fills the world map and opens its first pack, Hawaii.</summary>
+	protected HF_UIMapController BootToHawaii()
+	{
+		Boot();
+		CreateProfile("Anna");
+		HF_UIMapController map = MapRig.Build();
+		Do("click btn_play", "click HawaiiBtn");
+		return map;
+	}
+
 	protected void CreateProfile(string name)
 	{
 		Do("type NameInput " + name, "click btn_create");

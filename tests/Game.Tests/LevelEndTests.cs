@@ -11,10 +11,7 @@ public class LevelEndTests : GameRun
 
 	public LevelEndTests()
 	{
-		Boot();
-		CreateProfile("Anna");
-		map = MapRig.Build();
-		Do("click btn_play", "click HawaiiBtn");
+		map = BootToHawaii();
 	}
 
 	/// <summary>The first level of Hawaii as loading leaves it running: its location under the

@@ -12,10 +12,7 @@ public class OfferTests : GameRun
 
 	public OfferTests()
 	{
-		Boot();
-		CreateProfile("Anna");
-		map = MapRig.Build();
-		Do("click btn_play", "click HawaiiBtn");
+		map = BootToHawaii();
 	}
 
 	[Fact]

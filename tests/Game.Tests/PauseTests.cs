@@ -7,10 +7,7 @@ public class PauseTests : GameRun
 {
 	public PauseTests()
 	{
-		Boot();
-		CreateProfile("Anna");
-		MapRig.Build();
-		Do("click btn_play", "click HawaiiBtn");
+		BootToHawaii();
 		LevelEndTests.EnterLevel();
 	}
 

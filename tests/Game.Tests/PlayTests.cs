@@ -9,10 +9,7 @@ public class PlayTests : GameRun
 
 	public PlayTests()
 	{
-		Boot();
-		CreateProfile("Anna");
-		MapRig.Build();
-		Do("click btn_play", "click HawaiiBtn");
+		BootToHawaii();
 		Profile.IsFirstLaunchOfFirstLevel = false;
 		LocationRig.Register();
 	}
