@@ -119,4 +119,25 @@ public class OfferTests : GameRun
 		Do("click btn_freelevel");
 		Assert.Equal(HF_UIScreenState.SubscribePopUp, Screen);
 	}
+
+	[Fact]
+	public void AnOfferTriggerFiresOnceAtItsLevelAndThenWaitsFifteenLevels()
+	{
+		map.CurrentLocation = 1;
+		map.CurrentLevel = 4;
+		Assert.False(HF_OfferTriggerManager.Instance.CanBeTriggered());
+		map.CurrentLevel = 5;
+		Assert.True(HF_OfferTriggerManager.Instance.CanBeTriggered());
+
+		HF_OfferTriggerManager.Instance.TryTurnTrigger();
+		Engine.Run(Program.Settle);
+		Assert.Contains("0-1-5", Profile.TriggerList);
+		Assert.True(Profile.GetOfferUnlocked(0) || Profile.GetOfferUnlocked(1));
+		Assert.Equal(15, Profile.OfferShowLevelDelay);
+		Assert.Equal(HF_UIScreenState.UnlockPopUp, Screen);
+		Assert.False(HF_OfferTriggerManager.Instance.CanBeTriggered());
+
+		HF_OfferTriggerManager.Instance.TryTurnTrigger();
+		Assert.Equal(14, Profile.OfferShowLevelDelay);
+	}
 }
