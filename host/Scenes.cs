@@ -136,12 +136,14 @@ public static class Scenes
 		Set(hudMap.GetComponent<HF_HUDMapController>(), "_stewardessDummies", new[] { Obj("Dummy1", hudMap).transform, Obj("Dummy2", hudMap).transform, Obj("Dummy3", hudMap).transform });
 		foreach (string arrow in new[] { "RedUpArrow", "RedDownArrow", "UpArrow", "DownArrow" })
 		{
-			GameObject go = Obj(arrow, hud, typeof(MeshRenderer), typeof(BoxCollider), typeof(HF_ArrowToMoveInCabin));
+			GameObject go = Obj(arrow, hud, typeof(MeshRenderer), typeof(BoxCollider), typeof(tk2dButton), typeof(HF_ArrowToMoveInCabin));
 			Set(go.GetComponent<HF_ArrowToMoveInCabin>(), "isUpTexture", arrow.Contains("Up"));
 			Set(go.GetComponent<HF_ArrowToMoveInCabin>(), "isDownTexture", arrow.Contains("Down"));
 			Set(go.GetComponent<HF_ArrowToMoveInCabin>(), "isRed", arrow.StartsWith("Red"));
 			Set(uiController, arrow, go.GetComponent<HF_ArrowToMoveInCabin>());
 		}
+		uiController.UpArrowButton = hud.transform.Find("UpArrow").GetComponent<tk2dButton>();
+		uiController.DownArrowButton = hud.transform.Find("DownArrow").GetComponent<tk2dButton>();
 		GameObject timer = Obj("Timer", hud, typeof(HF_UILevelTimer));
 		Set(timer.GetComponent<HF_UILevelTimer>(), "_hour", Obj("Hour", timer).transform);
 		Set(timer.GetComponent<HF_UILevelTimer>(), "_radialMask", Obj("RadialMask", timer, typeof(MeshRenderer)).GetComponent<MeshRenderer>());

@@ -14,19 +14,12 @@ public class LevelEndTests : GameRun
 		map = BootToHawaii();
 	}
 
-	/// <summary>The first level of Hawaii as loading leaves it running: its location under the
-	/// game, the level read, the HUD up.</summary>
+	/// <summary>The first level of Hawaii started and running.</summary>
 	public static void EnterLevel()
 	{
-		HF_GameController game = HF_GameController.Instance;
-		Obj("HawaiiLocation", game.Game);
-		game.transform.Find("InGame").gameObject.SetActive(true);
-		game.CurrentLevelLocation = "HawaiiLocation";
-		game.CurrentLevelName = "Level 1";
-		HF_LevelController.Instance.Level = HF_Level.LoadFromText(((TextAsset)Resources.Load("Levels/Hawaii/Level 1")).text);
-		game.State = GameState.Game;
-		HF_UIController.Instance.CurrentState = HF_UIScreenState.HUD;
-		Engine.Run(Program.Settle);
+		LocationRig.Register();
+		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 1");
+		Engine.Run(1.5f);
 	}
 
 	/// <summary>The first level of Hawaii played to its end with the points given.</summary>

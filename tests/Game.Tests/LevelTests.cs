@@ -44,18 +44,7 @@ public class LevelTests : GameRun
 		MapRig.Build();
 		Do("click btn_play", "click HawaiiBtn");
 		HF_ProfileController.Instance.CurrentProfile.IsFirstLaunchOfFirstLevel = false;
-		// The location is a scene of its own, not written: a root tagged Respawn holding it.
-		Engine.RegisterScene("HawaiiLocation", () =>
-		{
-			GameObject root = Obj("HawaiiLocationScene", (Transform)null);
-			root.tag = "Respawn";
-			GameObject location = Obj("HawaiiLocation", root, typeof(HF_LocationSounds), typeof(HF_LocationTiming), typeof(HF_ChairsManager), typeof(HF_InteractableManager), typeof(HF_Upgrades));
-			location.GetComponent<HF_LocationTiming>().PT = 100;
-			location.GetComponent<HF_LocationTiming>().TT = 50;
-			location.GetComponent<HF_Upgrades>().TimeMultiplier1 = new[] { 1f, 0.9f, 0.8f, 0.7f };
-			location.GetComponent<HF_Upgrades>().TimeMultiplier2 = new float[0];
-			location.GetComponent<HF_Upgrades>().TimeMultiplier3 = new float[0];
-		});
+		LocationRig.Register();
 		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 1");
 		Engine.Run(1.5f);
 
@@ -66,7 +55,7 @@ public class LevelTests : GameRun
 		Assert.Equal("3", Shown("HUD/OrdersLeft"));
 		Assert.Same(HF_GameController.Instance.Game.transform.GetChild(0).gameObject, GameObject.Find("HawaiiLocation"));
 		Assert.False(HF_UILevelTimer.Instance.IsDisabled());
-		Assert.Equal(1.6f + 15f, HF_LevelController.Instance.LevelTime, 3);
+		Assert.Equal(1.6f + 5f + 10f + 0.6f * (LocationRig.ColaPrice + LocationRig.LemonadePrice), HF_LevelController.Instance.LevelTime, 3);
 		Assert.Equal(GameState.Game, HF_GameController.Instance.State);
 	}
 
