@@ -182,4 +182,47 @@ public class PlayTests : GameRun
 		Assert.Equal(0, HF_LevelController.Instance.Points);
 		Assert.NotNull(Cloud(11));
 	}
+
+	/// <summary>A dish put on the stove, as a spawner puts it: raw, cooked and burnt looks.</summary>
+	static HF_Cooking PutOnStove()
+	{
+		HF_Cooking dish = null;
+		Engine.Build(() =>
+		{
+			GameObject go = SceneBuilder.Obj("Omelette", HF_GameController.Instance.Game.transform.GetChild(0), typeof(HF_Cooking));
+			foreach (string look in new[] { "uncooked", "cooked", "crap" }) SceneBuilder.Obj(look, go);
+			dish = go.GetComponent<HF_Cooking>();
+			dish.Id = "omelette";
+			dish.CookTimer = 20;
+			dish.LifeTimer = 30;
+		});
+		return dish;
+	}
+
+	[Fact]
+	public void ADishCooksOnTheStoveAndBurnsIfLeft()
+	{
+		Start("Level 1");
+		HF_Cooking dish = PutOnStove();
+		Engine.Run(1.5f);
+		Assert.NotEqual(HF_CookingState.Cooked, dish.State);
+		Engine.Run(1f);
+		Assert.Equal(HF_CookingState.Cooked, dish.State);
+		Assert.True(dish.transform.Find("cooked").gameObject.activeSelf);
+		Assert.False(dish.transform.Find("uncooked").gameObject.activeSelf);
+		Engine.Run(3.2f);
+		Assert.Equal(HF_CookingState.Crap, dish.State);
+		Assert.Equal(HF_InteractionType.Dragging, dish.Interaction);
+	}
+
+	[Fact]
+	public void ADishStaysRawWhileTheGameIsOffTheHud()
+	{
+		Start("Level 1");
+		HF_Cooking dish = PutOnStove();
+		Do("click btn_pause");
+		Time.timeScale = 1;
+		Engine.Run(2.5f);
+		Assert.NotEqual(HF_CookingState.Cooked, dish.State);
+	}
 }
