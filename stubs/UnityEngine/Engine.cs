@@ -530,6 +530,13 @@ namespace UnityEngine
 				foreach (object item in list) copy.Add(Remap(item, map));
 				return copy;
 			}
+			if (value != null && IsSerializableClass(value.GetType()))
+			{
+				// The engine copies a serializable class by value, not by reference.
+				object copy = Activator.CreateInstance(value.GetType());
+				foreach (FieldInfo f in SerializedFields(value.GetType())) f.SetValue(copy, Remap(f.GetValue(value), map));
+				return copy;
+			}
 			return value;
 		}
 	}

@@ -1,6 +1,6 @@
 // A location's scene and the prefabs its level spawns, which are not written: the Hawaii location
-// (a root tagged Respawn holding it) with its timing, upgrades, lamps, trash, four chairs in two rows and the
-// cola and lemonade stands; the order clouds, the passengers and the points label.
+// (a root tagged Respawn holding it) with its timing, upgrades, lamps, trash, four chairs in two rows, the
+// cola, lemonade, bread and cheese stands and a plate spawner; the order clouds, the passengers and the points label.
 namespace GameTests;
 
 using UnityEngine;
@@ -8,7 +8,7 @@ using static SceneBuilder;
 
 public static class LocationRig
 {
-	public const int ColaPrice = 10, LemonadePrice = 15;
+	public const int ColaPrice = 10, LemonadePrice = 15, BreadPrice = 5, CheesePrice = 7, SandwichPrice = 3;
 
 	/// <summary>Registers the location scene and its prefabs; a level started there loads them.</summary>
 	public static void Register()
@@ -86,7 +86,33 @@ public static class LocationRig
 		GameObject items = Obj("Items", location);
 		Stand(items, "cola", ColaPrice);
 		Stand(items, "lemonade", LemonadePrice);
+		Stand(items, "bread", BreadPrice);
+		Stand(items, "cheese", CheesePrice);
 		location.GetComponent<HF_InteractableManager>()._items = items.transform;
+
+		GameObject spawners = Obj("Spawners", location);
+		var plates = Obj("Plates", spawners, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
+		plates.Id = "plates";
+		plates.SpawnPoints = new[] { new HF_3dPoint(new Vector3(-20, -10, 0)), new HF_3dPoint(new Vector3(-25, -10, 0)), new HF_3dPoint(new Vector3(-30, -10, 0)) };
+		plates.PrefabToSpawn = Engine.Prefab(Plate);
+		location.GetComponent<HF_InteractableManager>()._spawners = spawners.transform;
+		location.GetComponent<HF_InteractableManager>().Premiums = Obj("Premiums", location).transform;
+	}
+
+	/// <summary>A sandwich plate: one place for bread, one for cheese.</summary>
+	static GameObject Plate()
+	{
+		GameObject plate = Obj("Sandwich", (Transform)null, typeof(HF_Combined));
+		var combined = plate.GetComponent<HF_Combined>();
+		combined.Id = "sandwich";
+		combined.Price = SandwichPrice;
+		combined.Categories = new[] { Category(plate, "bread"), Category(plate, "cheese") };
+		return plate;
+	}
+
+	static HF_CombinedCategory Category(GameObject plate, string itemId)
+	{
+		return new HF_CombinedCategory { Components = new[] { new HF_CombinedComponent { ItemID = itemId, Child = Hidden(itemId, plate) } } };
 	}
 
 	/// <summary>A stand of glasses that never runs out; a glass is dragged from it.</summary>

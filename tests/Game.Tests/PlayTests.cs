@@ -225,4 +225,25 @@ public class PlayTests : GameRun
 		Engine.Run(2.5f);
 		Assert.NotEqual(HF_CookingState.Cooked, dish.State);
 	}
+
+	[Fact]
+	public void ACombinedDishIsBuiltOnAPlateAndServed()
+	{
+		StartLevelWith(0, "11 0 sandwich:bread+cheese");
+		HF_OrderCloud cloud = Cloud(11);
+		Assert.NotNull(cloud.transform.Find("Middle/sandwich:bread+cheese"));
+
+		var plates = (HF_Spawner)HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Spawner, "plates");
+		plates.OnInteraction();
+		HF_Combined plate = System.Array.Find(Object.FindObjectsOfType<HF_Combined>(), c => c.Spawner == plates);
+		Assert.False(cloud.OnInteraction(plate));
+		Assert.True(plate.OnInteraction(LocationRig.TakeGlass("bread")));
+		Assert.False(plate.OnInteraction(LocationRig.TakeGlass("bread")));
+		Assert.True(plate.OnInteraction(LocationRig.TakeGlass("cheese")));
+		Assert.True(plate.transform.Find("cheese").gameObject.activeSelf);
+
+		Assert.True(cloud.OnInteraction(plate));
+		Assert.Equal(LocationRig.SandwichPrice + LocationRig.BreadPrice + LocationRig.CheesePrice, HF_LevelController.Instance.Proceeds);
+		Assert.Equal(1, HF_LevelController.Instance.ServCustomers);
+	}
 }
