@@ -1,6 +1,7 @@
 // A location's scene and the prefabs its level spawns, which are not written: the Hawaii location
 // (a root tagged Respawn holding it) with its timing, upgrades, lamps, trash, four chairs in two rows, the
-// cola, lemonade, bread and cheese stands and a plate spawner; the order clouds, the passengers and the points label.
+// cola, lemonade, bread and cheese stands, a juice stand of three glasses with its refill and a
+// plate spawner; the order clouds, the passengers and the points label.
 namespace GameTests;
 
 using UnityEngine;
@@ -8,7 +9,7 @@ using static SceneBuilder;
 
 public static class LocationRig
 {
-	public const int ColaPrice = 10, LemonadePrice = 15, BreadPrice = 5, CheesePrice = 7, SandwichPrice = 3;
+	public const int ColaPrice = 10, LemonadePrice = 15, BreadPrice = 5, CheesePrice = 7, SandwichPrice = 3, JuicePrice = 12;
 
 	/// <summary>Registers the location scene and its prefabs; a level started there loads them.</summary>
 	public static void Register()
@@ -88,7 +89,16 @@ public static class LocationRig
 		Stand(items, "lemonade", LemonadePrice);
 		Stand(items, "bread", BreadPrice);
 		Stand(items, "cheese", CheesePrice);
+		HF_Item juice = Stand(items, "juice", JuicePrice);
+		juice.IsInfinite = false;
+		juice.Sprites.Add(Obj("Glass2", juice.gameObject));
+		juice.Sprites.Add(Obj("Glass3", juice.gameObject));
 		location.GetComponent<HF_InteractableManager>()._items = items.transform;
+		GameObject refills = Obj("Refills", location);
+		location.GetComponent<HF_InteractableManager>()._refillers = refills.transform;
+		var refill = Obj("JuiceRefill", refills, typeof(HF_Refill)).GetComponent<HF_Refill>();
+		refill.Id = "juice_refill";
+		refill.ItemsToReplenish = new[] { juice };
 
 		GameObject spawners = Obj("Spawners", location);
 		var plates = Obj("Plates", spawners, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
@@ -116,7 +126,7 @@ public static class LocationRig
 	}
 
 	/// <summary>A stand of glasses that never runs out; a glass is dragged from it.</summary>
-	static void Stand(GameObject parent, string id, int price)
+	static HF_Item Stand(GameObject parent, string id, int price)
 	{
 		GameObject stand = Obj(id, parent, typeof(HF_Item));
 		var item = stand.GetComponent<HF_Item>();
@@ -125,6 +135,7 @@ public static class LocationRig
 		item.IsInfinite = true;
 		item.Sprites = new System.Collections.Generic.List<GameObject> { Obj("Glass", stand) };
 		Hidden("DragTexture", stand, typeof(HF_ItemChild));
+		return item;
 	}
 
 	/// <summary>A glass taken from the stand of that id, as a drag from it starts.</summary>

@@ -246,4 +246,23 @@ public class PlayTests : GameRun
 		Assert.Equal(LocationRig.SandwichPrice + LocationRig.BreadPrice + LocationRig.CheesePrice, HF_LevelController.Instance.Proceeds);
 		Assert.Equal(1, HF_LevelController.Instance.ServCustomers);
 	}
+
+	[Fact]
+	public void AStandRunsOutOfGlassesUntilItIsRefilled()
+	{
+		Start("Level 1");
+		var juice = (HF_Item)HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Item, "juice");
+		for (int i = 0; i < 3; i++)
+		{
+			LocationRig.TakeGlass("juice").Destroy();
+			Engine.Frame();
+		}
+		Assert.Equal(0, juice.GetCount());
+		Assert.False(juice.Sprites[0].activeSelf);
+
+		((HF_Refill)HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Refill, "juice_refill")).OnInteraction();
+		Engine.Run(1.2f);
+		Assert.True(juice.IsFull());
+		Assert.True(juice.Sprites[2].activeSelf);
+	}
 }
