@@ -20,27 +20,36 @@ public class LevelTutorialTests : GameRun
 			Set(cloud.GetComponent<HF_TutorialCloud>(), "_lbl", Text("Text", cloud));
 			return cloud;
 		}));
-		// The tutorial of Hawaii's first level: take a cola, then serve it.
+	}
+
+	/// <summary>The tutorial of Hawaii's first level, with the steps given, and that level: one cola
+	/// order two seconds in.</summary>
+	static void StartTutorial(params HF_TutorialStep[] steps)
+	{
 		Resources.Add("Tutorial/Hawaii1", Engine.Prefab(() =>
 		{
 			GameObject go = Obj("Tutorial", (Transform)null);
-			Transform anchor = Obj("Anchor", go).transform;
 			var tutorial = go.AddComponent<HF_Tutorial>();
-			Set(tutorial, "Tutorials", new List<HF_TutorialStep> { Step("tut_take_cola", HF_TutorialInteractionType.Click, anchor), Step("tut_serve_cola", HF_TutorialInteractionType.Dragging, anchor) });
+			Set(tutorial, "Tutorials", new List<HF_TutorialStep>(steps));
 			return go;
 		}));
+		Resources.Add("Levels/Hawaii/Level 1", new TextAsset("<HF_Level><Target>10</Target><StarTarget>20</StarTarget><Passengers><HF_PassengerPlace ChairId=\"11\" PassengerNumber=\"1\" /></Passengers><Orders><HF_Order ChairId=\"11\" Time=\"20\" Order1=\"cola\" Order2=\"\" /></Orders></HF_Level>"));
+		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 1");
+		Engine.Run(4f);
 	}
 
-	static HF_TutorialStep Step(string textId, HF_TutorialInteractionType interaction, Transform anchor)
+	static HF_TutorialStep Step(string textId, HF_TutorialInteractionType interaction, HF_InteractableObjectType type = HF_InteractableObjectType.HF_Item, string id = "cola")
 	{
 		var step = new HF_TutorialStep();
-		Set(step, "_interactableID", "cola");
-		Set(step, "_objectType", HF_InteractableObjectType.HF_Item);
+		Set(step, "_interactableID", id);
+		Set(step, "_objectType", type);
 		Set(step, "_interactionType", interaction);
 		Set(step, "_stepTextID", textId);
-		Set(step, "_anchor", anchor);
+		Set(step, "_anchor", anchor.transform);
 		return step;
 	}
+
+	static readonly GameObject anchor = Engine.Prefab(() => Obj("Anchor", (Transform)null));
 
 	static string CloudText
 	{
@@ -50,10 +59,7 @@ public class LevelTutorialTests : GameRun
 	[Fact]
 	public void StepsShowTheirHintBlockTheRestAdvanceOnClickAndDragAndMarkTheLevel()
 	{
-		Resources.Add("Levels/Hawaii/Level 1", new TextAsset("<HF_Level><Target>10</Target><StarTarget>20</StarTarget><Passengers><HF_PassengerPlace ChairId=\"11\" PassengerNumber=\"1\" /></Passengers><Orders><HF_Order ChairId=\"11\" Time=\"20\" Order1=\"cola\" Order2=\"\" /></Orders></HF_Level>"));
-		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 1");
-		Engine.Run(4f);
-
+		StartTutorial(Step("tut_take_cola", HF_TutorialInteractionType.Click), Step("tut_serve_cola", HF_TutorialInteractionType.Dragging));
 		Assert.NotNull(HF_Tutorial.Instance);
 		Assert.Equal(0, HF_Tutorial.Instance.CurrentStep);
 		Assert.Equal("Take a cola!", CloudText);
@@ -71,5 +77,16 @@ public class LevelTutorialTests : GameRun
 		Assert.Null(HF_Tutorial.Instance);
 		Assert.True(Profile.GetTutorial(0, 0, 0));
 		Assert.False(HF_InteractionController.Instance.BlockAll);
+	}
+
+	[Fact]
+	public void ACookedStepEndsWhenItsStationHasMadeItsDish()
+	{
+		StartTutorial(Step("tut_take_cola", HF_TutorialInteractionType.Cooked, HF_InteractableObjectType.HF_Spawner, "plates"));
+		Assert.Equal(0, HF_Tutorial.Instance.CurrentStep);
+		((HF_Spawner)HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Spawner, "plates")).OnInteraction();
+		Engine.Frame();
+		Assert.Null(HF_Tutorial.Instance);
+		Assert.True(Profile.GetTutorial(0, 0, 0));
 	}
 }
