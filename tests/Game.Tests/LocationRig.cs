@@ -1,7 +1,7 @@
 // A location's scene and the prefabs its level spawns, which are not written: the Hawaii location
 // (a root tagged Respawn holding it) with its timing, upgrades, lamps, trash, four chairs in two rows, the
-// cola, lemonade, bread and cheese stands, a juice stand of three glasses with its refill and a
-// plate spawner; the order clouds, the passengers and the points label.
+// cola, lemonade, bread and cheese stands, a juice stand of three glasses with its refill a
+// plate spawner and the booklet and premium generator; the order clouds, the passengers and the points label.
 namespace GameTests;
 
 using UnityEngine;
@@ -94,6 +94,10 @@ public static class LocationRig
 		juice.Sprites.Add(Obj("Glass2", juice.gameObject));
 		juice.Sprites.Add(Obj("Glass3", juice.gameObject));
 		location.GetComponent<HF_InteractableManager>()._items = items.transform;
+		var premiums = Obj("PremiumItems", location, typeof(HF_PremiumItems)).GetComponent<HF_PremiumItems>();
+		premiums.UpperLimit = 10;
+		premiums.LowerLimit = 20;
+
 		GameObject refills = Obj("Refills", location);
 		location.GetComponent<HF_InteractableManager>()._refillers = refills.transform;
 		var refill = Obj("JuiceRefill", refills, typeof(HF_Refill)).GetComponent<HF_Refill>();

@@ -265,4 +265,17 @@ public class PlayTests : GameRun
 		Assert.True(juice.IsFull());
 		Assert.True(juice.Sprites[2].activeSelf);
 	}
+
+	[Fact]
+	public void BookletsGoOnlyToChairsWithNoScriptedOrderBeforeTheyEnd()
+	{
+		StartLevelWith(0, "11 0 cola", "12 100 lemonade", "21 300 cola");
+		int[] free = System.Array.ConvertAll(HF_PremiumItems.Instance.GetChairsWithNoOrders(), c => c.Id);
+		Assert.Equal(new[] { 21, 22 }, free);
+
+		Engine.Run(2.5f);
+		HF_OrderCloud booklet = System.Array.Find(Object.FindObjectsOfType<HF_OrderCloud>(), c => c.Orders[0] == "booklet");
+		Assert.NotNull(booklet);
+		Assert.Contains(booklet.ChairID, new[] { 21, 22 });
+	}
 }
