@@ -184,7 +184,8 @@ public static class Scenes
 		});
 	}
 
-	/// <summary>The results of a level: its counters, the stewardess's mood, continue and menu.</summary>
+	/// <summary>The results of a level: its counters, the stewardess's mood, continue, menu and
+	/// restart.</summary>
 	static void BuildLevelEnd(GameObject ui, HF_UIController uiController)
 	{
 		GameObject end = Hidden("LevelEnd", ui, typeof(HF_UILevelEnd));
@@ -197,6 +198,9 @@ public static class Scenes
 		Set(uiController, "EndStar", Hidden("EndStar", end));
 		tk2dButton next = Button("btn_continue", end, "btn_continue");
 		tk2dButton menu = Button("btn_menu", end, "btn_menu");
+		tk2dButton restart = Button("btn_restart", end, "btn_restart", typeof(HF_ButtonRestartLevel));
+		Set(restart.GetComponent<HF_ButtonRestartLevel>(), "allowDelay", true);
+		Set(restart.GetComponent<HF_ButtonRestartLevel>(), "needToShowPopUp", false);
 		Set(uiController, "BtnContinue", next);
 		Set(uiController, "BtnMenu", menu);
 

@@ -86,4 +86,14 @@ public class LevelEndTests : GameRun
 		Assert.Equal("Level 2", HF_GameController.Instance.CurrentLevelName);
 		Assert.Equal(GameState.Game, HF_GameController.Instance.State);
 	}
+
+	[Fact]
+	public void RestartFromTheResultsReplaysTheLevel()
+	{
+		PlayLevel(130);
+		Do("click LevelEnd/btn_restart");
+		Assert.Equal(GameState.Game, HF_GameController.Instance.State);
+		Assert.Equal(HF_UIScreenState.HUD, Screen);
+		Assert.Equal(0, HF_LevelController.Instance.Points);
+	}
 }

@@ -59,7 +59,7 @@ public class LevelTutorialTests : GameRun
 	[Fact]
 	public void StepsShowTheirHintBlockTheRestAdvanceOnClickAndDragAndMarkTheLevel()
 	{
-		StartTutorial(Step("tut_take_cola", HF_TutorialInteractionType.Click), Step("tut_serve_cola", HF_TutorialInteractionType.Dragging));
+		StartTutorial(Step("tut_take_cola", HF_TutorialInteractionType.Click), Step("tut_take_cola", HF_TutorialInteractionType.Click), Step("tut_serve_cola", HF_TutorialInteractionType.Dragging));
 		Assert.NotNull(HF_Tutorial.Instance);
 		Assert.Equal(0, HF_Tutorial.Instance.CurrentStep);
 		Assert.Equal("Take a cola!", CloudText);
@@ -68,8 +68,10 @@ public class LevelTutorialTests : GameRun
 		Assert.Contains(HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Item, "cola"), HF_InteractionController.Instance.BlockAllExceptions);
 		Assert.Equal(0f, Time.timeScale);
 
-		HF_Interactable glass = LocationRig.TakeGlass("cola");
+		LocationRig.TakeGlass("cola").Destroy();
 		Assert.Equal(1, HF_Tutorial.Instance.CurrentStep);
+		HF_Interactable glass = LocationRig.TakeGlass("cola");
+		Assert.Equal(2, HF_Tutorial.Instance.CurrentStep);
 		Assert.Equal("Now serve it to the passenger.", CloudText);
 
 		Assert.True(HF_ChairsManager.Instance.GetChair(11).GetComponentInChildren<HF_OrderCloud>().OnInteraction(glass));
