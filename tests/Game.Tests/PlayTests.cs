@@ -248,6 +248,44 @@ public class PlayTests : GameRun
 	}
 
 	[Fact]
+	public void APotCooksWhatIsDroppedOnItUntilItsStockRunsOut()
+	{
+		Start("Level 1");
+		HF_Pot pot = null;
+		Engine.Build(() =>
+		{
+			GameObject go = SceneBuilder.Obj("Pot", HF_GameController.Instance.Game.transform.GetChild(0), typeof(HF_Pot));
+			SceneBuilder.Obj("WaitAnimation", go).SetActive(false);
+			pot = go.GetComponent<HF_Pot>();
+			pot.ItemId = "cheese";
+			pot.WaitTimer = 10;
+			pot.Sprites = new System.Collections.Generic.List<GameObject> { SceneBuilder.Obj("Stock1", go) };
+			pot.SpawnPoints = new[] { new HF_3dPoint(Vector3.zero), new HF_3dPoint(Vector3.one) };
+			pot.PrefabToSpawn = Engine.Prefab(() => SceneBuilder.Obj("Fondue", (Transform)null, typeof(HF_Cooking)));
+		});
+		Engine.Frame();
+
+		Assert.False(pot.OnInteraction(LocationRig.TakeGlass("bread")));
+		Assert.False(pot.OnInteraction(LocationRig.TakeGlass("cheese")));
+		Assert.True(pot.transform.Find("WaitAnimation").gameObject.activeSelf);
+		Assert.Null(pot.GetComponentInChildren<HF_Cooking>());
+		Engine.Run(1.2f);
+		HF_Cooking fondue = pot.GetComponentInChildren<HF_Cooking>();
+		Assert.Equal(pot, fondue.Pot);
+		Assert.False(pot.transform.Find("WaitAnimation").gameObject.activeSelf);
+		Assert.False(pot.Sprites[0].activeSelf);
+		Assert.True(pot.SpawnPointsFilled[0]);
+
+		pot.OnInteraction(LocationRig.TakeGlass("cheese"));
+		Engine.Run(1.2f);
+		Assert.Single(pot.GetComponentsInChildren<HF_Cooking>());
+
+		fondue.Destroy();
+		Engine.Frame();
+		Assert.False(pot.SpawnPointsFilled[0]);
+	}
+
+	[Fact]
 	public void AStandRunsOutOfGlassesUntilItIsRefilled()
 	{
 		Start("Level 1");
