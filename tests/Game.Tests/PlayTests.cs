@@ -286,6 +286,48 @@ public class PlayTests : GameRun
 	}
 
 	[Fact]
+	public void AMachineCooksOnlyWhatItsCupHoldsAndOneAtATime()
+	{
+		Start("Level 1");
+		HF_Spawner beans = null;
+		HF_MachineCup cup = null;
+		HF_Machine machine = null;
+		Engine.Build(() =>
+		{
+			Transform location = HF_GameController.Instance.Game.transform.GetChild(0);
+			beans = SceneBuilder.Obj("Beans", location, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
+			beans.SpawnPoints = new[] { new HF_3dPoint(new Vector3(5, 0, 0)) };
+			beans.FirstMachineSpawn = Engine.Prefab(() => SceneBuilder.Obj("Coffee", (Transform)null, typeof(HF_Cooking)));
+			cup = SceneBuilder.Obj("Cup", location, typeof(HF_MachineCup)).GetComponent<HF_MachineCup>();
+			cup.CupTexture = SceneBuilder.Obj("CupTexture", cup.gameObject);
+			machine = SceneBuilder.Obj("CoffeeMachine", location, typeof(HF_Animations), typeof(HF_Machine)).GetComponent<HF_Machine>();
+			machine.GetComponent<HF_Animations>().scaleAnimations = new[] { new HF_AnimationScale { transform = machine.transform, Scale = Vector2.one, endTime = 1 } };
+			machine.SpawnerList.Add(beans);
+			cup.Machines = new System.Collections.Generic.List<HF_Machine> { machine };
+			beans.MachineCup = cup;
+		});
+		Engine.Frame();
+
+		machine.OnInteraction();
+		Assert.False(machine.IsBusy());
+		beans.OnInteraction();
+		Assert.True(cup.CupTexture.activeSelf);
+		machine.OnInteraction();
+		Assert.True(machine.IsBusy());
+		Engine.Run(0.5f);
+		Assert.Empty(Object.FindObjectsOfType<HF_Cooking>());
+		Engine.Run(0.7f);
+		HF_Cooking coffee = Assert.Single(Object.FindObjectsOfType<HF_Cooking>());
+		Assert.Equal(beans, coffee.Spawner);
+		Assert.Equal(5, coffee.transform.position.x);
+		Assert.False(cup.CupTexture.activeSelf);
+
+		machine.OnInteraction();
+		Engine.Run(1.2f);
+		Assert.Single(Object.FindObjectsOfType<HF_Cooking>());
+	}
+
+	[Fact]
 	public void AStandRunsOutOfGlassesUntilItIsRefilled()
 	{
 		Start("Level 1");
