@@ -328,6 +328,38 @@ public class PlayTests : GameRun
 	}
 
 	[Fact]
+	public void APremiumItemTakenFromTheSafeReplacesTheLastOneAndClosesIt()
+	{
+		Start("Level 1");
+		HF_OpenSafe opener = null;
+		HF_Spawner chocolates = null;
+		Engine.Build(() =>
+		{
+			Transform location = HF_GameController.Instance.Game.transform.GetChild(0);
+			opener = SceneBuilder.Obj("OpenSafe", location, typeof(HF_OpenSafe)).GetComponent<HF_OpenSafe>();
+			GameObject safe = SceneBuilder.Obj("Safe", location, typeof(HF_Safe));
+			chocolates = SceneBuilder.Obj("Chocolates", safe, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
+			chocolates.IsInSafe = true;
+			chocolates.PrefabToSpawn = Engine.Prefab(() => SceneBuilder.Obj("PremiumChocolate", (Transform)null, typeof(HF_Combined)));
+		});
+		Engine.Frame();
+		Assert.False(HF_Safe.Instance.IsActive());
+
+		Transform premiums = HF_InteractableManager.Instance.Premiums;
+		for (int take = 0; take < 2; take++)
+		{
+			opener.OnInteraction();
+			Engine.Frame();
+			Assert.True(HF_Safe.Instance.IsActive());
+			chocolates.OnInteraction();
+			Engine.Frame();
+			Assert.False(HF_Safe.Instance.IsActive());
+			Assert.Equal(1, premiums.childCount);
+			Assert.Equal(chocolates, premiums.GetChild(0).GetComponent<HF_Combined>().Spawner);
+		}
+	}
+
+	[Fact]
 	public void AStandRunsOutOfGlassesUntilItIsRefilled()
 	{
 		Start("Level 1");
