@@ -20,6 +20,9 @@ public class PlayTests : GameRun
 		Engine.Run(1.5f);
 	}
 
+	/// <summary>The loaded location scene, where a test puts the stations it needs.</summary>
+	static Transform Location { get { return HF_GameController.Instance.Game.transform.GetChild(0); } }
+
 	static HF_Chair Chair(int id)
 	{
 		return HF_ChairsManager.Instance.GetChair(id);
@@ -189,7 +192,7 @@ public class PlayTests : GameRun
 		HF_Cooking dish = null;
 		Engine.Build(() =>
 		{
-			GameObject go = SceneBuilder.Obj("Omelette", HF_GameController.Instance.Game.transform.GetChild(0), typeof(HF_Cooking));
+			GameObject go = SceneBuilder.Obj("Omelette", Location, typeof(HF_Cooking));
 			foreach (string look in new[] { "uncooked", "cooked", "crap" }) SceneBuilder.Obj(look, go);
 			dish = go.GetComponent<HF_Cooking>();
 			dish.Id = "omelette";
@@ -254,7 +257,7 @@ public class PlayTests : GameRun
 		HF_Pot pot = null;
 		Engine.Build(() =>
 		{
-			GameObject go = SceneBuilder.Obj("Pot", HF_GameController.Instance.Game.transform.GetChild(0), typeof(HF_Pot));
+			GameObject go = SceneBuilder.Obj("Pot", Location, typeof(HF_Pot));
 			SceneBuilder.Obj("WaitAnimation", go).SetActive(false);
 			pot = go.GetComponent<HF_Pot>();
 			pot.ItemId = "cheese";
@@ -294,13 +297,12 @@ public class PlayTests : GameRun
 		HF_Machine machine = null;
 		Engine.Build(() =>
 		{
-			Transform location = HF_GameController.Instance.Game.transform.GetChild(0);
-			beans = SceneBuilder.Obj("Beans", location, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
+			beans = SceneBuilder.Obj("Beans", Location, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
 			beans.SpawnPoints = new[] { new HF_3dPoint(new Vector3(5, 0, 0)) };
 			beans.FirstMachineSpawn = Engine.Prefab(() => SceneBuilder.Obj("Coffee", (Transform)null, typeof(HF_Cooking)));
-			cup = SceneBuilder.Obj("Cup", location, typeof(HF_MachineCup)).GetComponent<HF_MachineCup>();
+			cup = SceneBuilder.Obj("Cup", Location, typeof(HF_MachineCup)).GetComponent<HF_MachineCup>();
 			cup.CupTexture = SceneBuilder.Obj("CupTexture", cup.gameObject);
-			machine = SceneBuilder.Obj("CoffeeMachine", location, typeof(HF_Animations), typeof(HF_Machine)).GetComponent<HF_Machine>();
+			machine = SceneBuilder.Obj("CoffeeMachine", Location, typeof(HF_Animations), typeof(HF_Machine)).GetComponent<HF_Machine>();
 			machine.GetComponent<HF_Animations>().scaleAnimations = new[] { new HF_AnimationScale { transform = machine.transform, Scale = Vector2.one, endTime = 1 } };
 			machine.SpawnerList.Add(beans);
 			cup.Machines = new System.Collections.Generic.List<HF_Machine> { machine };
@@ -335,9 +337,8 @@ public class PlayTests : GameRun
 		HF_Spawner chocolates = null;
 		Engine.Build(() =>
 		{
-			Transform location = HF_GameController.Instance.Game.transform.GetChild(0);
-			opener = SceneBuilder.Obj("OpenSafe", location, typeof(HF_OpenSafe)).GetComponent<HF_OpenSafe>();
-			GameObject safe = SceneBuilder.Obj("Safe", location, typeof(HF_Safe));
+			opener = SceneBuilder.Obj("OpenSafe", Location, typeof(HF_OpenSafe)).GetComponent<HF_OpenSafe>();
+			GameObject safe = SceneBuilder.Obj("Safe", Location, typeof(HF_Safe));
 			chocolates = SceneBuilder.Obj("Chocolates", safe, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
 			chocolates.IsInSafe = true;
 			chocolates.PrefabToSpawn = Engine.Prefab(() => SceneBuilder.Obj("PremiumChocolate", (Transform)null, typeof(HF_Combined)));
