@@ -4,7 +4,8 @@
 //                     name to a position from 0 to 1
 //   key KEYCODE       press a key for one frame
 //   wait SECONDS      run frames
-//   show              print the screen state and the texts of the active objects
+//   show              print the screen state, the texts of the active objects, the sliders'
+//                     positions, the switches' states and the active buttons' names
 using System;
 using System.Globalization;
 using System.IO;
@@ -106,5 +107,10 @@ public class Commands
 		if (HF_UIController.Instance != null) output.WriteLine("screen: " + HF_UIController.Instance.CurrentState);
 		foreach (tk2dTextMesh text in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
 			if (!string.IsNullOrEmpty(text.text)) output.WriteLine("  " + PathOf(text.transform).TrimStart('/') + ": " + text.text);
+		foreach (tk2dUIScrollbar slider in UnityEngine.Object.FindObjectsOfType<tk2dUIScrollbar>())
+			output.WriteLine("  " + PathOf(slider.transform).TrimStart('/') + ": slider " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture));
+		foreach (tk2dUIToggleButton toggle in UnityEngine.Object.FindObjectsOfType<tk2dUIToggleButton>())
+			output.WriteLine("  " + PathOf(toggle.transform).TrimStart('/') + ": " + (toggle.IsOn ? "on" : "off"));
+		output.WriteLine("buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<tk2dButton>().Select(b => b.name)));
 	}
 }

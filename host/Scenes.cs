@@ -238,10 +238,11 @@ public static class Scenes
 		return button;
 	}
 
-	/// <summary>The settings: volume sliders, relax mode, the switches and the language list.</summary>
+	/// <summary>The settings: volume sliders, relax mode, the switches and the language list; the
+	/// profile is saved when they close.</summary>
 	static void BuildSettings(GameObject ui, HF_UIController uiController)
 	{
-		GameObject settings = Hidden("SettingsPopUp", ui);
+		GameObject settings = Hidden("SettingsPopUp", ui, typeof(HF_SaveOnDisable));
 		GameObject window = Obj("Window", settings);
 		Set(uiController, "Sound", Obj("Sound", window, typeof(tk2dUIScrollbar)).GetComponent<tk2dUIScrollbar>());
 		Set(uiController, "Music", Obj("Music", window, typeof(tk2dUIScrollbar)).GetComponent<tk2dUIScrollbar>());

@@ -6,20 +6,21 @@ using Xunit;
 public class SoundTests : GameRun
 {
 	[Fact]
-	public void SlidersSetTheVolumesAndTheProfileKeepsThem()
+	public void SlidersSetTheVolumesAndClosingTheSettingsKeepsThem()
 	{
 		Boot();
 		CreateProfile("Anna");
-		Do("click btn_settings", "type Window/Music 0.3", "type Window/Sound 0.6");
+		Do("click btn_settings", "type Window/Music 0.3", "type Window/Sound 0.6", "click btn_easy");
 		AudioSource music = GameObject.Find("AudioController/Music").GetComponent<AudioSource>();
 		Assert.Equal(0.3f * HF_Constants.TotalMusicVolumeMultiplier, music.volume, 3);
 		Assert.Equal(60f, HF_ProfileController.Instance.CurrentProfile.SoundsVolume, 3);
 		WaitForSaves();
-		HF_ProfileController.Instance.Save();
+		Do("click SettingsPopUp/Window/btn_back");
 
 		Restart();
 		Assert.Equal(30f, HF_ProfileController.Instance.CurrentProfile.MusicVolume, 3);
 		Assert.Equal(0.6f, HF_UIController.Instance.Sound.Value, 3);
+		Assert.True(HF_ProfileController.Instance.CurrentProfile.easyMode);
 	}
 
 	[Fact]
