@@ -46,11 +46,19 @@ public abstract class GameRun : IDisposable
 	/// <summary>Quits, lets the saves finish, and starts the game again.</summary>
 	protected void Restart()
 	{
-		Engine.Run(Program.Settle);
-		Engine.Quit();
-		WaitForSaves();
+		Stop();
 		StartEngine();
 		Boot();
+	}
+
+	/// <summary>Quits and tears the objects down, as closing the program does, and lets the saves
+	/// that this starts finish.</summary>
+	void Stop()
+	{
+		Engine.Run(Program.Settle);
+		Engine.Quit();
+		Engine.Reset();
+		WaitForSaves();
 	}
 
 	/// <summary>Profiles are saved on a thread of their own; a save asked for while one runs is
@@ -100,10 +108,7 @@ public abstract class GameRun : IDisposable
 
 	public void Dispose()
 	{
-		Engine.Run(Program.Settle);
-		Engine.Quit();
-		WaitForSaves();
-		Engine.Reset();
+		Stop();
 		if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
 	}
 }
