@@ -87,9 +87,10 @@ public class Commands
 		}
 		tk2dButton button = go.GetComponent<tk2dButton>();
 		tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+		if (button == null && item == null) output.WriteLine(name + " is not a button");
+		// The UI item hears the press first; the button fires on the release, if it is still on.
+		if (item != null) item.SimulateClick();
 		if (button != null) button.SimulateClick();
-		else if (item != null) item.SimulateClick();
-		else output.WriteLine(name + " is not a button");
 	}
 
 	void Type(string[] parts)
@@ -111,6 +112,14 @@ public class Commands
 			output.WriteLine("  " + PathOf(slider.transform).TrimStart('/') + ": slider " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture));
 		foreach (tk2dUIToggleButton toggle in UnityEngine.Object.FindObjectsOfType<tk2dUIToggleButton>())
 			output.WriteLine("  " + PathOf(toggle.transform).TrimStart('/') + ": " + (toggle.IsOn ? "on" : "off"));
-		output.WriteLine("buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<tk2dButton>().Select(b => b.name)));
+		output.WriteLine("buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<tk2dButton>().Select(b => b.name + Looks(b.transform))));
+	}
+
+	/// <summary>A button's looks that are on, such as a locked or a passed level's: its active
+	/// children that hold no text and no button.</summary>
+	static string Looks(Transform button)
+	{
+		var looks = button.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<tk2dTextMesh>() == null && t.GetComponentsInChildren<tk2dButton>(true).Length == 0).Select(t => t.name).ToList();
+		return looks.Count == 0 ? "" : " (" + string.Join(" ", looks) + ")";
 	}
 }

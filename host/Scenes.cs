@@ -1,6 +1,6 @@
 // The start: the two boot scenes, built as the engine would read them from the scene files, which
-// are not written. Only the objects that the boot and menu jobs reach, with the inspector fields
-// those jobs read; nothing for locations, levels or cutscenes.
+// are not written: the managers, with the inspector fields the jobs read, and what the screens hold;
+// nothing for locations, levels or cutscenes, which are scenes of their own.
 using System;
 using UnityEngine;
 using static SceneBuilder;
@@ -14,6 +14,11 @@ public static class Scenes
 	{
 		Engine.RegisterScene(First, BuildFirst);
 		Engine.RegisterScene(Startup, BuildStartup);
+		foreach (string location in WorldMap.MainPackLocations)
+		{
+			Engine.RegisterScene(location + "Location", null);
+			Engine.RegisterScene(location + "Cutscene", null);
+		}
 		Resources.Add("DummyCollider", Engine.Prefab(() => Obj("DummyCollider", (Transform)null, typeof(BoxCollider))));
 	}
 
@@ -40,6 +45,14 @@ public static class Scenes
 		Obj("Music", audio, typeof(AudioSource), typeof(AudioSource));
 		Obj("Sounds", audio, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
 
+		// Made before the profiles, so it hears the first profile's load at the start.
+		var achievements = Obj("AchievementsController", (Transform)null, typeof(HF_AchievementsController)).GetComponent<HF_AchievementsController>();
+		achievements.achievements = new[]
+		{
+			Achievement(HF_AchievementsController.AchievementIDs.FirstPassenger, "ach_first_passenger", 1),
+			Achievement(HF_AchievementsController.AchievementIDs.FiftyPassengers, "ach_fifty_passengers", 50)
+		};
+
 		// Made before the UI, so its Start hooks the pause screen's buttons first: resume is
 		// handled before the button's back step leaves the pause screen.
 		var pause = Obj("PauseController", (Transform)null, typeof(HF_PauseController)).GetComponent<HF_PauseController>();
@@ -47,7 +60,7 @@ public static class Scenes
 		var uiController = ui.GetComponent<HF_UIController>();
 		Set(uiController, "_currentState", HF_UIScreenState.Null);
 		uiController.MenuMusic = Resources.Load<AudioClip>("Sounds/menu_music");
-		GameObject map = BuildUI(ui, uiController, pause);
+		GameObject map = BuildUI(ui, uiController, pause, achievements);
 
 		GameObject profiles = Obj("ProfileController", (Transform)null, typeof(HF_ProfileController));
 		BuildAccounts(ui, profiles.GetComponent<HF_ProfileController>(), map.GetComponent<HF_UIMapController>());
@@ -65,7 +78,6 @@ public static class Scenes
 			new HF_CutsceneCharacterColor { character = HF_CutsceneCharacters.Characters.Emily, color = new Color(1f, 0.6f, 0.8f) },
 			new HF_CutsceneCharacterColor { character = HF_CutsceneCharacters.Characters.Dad, color = new Color(0.5f, 0.7f, 1f) }
 		};
-		Obj("AchievementsController", (Transform)null, typeof(HF_AchievementsController));
 		GameObject loading = Obj("LoadingScreen", (Transform)null, typeof(HF_LoadingScreen));
 		Hidden("Visible", loading);
 	}
@@ -90,7 +102,7 @@ public static class Scenes
 
 	/// <summary>HF_UIController's screens, one child each, named after the HF_UIScreenState that
 	/// shows it; returns the world map.</summary>
-	static GameObject BuildUI(GameObject ui, HF_UIController uiController, HF_PauseController pause)
+	static GameObject BuildUI(GameObject ui, HF_UIController uiController, HF_PauseController pause, HF_AchievementsController achievements)
 	{
 		GameObject menu = Hidden("MainMenu", ui);
 		Text("ProfileName", menu).gameObject.AddComponent<HF_UICurrentProfileToText>();
@@ -118,14 +130,12 @@ public static class Scenes
 
 		BuildSettings(ui, uiController);
 
-		GameObject achievements = Hidden("AchievementsPopUp", ui);
-		Button("btn_back", achievements, "btn_back", typeof(HF_BackButton));
 
 		GameObject map = Hidden("WorldMapPopUp", ui, typeof(HF_UIMapController));
 		Set(map.GetComponent<HF_UIMapController>(), "zoomOutButton", Button("btn_zoomout", map, null, typeof(HF_UIZoomAfterClick)));
-		Button("btn_back", map, "btn_back", typeof(HF_BackButton));
-		Set(uiController, "levelsButtons", Obj("Levels", map));
+		Button("btn_mainmenu", map, "btn_back", typeof(HF_BackButton));
 		Obj("OfferTriggers", map, typeof(HF_OfferTriggerManager));
+		WorldMap.Build(map.GetComponent<HF_UIMapController>(), uiController);
 
 		GameObject hud = Hidden("HUD", ui);
 		Set(uiController, "TargetProgressBar", Obj("TargetBar", hud, typeof(tk2dUIProgressBar)).GetComponent<tk2dUIProgressBar>());
@@ -158,6 +168,8 @@ public static class Scenes
 
 		BuildPause(ui, hud, pause);
 		BuildLevelEnd(ui, uiController);
+		BuildAchievements(ui, uiController, achievements);
+		BuildRateMe(ui);
 		BuildUnlockPopUp(ui);
 
 		GameObject download = Hidden("DownloadDLCPopUp", ui, typeof(HF_UIDownloadDlcPopUp));
@@ -165,8 +177,11 @@ public static class Scenes
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "counter", Text("Counter", download));
 		Set(download.GetComponent<HF_UIDownloadDlcPopUp>(), "stopButton", Button("btn_stop", download, "btn_stop"));
 
-		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp, HF_UIScreenState.SubscribePopUp })
+		foreach (HF_UIScreenState state in new[] { HF_UIScreenState.HelpPopUp, HF_UIScreenState.CoinsPopUp })
 			Button("btn_back", Hidden(state.ToString(), ui), "btn_back", typeof(HF_BackButton));
+		GameObject subscribe = Hidden("SubscribePopUp", ui, typeof(HF_UISubscribePopUp));
+		subscribe.GetComponent<HF_UISubscribePopUp>().SubscribeButton = Button("btn_subscribe", subscribe, null);
+		Button("btn_back", subscribe, "btn_back", typeof(HF_BackButton));
 		return map;
 	}
 
@@ -209,6 +224,52 @@ public static class Scenes
 		Set(levelEnd, "counters", new[] { Counter("ProceedsCounter", end), Counter("GratuityCounter", end), Counter("PointsCounter", end) });
 		Set(levelEnd, "balance", Counter("BalanceCounter", end));
 		Set(levelEnd, "countersTimeOffset", new[] { 0f, 0.5f, 1f });
+	}
+
+	/// <summary>An achievement asset: what it asks for and how much of it.</summary>
+	static HF_Achievement Achievement(HF_AchievementsController.AchievementIDs id, string description, float goal)
+	{
+		var achievement = ScriptableObject.CreateInstance<HF_Achievement>();
+		achievement.ID = id;
+		achievement.Description = description;
+		achievement.Goal = goal;
+		return achievement;
+	}
+
+	/// <summary>The achievements: the list, a row each with its progress; the pop-up of one just
+	/// reached, which stays over every screen ("_" in its name); and the rows of those reached in a
+	/// level, on its results.</summary>
+	static void BuildAchievements(GameObject ui, HF_UIController uiController, HF_AchievementsController controller)
+	{
+		GameObject list = Hidden("AchievementsPopUp", ui);
+		foreach (HF_Achievement achievement in controller.achievements)
+			AchievementRow(achievement.ID.ToString(), list).achievement = achievement;
+		Button("btn_back", list, "btn_back", typeof(HF_BackButton));
+
+		GameObject popUp = Obj("_AchievementPopUp", ui, typeof(HF_UIAchievementPopUp), typeof(HF_Animations));
+		AchievementRow("Visual", popUp).gameObject.SetActive(false);
+
+		GameObject end = ui.transform.Find("LevelEnd").gameObject;
+		Set(uiController, "EndLevelAchievements", new[] { AchievementRow("Achievement1", end), AchievementRow("Achievement2", end) });
+	}
+
+	static HF_UIAchievement AchievementRow(string name, GameObject parent)
+	{
+		GameObject row = Obj(name, parent, typeof(HF_UIAchievement));
+		Text("_desc", row).gameObject.AddComponent<HF_UILabel>();
+		return row.GetComponent<HF_UIAchievement>();
+	}
+
+	/// <summary>The prompt to rate the game (its first child) with rate and later, and the thanks
+	/// after rating; over every screen.</summary>
+	static void BuildRateMe(GameObject ui)
+	{
+		GameObject go = Obj("_RateMePopUp", ui, typeof(HF_UIRateMePopUp));
+		GameObject prompt = Hidden("Visual", go);
+		var rate = go.GetComponent<HF_UIRateMePopUp>();
+		Set(rate, "confirmButton", Button("btn_rate", prompt, null));
+		Set(rate, "cancelButton", Button("btn_later", prompt, null));
+		Set(rate, "okButton", Button("btn_ok", Hidden("ThanksPopUp", go), null));
 	}
 
 	/// <summary>The offer to buy a pack: one caption of the buy button and one message for each

@@ -19,7 +19,9 @@ namespace Store
 		/// <summary>Asks the store to sell a product; done is told whether it was paid.</summary>
 		public static void Purchase(string productId, Action<bool> done)
 		{
-			done(paidNext.Remove(productId));
+			bool paid = paidNext.Remove(productId);
+			UnityEngine.Debug.Log("Store: " + productId + (paid ? " paid" : " not paid"));
+			done(paid);
 		}
 	}
 }

@@ -31,7 +31,8 @@ namespace UnityEngine
 
 		public static int frameCount { get; private set; }
 
-		/// <summary>Registers a scene by name; build creates its objects when it is loaded.</summary>
+		/// <summary>Registers a scene by name; build creates its objects when it is loaded. A scene
+		/// of the build that is not written has none: loading it says so.</summary>
 		public static void RegisterScene(string name, Action build)
 		{
 			if (!scenes.ContainsKey(name)) sceneOrder.Add(name);
@@ -65,6 +66,11 @@ namespace UnityEngine
 
 		static void LoadScene(string name, bool additive)
 		{
+			if (scenes[name] == null)
+			{
+				Debug.LogError("Scene '" + name + "' is in the build but not written here: nothing is loaded.");
+				return;
+			}
 			if (!additive)
 			{
 				foreach (GameObject go in objects.ToList())

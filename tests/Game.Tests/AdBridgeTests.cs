@@ -2,7 +2,6 @@ namespace GameTests;
 
 using UnityEngine;
 using Xunit;
-using static SceneBuilder;
 
 public class AdBridgeTests : GameRun
 {
@@ -40,8 +39,6 @@ public class AdBridgeTests : GameRun
 	[Fact]
 	public void SubscribingWithoutAConnectionTellsSoAndSavesNothing()
 	{
-		GameObject popUp = HF_UIController.Instance.transform.Find("SubscribePopUp").gameObject;
-		popUp.AddComponent<HF_UISubscribePopUp>().SubscribeButton = Button("btn_subscribe", popUp, null);
 		HF_UISubscribePopUp.Show();
 		Engine.Run(Program.Settle);
 		Do("click btn_subscribe");
@@ -50,36 +47,24 @@ public class AdBridgeTests : GameRun
 		Assert.Equal(0, PlayerPrefs.GetInt("freeLevelIsSubscribed"));
 	}
 
-	/// <summary>The rate-me pop-up: its prompt (child 0) with rate and later, and a thanks window.</summary>
-	static HF_UIRateMePopUp BuildRateMe(out GameObject visual)
+	static HF_UIRateMePopUp RateMe
 	{
-		GameObject prompt = null;
-		HF_UIRateMePopUp rate = null;
-		Engine.Build(() =>
-		{
-			GameObject go = Obj("RateMePopUp", HF_UIController.Instance.gameObject, typeof(HF_UIRateMePopUp));
-			prompt = Hidden("Visual", go);
-			GameObject thanks = Hidden("ThanksPopUp", go);
-			rate = go.GetComponent<HF_UIRateMePopUp>();
-			Set(rate, "confirmButton", Button("btn_rate", prompt, null));
-			Set(rate, "cancelButton", Button("btn_later", prompt, null));
-			Set(rate, "okButton", Button("btn_ok", thanks, null));
-		});
-		Engine.Run(0.1f);
-		visual = prompt;
-		return rate;
+		get { return HF_UIController.Instance.transform.Find("_RateMePopUp").GetComponent<HF_UIRateMePopUp>(); }
+	}
+
+	static GameObject Prompt
+	{
+		get { return HF_UIController.Instance.transform.Find("_RateMePopUp/Visual").gameObject; }
 	}
 
 	[Fact]
 	public void TheRateMePromptShowsAfterFiveLevelsAtMostThreeTimes()
 	{
-		HF_UIRateMePopUp rate = BuildRateMe(out GameObject visual);
-
 		int shown = 0;
 		for (int level = 1; level <= 40; level++)
 		{
-			rate.IncLevelCompleted();
-			if (visual.activeSelf)
+			RateMe.IncLevelCompleted();
+			if (Prompt.activeSelf)
 			{
 				if (level < 5) Assert.Fail("shown after " + level + " levels");
 				shown++;
@@ -93,16 +78,15 @@ public class AdBridgeTests : GameRun
 	[Fact]
 	public void RatingOpensTheStorePageAndEndsThePrompts()
 	{
-		HF_UIRateMePopUp rate = BuildRateMe(out GameObject visual);
-		for (int level = 1; level <= 5; level++) rate.IncLevelCompleted();
+		for (int level = 1; level <= 5; level++) RateMe.IncLevelCompleted();
 		Do("click btn_rate");
 		Assert.Equal("market://details?id=com.example.game", Application.lastOpenedURL);
-		Assert.False(visual.activeSelf);
+		Assert.False(Prompt.activeSelf);
 		for (int i = 0; i < 10; i++)
 		{
 			Engine.Focus(true);
-			rate.IncLevelCompleted();
+			RateMe.IncLevelCompleted();
 		}
-		Assert.False(visual.activeSelf);
+		Assert.False(Prompt.activeSelf);
 	}
 }

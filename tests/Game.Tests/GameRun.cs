@@ -91,14 +91,19 @@ public abstract class GameRun : IDisposable
 		return HF_UIController.Instance.transform.Find(path).GetComponent<tk2dTextMesh>().text;
 	}
 
-	/// <summary>Boots, creates a profile, fills the world map and opens its first pack, Hawaii.</summary>
+	/// <summary>The start's world map.</summary>
+	protected static HF_UIMapController Map
+	{
+		get { return HF_UIController.Instance.transform.Find("WorldMapPopUp").GetComponent<HF_UIMapController>(); }
+	}
+
+	/// <summary>Boots, creates a profile and opens the world map's first pack, Hawaii.</summary>
 	protected HF_UIMapController BootToHawaii()
 	{
 		Boot();
 		CreateProfile("Anna");
-		HF_UIMapController map = MapRig.Build();
 		Do("click btn_play", "click HawaiiBtn");
-		return map;
+		return Map;
 	}
 
 	protected void CreateProfile(string name)

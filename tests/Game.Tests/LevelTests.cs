@@ -15,7 +15,6 @@ public class LevelTests : GameRun
 	[Fact]
 	public void TheLevelFileIsReadOnceTheLoadingScreenCoversTheView()
 	{
-		MapRig.Build();
 		Do("click btn_play");
 		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 1");
 		Engine.Run(0.2f);
@@ -41,7 +40,6 @@ public class LevelTests : GameRun
 	[Fact]
 	public void TheStartPopUpShowsTheTargetsThenOrdersAndTheTimerBegin()
 	{
-		MapRig.Build();
 		Do("click btn_play", "click HawaiiBtn");
 		HF_ProfileController.Instance.CurrentProfile.IsFirstLaunchOfFirstLevel = false;
 		LocationRig.Register();

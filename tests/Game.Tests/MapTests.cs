@@ -12,8 +12,8 @@ public class MapTests : GameRun
 	{
 		Boot();
 		CreateProfile("Anna");
-		map = MapRig.Build();
 		Do("click btn_play");
+		map = Map;
 	}
 
 	static bool Shows(HF_UILevel level, string look)
@@ -61,7 +61,7 @@ public class MapTests : GameRun
 		// The last levels are finished from the results screen, with the map hidden.
 		HF_UIController.Instance.CurrentState = HF_UIScreenState.LevelEnd;
 		Engine.Run(Program.Settle);
-		map.CurrentLevel = MapRig.LevelsNumber - 1;
+		map.CurrentLevel = WorldMap.LevelsNumber - 1;
 		Assert.False(map.UnlockNextLevel(true));
 		Assert.True(Profile.IsLocationUnlocked(0, 1));
 		Assert.Equal(1, Profile.LocationToUnlock);
@@ -75,15 +75,19 @@ public class MapTests : GameRun
 	}
 
 	[Fact]
-	public void ALockedPackStaysLockedWhenTheStoreRefuses()
+	public void ALockedPackShowsItsPriceAndStaysLockedWhenTheStoreRefuses()
 	{
 		bool failed = false;
 		HF_InAppsController.Instance.OnPurchaseFail += product => failed = true;
+		Assert.Equal("$2.99", Shown("WorldMapPopUp/Pack1/AmericaBtn/NotBought/Price"));
 		Do("click AmericaBtn");
 		Assert.True(failed);
 		Assert.False(map.packs[1].isBought);
 		Assert.True(map.packs[1].notBought.activeSelf);
 		Assert.False(Profile.IsPackUnlocked(1));
+
+		Do("click EuropeBtn");
+		Assert.Equal("Europe is not on sale yet.", Shown("InfoPopUp/Message"));
 	}
 
 	[Fact]
@@ -95,7 +99,7 @@ public class MapTests : GameRun
 		Assert.False(map.packs[1].notBought.activeSelf);
 		Assert.Equal(1, HF_SaveWrapper.Instance.GetInt("AmericaBtn", 0, HF_SaveController.ContainerType.Options, 0));
 
-		Do("click WorldMapPopUp/btn_back", "click btn_play");
+		Do("click btn_mainmenu", "click btn_play");
 		Assert.True(Profile.IsPackUnlocked(1));
 		Assert.True(Profile.IsLevelUnlocked(1, 0, 0));
 	}

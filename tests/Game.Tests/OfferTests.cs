@@ -3,7 +3,6 @@ namespace GameTests;
 using System;
 using UnityEngine;
 using Xunit;
-using static SceneBuilder;
 
 public class OfferTests : GameRun
 {
@@ -60,7 +59,7 @@ public class OfferTests : GameRun
 	}
 
 	[Fact]
-	public void AnOfferRunsSeventyTwoHoursAndThenExpires()
+	public void AnOfferRunsSeventyTwoHoursAtItsPriceAndThenExpires()
 	{
 		HF_UIController.Instance.StartOfferEvent(0);
 		Assert.True(Profile.GetOfferUnlocked(0));
@@ -68,21 +67,19 @@ public class OfferTests : GameRun
 		TimeSpan left = HF_UIController.Instance.GetOfferTimeLeft("Africa") - DateTime.Now;
 		Assert.InRange(left.TotalHours, 71.99, 72);
 
-		GameObject offer = Obj("OfferAfrica", (Transform)null);
-		GameObject timerGo = null;
-		Engine.Build(() =>
-		{
-			timerGo = Obj("Timer", Obj("Panel", offer), typeof(HF_UIOfferTimer));
-			Set(timerGo.GetComponent<HF_UIOfferTimer>(), "offerName", "Africa");
-			Set(timerGo.GetComponent<HF_UIOfferTimer>(), "label", Text("Label", timerGo).gameObject.AddComponent<HF_UILabel>());
-			Set(timerGo.GetComponent<HF_UIOfferTimer>(), "secondsLabel", Text("Seconds", timerGo).gameObject.AddComponent<HF_UILabel>());
-		});
-		Engine.Frame();
-		Assert.Equal("71:59:", timerGo.transform.Find("Label").GetComponent<tk2dTextMesh>().text);
+		// The offer shows on the map once its creation effect (a prefab, not written) would end:
+		// the next time the map opens.
+		Engine.Run(Program.Settle);
+		Do("click UnlockPopUp/btn_cancel", "click btn_zoomout", "click btn_mainmenu", "click btn_play");
+		GameObject offer = map.transform.Find("Offer_Africa").gameObject;
+		Assert.True(offer.activeSelf);
+		Assert.Equal("71:59:", Shown("WorldMapPopUp/Offer_Africa/Panel/Timer/Label"));
+		Assert.False(offer.transform.Find("Panel/Price").gameObject.activeSelf);
+		Assert.Equal("$1.99", Shown("WorldMapPopUp/Offer_Africa/Panel/NewPrice"));
+		Assert.Equal("$2.99", Shown("WorldMapPopUp/Offer_Africa/Panel/OldPrice"));
 
 		Profile.AfricaOfferStartDate = DateTime.Now.AddHours(-73);
-		timerGo.SetActive(false);
-		timerGo.SetActive(true);
+		Do("click btn_mainmenu", "click btn_play");
 		Assert.False(Profile.GetOfferUnlocked(0));
 		Assert.False(offer.activeSelf);
 	}
@@ -107,14 +104,6 @@ public class OfferTests : GameRun
 	[Fact]
 	public void TheFreeLevelButtonOpensTheSubscribePopUpWithoutAnInterstitial()
 	{
-		GameObject holder = HF_UIController.Instance.transform.Find("WorldMapPopUp").gameObject;
-		HF_UIFreeLevelButton free = null;
-		Engine.Build(() =>
-		{
-			free = Obj("FreeLevel", holder, typeof(HF_UIFreeLevelButton)).GetComponent<HF_UIFreeLevelButton>();
-			free.FreeLevelButton = Button("btn_freelevel", free.gameObject, null);
-		});
-		Engine.Run(0.1f);
 		map.CurrentLevel = 13;
 		Do("click btn_freelevel");
 		Assert.Equal(HF_UIScreenState.SubscribePopUp, Screen);

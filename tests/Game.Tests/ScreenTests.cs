@@ -24,7 +24,7 @@ public class ScreenTests : GameRun
 
 		Do("click btn_play");
 		Assert.Equal(HF_UIScreenState.WorldMapPopUp, Screen);
-		Do("click WorldMapPopUp/btn_back");
+		Do("click btn_mainmenu");
 		Assert.Equal(HF_UIScreenState.MainMenu, Screen);
 		Assert.True(HF_UIController.Instance.transform.Find("MainMenu").gameObject.activeSelf);
 	}

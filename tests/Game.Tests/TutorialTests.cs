@@ -22,7 +22,7 @@ public class TutorialTests : GameRun
 	[Fact]
 	public void TheMapTutorialPointsAtThePackThenBackAtTheMap()
 	{
-		HF_UIMapController map = MapRig.Build();
+		HF_UIMapController map = Map;
 		GameObject hint1 = null, hint2 = null;
 		Engine.Build(() =>
 		{
@@ -45,7 +45,7 @@ public class TutorialTests : GameRun
 		Assert.False(hint2.activeSelf);
 
 		HF_ProfileController.Instance.CurrentProfile.CutscenePlayed(0, 0, true);
-		Do("click WorldMapPopUp/btn_back", "click btn_play");
+		Do("click btn_mainmenu", "click btn_play");
 		Assert.False(map.transform.Find("_tutorial").gameObject.activeSelf);
 	}
 
@@ -71,7 +71,6 @@ public class TutorialTests : GameRun
 		Assert.False(window.activeSelf);
 		Assert.True(hint.activeSelf);
 
-		MapRig.Build();
 		Do("click btn_play");
 		UpgradeTests.BuildPanel();
 		HF_ProfileController.Instance.AddToBalance(100);

@@ -12,7 +12,6 @@ public class UpgradeTests : GameRun
 	{
 		Boot();
 		CreateProfile("Anna");
-		MapRig.Build();
 		Do("click btn_play");
 		panel = BuildPanel();
 		Engine.Run(0.1f);
