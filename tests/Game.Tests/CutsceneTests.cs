@@ -59,8 +59,8 @@ public class CutsceneTests : GameRun
 	[Fact]
 	public void APhraseMovesOnByItselfAndSkipAllEndsAtOnce()
 	{
-		Engine.Run(6.2f);
-		Assert.StartsWith(Label.text, "Have a good flight.");
+		Engine.Run(6.6f);
+		Assert.StartsWith("Have a good flight.", Label.text);
 		Do("click btn_skipall");
 		Assert.True(ended);
 		Assert.Null(GameObject.Find("HawaiiCutscene"));

@@ -19,6 +19,26 @@ public class DlcTests : GameRun
 	}
 
 	[Fact]
+	public void ABoughtPackWithoutItsContentAsksForAConnectionAndOpensOnceTheContentIsHere()
+	{
+		Boot();
+		CreateProfile("Anna");
+		Store.AppStore.PayNextPurchase("packamerica");
+		Do("click btn_play", "click AmericaBtn", "click btn_mainmenu", "click btn_play", "click AmericaBtn");
+		Assert.Equal(HF_UIScreenState.InfoPopUp, Screen);
+		Assert.Equal("No connection. Please try again later.", Shown("InfoPopUp/Message"));
+		Assert.NotEqual(1, Map.CurrentPack);
+
+		Directory.CreateDirectory(Path.Combine(dataFolder, "DLC"));
+		File.WriteAllText(Path.Combine(dataFolder, "DLC", "America.unity3d.pk2"), "pack");
+		Restart();
+		Do("click btn_play", "click AmericaBtn");
+		Assert.Equal(HF_UIScreenState.WorldMapPopUp, Screen);
+		Assert.Equal(1, Map.CurrentPack);
+		Assert.Same(Map.packs[1].locations[0], HF_UILocation.Instance);
+	}
+
+	[Fact]
 	public void ADownloadFailsWithItsMessage()
 	{
 		Boot();

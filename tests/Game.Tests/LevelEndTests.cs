@@ -15,7 +15,7 @@ public class LevelEndTests : GameRun
 	}
 
 	/// <summary>The first level of Hawaii started and running.</summary>
-	public static void EnterLevel()
+	internal static void EnterLevel()
 	{
 		LocationRig.Register();
 		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 1");
@@ -30,6 +30,27 @@ public class LevelEndTests : GameRun
 		HF_LevelController.Instance.Points = points;
 		HF_LevelController.Instance.LevelEnded();
 		Engine.Run(Program.Settle);
+	}
+
+	[Fact]
+	public void ServingEveryOrderEndsTheLevelWithItsResultsAndAchievements()
+	{
+		Profile.IsFirstLaunchOfFirstLevel = false;
+		EnterLevel();
+		Assert.True(PlayTests.Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
+		Engine.Run(1f);
+		Assert.True(PlayTests.Cloud(12).OnInteraction(LocationRig.TakeGlass("lemonade")));
+		Engine.Run(1f);
+		HF_OrderCloud last = PlayTests.Cloud(21);
+		Assert.True(last.OnInteraction(LocationRig.TakeGlass("cola")));
+		Assert.True(last.OnInteraction(LocationRig.TakeGlass("lemonade")));
+		Assert.Equal(HF_UIScreenState.HUD, Screen);
+
+		Engine.Run(Program.Settle);
+		Assert.Equal(HF_UIScreenState.LevelEnd, Screen);
+		Assert.Equal("3", Shown("LevelEnd/ServedCustomers"));
+		Engine.Run(5f);
+		Assert.Equal("Serve your first passenger", Shown("LevelEnd/Achievement1/_desc"));
 	}
 
 	[Fact]

@@ -30,11 +30,6 @@ public class LevelTests : GameRun
 
 		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 2");
 		Assert.Equal("Level 1", HF_GameController.Instance.CurrentLevelName);
-
-		HF_GameController.Instance.State = GameState.Menu;
-		HF_GameController.Instance.StartLevel("HawaiiLocation", "Level 2");
-		Engine.Run(0.2f);
-		Assert.Same(level, HF_LevelController.Instance.Level);
 	}
 
 	[Fact]

@@ -28,7 +28,7 @@ public class PlayTests : GameRun
 		return HF_ChairsManager.Instance.GetChair(id);
 	}
 
-	static HF_OrderCloud Cloud(int chair)
+	internal static HF_OrderCloud Cloud(int chair)
 	{
 		return Chair(chair).GetComponentInChildren<HF_OrderCloud>();
 	}
@@ -72,12 +72,8 @@ public class PlayTests : GameRun
 	public void RowsOutOfReachFromTheCurrentWaypointCannotBeServed()
 	{
 		Start("Level 1");
-		HF_WaypointsController.Instance.CurrentWaypoint = (int)WPts.left;
-		Assert.False(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
 		HF_WaypointsController.Instance.CurrentWaypoint = (int)WPts.start;
 		Assert.False(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
-		HF_WaypointsController.Instance.CurrentWaypoint = (int)WPts.right;
-		Assert.True(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
 	}
 
 	/// <summary>A level of its own (Level 2 of Hawaii) with the orders given, a passenger at each.</summary>

@@ -98,6 +98,8 @@ public class ScreenTests : GameRun
 	{
 		Assert.Equal(HF_Quality.Low, HF_QualityManager.Current);
 		Assert.Equal("1x", tk2dSystem.CurrentPlatform);
+		Do("click btn_settings");
+		Assert.True(HF_UIController.Instance.transform.Find("SettingsPopUp/Window/Fullscreen").gameObject.activeInHierarchy);
 		Assert.Null(Object.FindObjectOfType<HF_UISwitchFullscreen>());
 		Assert.Null(Object.FindObjectOfType<HF_UISwitchCursor>());
 	}
