@@ -23,8 +23,7 @@ public class HF_DifficultyButton : MonoBehaviour
 
     void OnEnable()
     {
-        if (HF_ProfileController.Instance && HF_ProfileController.Instance.CurrentProfile)
-            easyButton.IsOn = HF_ProfileController.Instance.CurrentProfile.easyMode;
+        easyButton.IsOn = HF_ProfileController.Instance.CurrentProfile.easyMode;
         easyButton.OnRadioToggle += OnToggle;
     }
 

@@ -61,8 +61,7 @@ public enum HF_InteractableObjectType
 public enum HF_InteractionType
 {
     SingleClick,
-    Dragging,
-    Press
+    Dragging
 }
 
 public enum HF_TutorialInteractionType

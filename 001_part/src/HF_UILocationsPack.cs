@@ -144,8 +144,7 @@ public class HF_UILocationsPack : MapElement
 		{
 			uiHoverItem.OnToggleHover -= OnToggleHover;
 		}
-		if (HF_InAppsController.Instance)
-			HF_InAppsController.Instance.OnPurchaseSuccess -= CheckForBoughtStatus;
+		HF_InAppsController.Instance.OnPurchaseSuccess -= CheckForBoughtStatus;
 
 		base.OnDestroy();
 	}

@@ -9,14 +9,12 @@ public class ProductPack : HF_InAppsProductBehaviour
 
     void OnEnable()
     {
-        if (HF_InAppsController.Instance)
-            HF_InAppsController.Instance.OnPurchaseSuccess += OnProductPurchased;
+        HF_InAppsController.Instance.OnPurchaseSuccess += OnProductPurchased;
     }
 
     void OnDisable()
     {
-        if (HF_InAppsController.Instance)
-            HF_InAppsController.Instance.OnPurchaseSuccess -= OnProductPurchased;
+        HF_InAppsController.Instance.OnPurchaseSuccess -= OnProductPurchased;
     }
 
     public void PurchaseProduct()

@@ -13,6 +13,9 @@ namespace Store
 		/// <summary>For tests only: the next purchase of this product is answered paid.</summary>
 		public static void PayNextPurchase(string productId) { paidNext.Add(productId); }
 
+		/// <summary>A new start of the engine: payments left unused are gone.</summary>
+		internal static void Reset() { paidNext.Clear(); }
+
 		/// <summary>The store's price of a product, in the buyer's currency: none is known here.</summary>
 		public static string GetPrice(string productId) { return string.Empty; }
 

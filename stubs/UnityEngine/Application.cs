@@ -4,6 +4,7 @@
 // ~/.local/share/HF_Game; dataPath is the folder the program runs from, where Resources/ and
 // StreamingAssets/ are copied.
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -17,14 +18,10 @@ namespace UnityEngine
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
 		public static bool isPlaying { get { return true; } }
-		public static bool isLoadingLevel { get { return false; } }
-		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static SystemLanguage systemLanguage = SystemLanguage.English;
+		/// <summary>This machine's language, as a device reports its own.</summary>
+		public static SystemLanguage systemLanguage = MachineLanguage();
 		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
-		public static string unityVersion { get { return "4.6.0f3"; } }
-		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 
 		/// <summary>Set by Quit: the start ends its frame loop.</summary>
 		public static bool quitRequested { get; private set; }
@@ -59,13 +56,9 @@ namespace UnityEngine
 			if (!Engine.HasScene(name)) Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 			else Engine.RequestLoad(name, false, null);
 		}
-		public static void LoadLevel(int index) { LoadLevel(Engine.SceneName(index) ?? index.ToString()); }
-		public static AsyncOperation LoadLevelAsync(string name) { return LoadAsync(name, false); }
 		public static AsyncOperation LoadLevelAsync(int index) { return LoadAsync(Engine.SceneName(index) ?? index.ToString(), false); }
-		public static void LoadLevelAdditive(string name) { if (Engine.HasScene(name)) Engine.RequestLoad(name, true, null); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return LoadAsync(name, true); }
 		public static bool CanStreamedLevelBeLoaded(string name) { return Engine.HasScene(name); }
-		public static bool CanStreamedLevelBeLoaded(int index) { return Engine.SceneName(index) != null; }
 
 		static AsyncOperation LoadAsync(string name, bool additive)
 		{
@@ -86,11 +79,19 @@ namespace UnityEngine
 			Debug.Log("OpenURL: " + url);
 		}
 
+		/// <summary>The language of this machine's culture; Unknown where the engine names none.</summary>
+		static SystemLanguage MachineLanguage()
+		{
+			CultureInfo culture = CultureInfo.CurrentUICulture;
+			while (!culture.IsNeutralCulture && !culture.Equals(CultureInfo.InvariantCulture)) culture = culture.Parent;
+			return Enum.TryParse(culture.EnglishName, out SystemLanguage language) ? language : SystemLanguage.Unknown;
+		}
+
 		internal static void Reset()
 		{
 			quitRequested = false;
 			lastOpenedURL = null;
-			systemLanguage = SystemLanguage.English;
+			systemLanguage = MachineLanguage();
 			loadedLevel = -1;
 			loadedLevelName = "";
 		}

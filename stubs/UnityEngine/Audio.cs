@@ -13,16 +13,12 @@ namespace UnityEngine
 		public AudioClip clip;
 		/// <summary>From 0 to 1; the engine clamps what it is given.</summary>
 		public float volume { get { return sourceVolume; } set { sourceVolume = Mathf.Clamp01(value); } }
-		public float pitch = 1f;
 		public float time;
 		public bool loop;
 		public bool mute;
-		public bool playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }

@@ -14,37 +14,19 @@ namespace UnityEngine
 		public GameObject gameObject { get { return attachedTo; } }
 		public Transform transform { get { return attachedTo.transform; } }
 		public override string name { get { return attachedTo.name; } set { attachedTo.name = value; } }
-		public string tag { get { return attachedTo.tag; } set { attachedTo.tag = value; } }
-		public bool CompareTag(string tag) { return attachedTo.tag == tag; }
 
-		public Component GetComponent(Type type) { return attachedTo.GetComponent(type); }
 		public T GetComponent<T>() { return attachedTo.GetComponent<T>(); }
-		public Component GetComponent(string type) { return attachedTo.GetComponent(type); }
 		public T[] GetComponents<T>() { return attachedTo.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return attachedTo.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return attachedTo.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return attachedTo.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return attachedTo.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return attachedTo.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return attachedTo.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return attachedTo.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return attachedTo.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return attachedTo.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { attachedTo.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { attachedTo.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { attachedTo.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { attachedTo.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver) { attachedTo.SendMessageUpwards(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { attachedTo.BroadcastMessage(methodName, parameter, options); }
 
 		public Renderer renderer { get { return attachedTo.renderer; } }
 		public Collider collider { get { return attachedTo.collider; } }
-		public AudioSource audio { get { return attachedTo.audio; } }
-		public Camera camera { get { return attachedTo.camera; } }
-		public ParticleEmitter particleEmitter { get { return attachedTo.particleEmitter; } }
 		public Animation animation { get { return attachedTo.animation; } }
-		public Rigidbody rigidbody { get { return attachedTo.rigidbody; } }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -60,7 +42,6 @@ namespace UnityEngine
 			get { return parentTransform; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			Vector3 pos = position;
@@ -85,9 +66,6 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public bool IsChildOf(Transform other) { for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true; return false; }
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-		public void DetachChildren() { foreach (Transform c in children.ToList()) c.parent = null; }
 
 		/// <summary>Finds a child by name, or by a path of names ("a/b"), inactive ones too.</summary>
 		public Transform Find(string name)
@@ -122,9 +100,6 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -133,24 +108,7 @@ namespace UnityEngine
 			Vector3 s = lossyScale;
 			return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
 		}
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : rotation * translation;
-		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void LookAt(Transform target) { }
 	}
-
-	public enum Space { World, Self }
 
 	public class Behaviour : Component
 	{
@@ -165,13 +123,11 @@ namespace UnityEngine
 				if (this is MonoBehaviour m && gameObject.activeInHierarchy) Engine.EnabledChanged(m, value);
 			}
 		}
-		public bool isActiveAndEnabled { get { return isEnabled && gameObject != null && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, onEnableCalled;
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -182,8 +138,6 @@ namespace UnityEngine
 			if (c != null) c.methodName = methodName;
 			return c;
 		}
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
@@ -191,9 +145,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

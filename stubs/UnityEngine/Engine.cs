@@ -54,6 +54,7 @@ namespace UnityEngine
 			Application.Reset();
 			Input.Reset();
 			Resources.Reset();
+			Store.AppStore.Reset();
 		}
 
 		/// <summary>Loads a scene now, as the engine does with the first scene of a build.</summary>
@@ -411,11 +412,6 @@ namespace UnityEngine
 				else invokes.Remove(i);
 				Call(i.owner, i.method, null);
 			}
-		}
-
-		internal static Type FindType(string name)
-		{
-			return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 		}
 
 		/// <summary>Instantiate: a copy of a GameObject (or of a component's GameObject) and its

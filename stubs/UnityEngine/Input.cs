@@ -21,7 +21,6 @@ namespace UnityEngine
 	{
 		public Vector2 position;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	public static class Input
@@ -33,8 +32,6 @@ namespace UnityEngine
 		public static int touchCount { get { return 0; } }
 		public static bool touchSupported { get { return false; } }
 		public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
-		public static bool multiTouchEnabled;
-		public static string inputString { get; private set; } = "";
 
 		/// <summary>The start's typed command: the key is down during the next frame.</summary>
 		public static void PressKey(KeyCode key) { queued.Add(key); }
@@ -51,9 +48,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButton(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return false; }

@@ -38,23 +38,5 @@ namespace UnityEngine
 			values[key] = value.ToString();
 			Write(values);
 		}
-		public static string GetString(string key, string defaultValue = "")
-		{
-			return Read().TryGetValue(key, out string v) ? v : defaultValue;
-		}
-		public static void SetString(string key, string value)
-		{
-			Dictionary<string, string> values = Read();
-			values[key] = value;
-			Write(values);
-		}
-		public static bool HasKey(string key) { return Read().ContainsKey(key); }
-		public static void DeleteKey(string key)
-		{
-			Dictionary<string, string> values = Read();
-			values.Remove(key);
-			Write(values);
-		}
-		public static void Save() { }
 	}
 }

@@ -5,35 +5,21 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public bool castShadows, receiveShadows;
 		public Material material = new Material();
-		public Material sharedMaterial;
-		public Bounds bounds;
-		public int sortingOrder;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class Material : Object
 	{
-		public Color color = Color.white;
 		public Texture mainTexture;
-		readonly System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
+		public void SetFloat(string name, float value) { }
 	}
 
-	public class Texture : Object
-	{
-		public int width, height;
-	}
+	public class Texture : Object { }
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public Bounds bounds;
 	}
-
-	public class Rigidbody : Component { }
 
 	public class Animation : Behaviour
 	{
@@ -49,7 +35,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool emit;
-		public void Emit() { }
 		public void ClearParticles() { }
 	}
 
@@ -57,7 +42,6 @@ namespace UnityEngine
 	{
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
 		public float orthographicSize = 1f;
-		public bool orthographic = true;
 		public int cullingMask = -1;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		/// <summary>Viewport (0..1) to world, for an orthographic camera at its own position.</summary>
@@ -65,7 +49,7 @@ namespace UnityEngine
 		{
 			return transform.position + new Vector3((p.x - 0.5f) * 2f * orthographicSize * aspect, (p.y - 0.5f) * 2f * orthographicSize, p.z);
 		}
-		public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, -10f), Vector3.forward); }
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, -10f)); }
 	}
 }
 

@@ -14,10 +14,8 @@ namespace UnityEngine
 		public TextAsset(string text)
 		{
 			this.text = text;
-			bytes = System.Text.Encoding.UTF8.GetBytes(text);
 		}
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 
 	public static class Resources
@@ -41,8 +39,7 @@ namespace UnityEngine
 			if (type == typeof(AudioClip) || type != typeof(TextAsset) && IsSound(file))
 				return type.IsAssignableFrom(typeof(AudioClip)) ? new AudioClip { name = name } : null;
 			if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
-			byte[] bytes = File.ReadAllBytes(file);
-			return new TextAsset { name = name, bytes = bytes, text = System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF') };
+			return new TextAsset { name = name, text = File.ReadAllText(file).TrimStart('\uFEFF') };
 		}
 
 		static bool IsSound(string file)

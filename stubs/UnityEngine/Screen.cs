@@ -4,7 +4,7 @@ namespace UnityEngine
 {
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int width;
 	}
 
 	public static class Screen
@@ -14,13 +14,7 @@ namespace UnityEngine
 		public static float dpi = 96f;
 		public static bool fullScreen = true;
 		public static bool showCursor = true;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-			fullScreen = fullscreen;
-		}
+		public static Resolution currentResolution { get { return new Resolution { width = width }; } }
 	}
 
 	public static class SystemInfo
@@ -28,15 +22,13 @@ namespace UnityEngine
 		public static int systemMemorySize { get { return 4096; } }
 		public static int graphicsMemorySize { get { return 1024; } }
 		public static int graphicsPixelFillrate { get { return 2000; } }
-		public static string deviceUniqueIdentifier { get { return "headless"; } }
 	}
 
 	public enum CursorMode { Auto, ForceSoftware }
 
 	public static class Cursor
 	{
-		public static Texture2D texture { get; private set; }
-		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { Cursor.texture = texture; }
+		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { }
 	}
 
 	public static class AudioListener
@@ -69,7 +61,7 @@ namespace UnityEngine
 				float distance = center.z - ray.origin.z;
 				if (distance < 0 || distance >= best || distance > maxDistance) continue;
 				best = distance;
-				hit = new RaycastHit { collider = c, point = new Vector3(ray.origin.x, ray.origin.y, center.z), distance = distance };
+				hit = new RaycastHit { collider = c };
 			}
 			return hit.collider != null;
 		}

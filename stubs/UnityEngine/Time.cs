@@ -6,11 +6,8 @@ namespace UnityEngine
 		static float scale = 1f;
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float fixedDeltaTime = Engine.FrameTime;
-		public static int frameCount { get { return Engine.frameCount; } }
 		public static float timeScale
 		{
 			get { return scale; }
@@ -19,7 +16,6 @@ namespace UnityEngine
 
 		internal static void Advance(float seconds)
 		{
-			unscaledDeltaTime = seconds;
 			deltaTime = seconds * scale;
 			time += deltaTime;
 			realtimeSinceStartup += seconds;
@@ -28,7 +24,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			scale = 1f;
-			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+			time = deltaTime = realtimeSinceStartup = 0f;
 		}
 	}
 }

@@ -8,16 +8,13 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		public readonly string url;
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); } }
 
 		public WWW(string url)
 		{
-			this.url = url;
 			string path = LocalPath(url);
 			if (path != null && File.Exists(path)) bytes = File.ReadAllBytes(path);
 			else
@@ -48,7 +45,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
 	}
 }

@@ -17,55 +17,31 @@ namespace adsystem
 
 	public interface ICommunicator
 	{
-		void OnCommunicatorResponseReceived();
 		void OnCommunicatorResponseReceiveFailed();
-		void OnCommunicatorDeviceIdLoaded();
 	}
 
-	public interface IPoints
-	{
-		bool OnPointsReceived(string name, int count, int type);
-	}
+	public interface IPoints { }
 
-	public interface IOffers
-	{
-		void OnOffersUpdate(int id, int type, int timeLeft, string data);
-		void OnOffersUpdateNext(int type, int timeUntilStart);
-		void OnOffersExpired();
-	}
+	public interface IOffers { }
 
 	public interface IDLC
 	{
-		void OnDlcListUpdated();
-		void OnDlcListLoadedFromCache();
-		void OnDlcFileUpdateStart(int id, long size);
-		void OnDlcFileUpdateProgress(int id, long current, long total);
-		void OnDlcFileUpdateComplete(int id, string path);
 		void OnDlcFileUpdateCanceled(int id);
 		void OnDlcFileUpdateFailed(int id, EDLCError error);
 		void OnDlcFileUpdateUpToDate(int id);
 		void OnDlcIsFileUpToDate(int id, bool upToDate);
 	}
 
-	public interface IDortarexInterstitial
-	{
-		void OnDortarexInterstitialShow();
-		void OnDortarexInterstitialClose(EDortarexInterstitialButton button);
-		void OnDortarexInterstitialButtonWithError(EDortarexInterstitialButton button, EDortarexInterstitialError error);
-		void OnDortarexInterstitialReloaded();
-		void OnDortarexInterstitialRemoved(EDortarexInterstitialRemoveReason reason);
-	}
+	public interface IDortarexInterstitial { }
 
 	public static class AdSystem
 	{
 		static readonly Queue<Action> callbacks = new Queue<Action>();
-		public static EMarket Market { get; private set; }
 		/// <summary>Kept: the game told the SDK that it quits.</summary>
 		public static bool QuitReported { get; private set; }
 
 		public static void CreateAdSystemInstance(EMarket market, int flags)
 		{
-			Market = market;
 			QuitReported = false;
 			callbacks.Clear();
 		}
@@ -113,17 +89,15 @@ namespace adsystem
 	public class Communicator
 	{
 		readonly ICommunicator listener;
-		public string Language { get; private set; }
 
 		public Communicator(ICommunicator listener, Parameters parameters)
 		{
 			this.listener = listener;
-			Language = parameters.Get(Parameters.EKey.COMMUNICATOR_LANGUAGE);
 		}
 
 		public void Start() { AdSystem.Post(listener.OnCommunicatorResponseReceiveFailed); }
 		public string GetDeviceID() { return Environment.MachineName; }
-		public void SetLanguage(string language) { Language = language; }
+		public void SetLanguage(string language) { }
 	}
 
 	/// <summary>Points come only from the SDK's server, which is not there.</summary>
@@ -140,11 +114,10 @@ namespace adsystem
 
 	public class Events
 	{
-		/// <summary>The events sent, kept; no analytics server receives them.</summary>
-		public readonly List<string> Sent = new List<string>();
+		/// <summary>No analytics server receives the events.</summary>
 		public Events(Communicator communicator, Parameters parameters) { }
-		public void SendEvent(string key) { Sent.Add(key); }
-		public void SendEvent(int index, int count) { Sent.Add(index + ":" + count); }
+		public void SendEvent(string key) { }
+		public void SendEvent(int index, int count) { }
 	}
 
 	public class Advertisers

@@ -79,10 +79,9 @@ public class tk2dTextMesh : MonoBehaviour
 	public int maxChars = 30;
 	public bool formatting;
 	public int wordWrapWidth;
-	public bool alphaShader;
 
 	public void Commit() { }
-	public void EnableAlphaShader(bool alpha) { alphaShader = alpha; }
+	public void EnableAlphaShader(bool alpha) { }
 	/// <summary>An estimate of one unit a character, times the scale.</summary>
 	public Bounds GetEstimatedMeshBoundsForString(string str)
 	{
@@ -138,9 +137,8 @@ public class tk2dSpriteCollectionSize
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	public bool Playing { get; private set; }
-	public void Play() { Playing = true; }
-	public void Stop() { Playing = false; }
+	public void Play() { }
+	public void Stop() { }
 }
 
 public class tk2dCameraAnchor : MonoBehaviour
@@ -177,11 +175,6 @@ public class tk2dUIItem : MonoBehaviour
 		if (OnDown != null) OnDown();
 		if (OnUp != null) OnUp();
 		if (OnClick != null) OnClick();
-	}
-	public void SimulateHover(bool over)
-	{
-		if (over && OnHoverOver != null) OnHoverOver();
-		if (!over && OnHoverOut != null) OnHoverOut();
 	}
 }
 

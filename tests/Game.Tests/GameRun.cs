@@ -29,6 +29,8 @@ public abstract class GameRun : IDisposable
 	void StartEngine()
 	{
 		Engine.Reset();
+		// The tests read the English texts, whatever this machine's language.
+		Application.systemLanguage = SystemLanguage.English;
 		HF_UIAnimatingWindow.windows.Clear();
 		HF_BlockAll.Activated = false;
 		HF_DifficultyButton.GameModeChanged = false;
