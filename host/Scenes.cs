@@ -130,7 +130,6 @@ public static class Scenes
 
 		BuildSettings(ui, uiController);
 
-
 		GameObject map = Hidden("WorldMapPopUp", ui, typeof(HF_UIMapController));
 		Set(map.GetComponent<HF_UIMapController>(), "zoomOutButton", Button("btn_zoomout", map, null, typeof(HF_UIZoomAfterClick)));
 		Button("btn_mainmenu", map, "btn_back", typeof(HF_BackButton));
