@@ -1,8 +1,8 @@
 // The start: the world map's content in _Startup, as the map screen's part of the scene holds it:
 // six pack buttons, each with the flags of its locations, the one row of level buttons that the
 // open location lays out, the location marks, the zoom target, the two 72-hour offers (Africa's and
-// Australia's packs, with their timers and prices) and the free-level button. The locations' scenes
-// are not written.
+// Australia's packs, with their timers and prices), the free-level button and the map's tutorial.
+// The locations' scenes are not written.
 using UnityEngine;
 using static SceneBuilder;
 
@@ -50,6 +50,20 @@ public static class WorldMap
 
 		var free = Obj("FreeLevel", root, typeof(HF_UIFreeLevelButton)).GetComponent<HF_UIFreeLevelButton>();
 		free.FreeLevelButton = Button("btn_freelevel", free.gameObject, null);
+
+		var tutorial = Hidden("_tutorial", root, typeof(HF_TutorialInMap)).GetComponent<HF_TutorialInMap>();
+		Set(tutorial, "_hint1", Hint("Hint1", tutorial.gameObject, "tut_map_pack"));
+		Set(tutorial, "_hint2", Hint("Hint2", tutorial.gameObject, "tut_map_level"));
+		tutorial._btnBackToMap = map.zoomOutButton;
+	}
+
+	/// <summary>A hint cloud of the map's tutorial, which shows until the first cutscene has
+	/// played.</summary>
+	static GameObject Hint(string name, GameObject tutorial, string textId)
+	{
+		GameObject cloud = Hidden(name, tutorial, typeof(HF_TutorialCloud));
+		Set(cloud.GetComponent<HF_TutorialCloud>(), "_lbl", Text("Text", cloud, textId));
+		return cloud;
 	}
 
 	/// <summary>An offer: its pack, the time left and the offer's price beside the old one.</summary>

@@ -23,18 +23,10 @@ public class TutorialTests : GameRun
 	public void TheMapTutorialPointsAtThePackThenBackAtTheMap()
 	{
 		HF_UIMapController map = Map;
-		GameObject hint1 = null, hint2 = null;
-		Engine.Build(() =>
-		{
-			GameObject tutorial = Hidden("_tutorial", map.gameObject, typeof(HF_TutorialInMap));
-			hint1 = Cloud("Hint1", tutorial, "btn_ok");
-			hint2 = Cloud("Hint2", tutorial, "btn_back");
-			Set(tutorial.GetComponent<HF_TutorialInMap>(), "_hint1", hint1);
-			Set(tutorial.GetComponent<HF_TutorialInMap>(), "_hint2", hint2);
-			tutorial.GetComponent<HF_TutorialInMap>()._btnBackToMap = map.zoomOutButton;
-		});
+		GameObject hint1 = map.transform.Find("_tutorial/Hint1").gameObject, hint2 = map.transform.Find("_tutorial/Hint2").gameObject;
 		Do("click btn_play");
 		Assert.True(hint1.activeInHierarchy);
+		Assert.Equal("Tap Hawaii to start your first flights.", Shown("WorldMapPopUp/_tutorial/Hint1/Text"));
 		Assert.False(hint2.activeSelf);
 
 		Do("click HawaiiBtn");
