@@ -57,9 +57,9 @@ public static class WorldMap
 		tutorial._btnBackToMap = map.zoomOutButton;
 	}
 
-	/// <summary>A hint cloud of the map's tutorial, which shows until the first cutscene has
-	/// played.</summary>
-	static GameObject Hint(string name, GameObject tutorial, string textId)
+	/// <summary>A tutorial's hint cloud, hidden until its tutorial shows it, with its localized
+	/// text.</summary>
+	public static GameObject Hint(string name, GameObject tutorial, string textId)
 	{
 		GameObject cloud = Hidden(name, tutorial, typeof(HF_TutorialCloud));
 		Set(cloud.GetComponent<HF_TutorialCloud>(), "_lbl", Text("Text", cloud, textId));

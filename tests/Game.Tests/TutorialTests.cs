@@ -12,13 +12,6 @@ public class TutorialTests : GameRun
 		CreateProfile("Anna");
 	}
 
-	static GameObject Cloud(string name, GameObject parent, string textId)
-	{
-		GameObject cloud = Hidden(name, parent, typeof(HF_TutorialCloud));
-		Set(cloud.GetComponent<HF_TutorialCloud>(), "_lbl", Text("Text", cloud, textId));
-		return cloud;
-	}
-
 	[Fact]
 	public void TheMapTutorialPointsAtThePackThenBackAtTheMap()
 	{
@@ -48,8 +41,8 @@ public class TutorialTests : GameRun
 		Engine.Build(() =>
 		{
 			GameObject tutorial = Obj("UpgradesTutorial", HF_UIController.Instance.gameObject, typeof(HF_TutorialInUpgradesPopUp));
-			window = Cloud("Window", tutorial, "btn_ok");
-			hint = Cloud("Hint", tutorial, "btn_back");
+			window = WorldMap.Hint("Window", tutorial, "btn_ok");
+			hint = WorldMap.Hint("Hint", tutorial, "btn_back");
 			Set(tutorial.GetComponent<HF_TutorialInUpgradesPopUp>(), "_window", window);
 			Set(tutorial.GetComponent<HF_TutorialInUpgradesPopUp>(), "_hint", hint);
 			Set(tutorial.GetComponent<HF_TutorialInUpgradesPopUp>(), "_btnWindowOk", Button("btn_tutorial_ok", window, null));
