@@ -279,7 +279,8 @@ public class Dota100 : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps in dir while the next index is filled, stopping at 0 or Count - 1.
+    /// Steps in dir while the next index is filled, stopping at the first empty index, -1 or
+    /// Count.
     /// </summary>
     private int GetIndexByWave(int startIndex, int dir = 1)
     {
@@ -287,7 +288,7 @@ public class Dota100 : MonoBehaviour
         do
         {
             first += dir;
-        } while ((dir > 0 ? (first <= (IsFilled.Count - 1)) : (first >= 1)) && IsFilled[first]);
+        } while ((dir > 0 ? (first <= (IsFilled.Count - 1)) : (first >= 0)) && IsFilled[first]);
 
         return first;
     }
@@ -336,13 +337,14 @@ public class Dota100 : MonoBehaviour
         var firstRow = new List<bool>();
         for (int j = 0; j < lvl.SharedLevel.Orders.Length; j++)
         {
-            // When both slots match, only the first slot is offered.
-            if (lvl.SharedLevel.Orders[j].Order1.Contains(parentID) && !lvl.SharedLevel.Orders[j].Order1.Contains(bannedItem))
+            // When both slots match, only the first slot is offered. An empty banned item bans
+            // nothing.
+            if (lvl.SharedLevel.Orders[j].Order1.Contains(parentID) && (string.IsNullOrEmpty(bannedItem) || !lvl.SharedLevel.Orders[j].Order1.Contains(bannedItem)))
             {
                 placeAt.Add(j);
                 firstRow.Add(true);
             }
-            else if (lvl.SharedLevel.Orders[j].Order2.Contains(parentID) && !lvl.SharedLevel.Orders[j].Order2.Contains(bannedItem))
+            else if (lvl.SharedLevel.Orders[j].Order2.Contains(parentID) && (string.IsNullOrEmpty(bannedItem) || !lvl.SharedLevel.Orders[j].Order2.Contains(bannedItem)))
             {
                 placeAt.Add(j);
                 firstRow.Add(false);

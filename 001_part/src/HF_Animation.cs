@@ -78,6 +78,7 @@ public abstract class HF_Animation
         isPlaying = false;
         played = false;
         playBack = false;
+        delayed = false;
     }
 
     protected void AnimationEnd()

@@ -18,11 +18,12 @@ public class HF_AnimationHide : HF_Animation
 
     public override void Play(bool restart = false)
     {
-        base.Play(restart);
+        // Without a target there is nothing to play, so it never starts.
         if (gameObject == null)
         {
             return;
         }
+        base.Play(restart);
 
         phase1 = false;
     }
@@ -30,8 +31,10 @@ public class HF_AnimationHide : HF_Animation
     public override void Stop()
     {
         base.Stop();
-        // Throws if gameObject is null, even though Play allows null.
-        gameObject.SetActive(true);
+        if (gameObject != null)
+        {
+            gameObject.SetActive(true);
+        }
     }
 
     /// <summary>
@@ -56,7 +59,7 @@ public class HF_AnimationHide : HF_Animation
             var anim = gameObject.GetComponent<HF_Animations>();
             if (anim != null)
             {
-                anim.Play(false, true);
+                anim.Play(false, false);
             }
             gameObject.SetActive(!state);
             phase1 = true;

@@ -18,11 +18,12 @@ public class HF_AnimationShow : HF_Animation
 
     public override void Play(bool restart = false)
     {
-        base.Play(restart);
+        // Without a target there is nothing to play, so it never starts.
         if (gameObject == null)
         {
             return;
         }
+        base.Play(restart);
 
         phase1 = false;
     }
@@ -30,7 +31,10 @@ public class HF_AnimationShow : HF_Animation
     public override void Stop()
     {
         base.Stop();
-        gameObject.SetActive(false);
+        if (gameObject != null)
+        {
+            gameObject.SetActive(false);
+        }
     }
 
     public override void Update()
@@ -52,7 +56,7 @@ public class HF_AnimationShow : HF_Animation
             var anim = gameObject.GetComponent<HF_Animations>();
             if (anim != null)
             {
-                anim.Play(false, true);
+                anim.Play(false, false);
             }
             gameObject.SetActive(!state);
             phase1 = true;

@@ -211,6 +211,7 @@ public class HF_Animations : MonoBehaviour
     /// </summary>
     public void PlayIn(float sec)
     {
+        executed = false;
         startTime = Time.realtimeSinceStartup;
         autoPlayIn = sec;
         autoPlay = true;

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Survives scene loads, so one instance keeps reporting focus for the whole session.
+/// Survives scene loads, so one instance keeps reporting focus for the whole session; a copy from a
+/// reloaded scene removes itself.
 /// </summary>
 public class HF_AppFocus : MonoBehaviour {
 	
@@ -10,8 +11,14 @@ public class HF_AppFocus : MonoBehaviour {
 	static public FocusDelegate OnChange = null;
 	private bool _lastState = true;
 	static public bool isFocus = true;
+	static HF_AppFocus instance;
 	
 	void Awake() {
+		if (instance) {
+			Destroy(this);
+			return;
+		}
+		instance = this;
 		DontDestroyOnLoad(gameObject);
 	}
 	

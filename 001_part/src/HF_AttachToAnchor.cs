@@ -13,6 +13,8 @@ public class HF_AttachToAnchor : MonoBehaviour {
 
     private void Awake() { _tm = transform; }
     private void OnEnable() { FixedUpdate(); }
+    // The editor calls no FixedUpdate outside play mode.
+    private void Update() { if (!Application.isPlaying) FixedUpdate(); }
 
     private void FixedUpdate() {
         if (!_anchor) return;

@@ -21,8 +21,9 @@ public class HF_Autodestroy: MonoBehaviour {
     }
 
     void FixedUpdate() {
-        // Any change of UI screen from the one seen at Start removes the object at once.
-        if( _startState != HF_UIController.Instance.CurrentState) {
+        // Any change of UI screen from the one seen at Start removes the object at once; without
+        // a UI controller there is no screen to change.
+        if( HF_UIController.Instance && _startState != HF_UIController.Instance.CurrentState) {
             DestroyImmediate(gameObject);
         }
     }

@@ -75,21 +75,23 @@ public class HF_ButtonRestartLevel: MonoBehaviour {
         // starts DelayedRestart, guarded by delayedRestartCalling.
         if (HF_UILevelEnd.Instance && HF_UILevelEnd.Instance.ShouldDelay() && allowDelay) {
             if (!delayedOnButtonCalling) {
-                HF_BlockAll.Activated = true;
-                // Time scale is set to 1 so a paused game does not stall the restart.
-                Time.timeScale = 1f;
                 // Coroutines cannot start on an inactive object, so the restart is skipped if the
-                // button is hidden.
-                if (gameObject.activeInHierarchy)
+                // button is hidden; input is blocked only for a restart that runs.
+                if (gameObject.activeInHierarchy) {
+                    HF_BlockAll.Activated = true;
+                    // Time scale is set to 1 so a paused game does not stall the restart.
+                    Time.timeScale = 1f;
                     StartCoroutine(DelayedOnButton());
+                }
             }
         }
         else {
             if (!delayedRestartCalling) {
-                HF_BlockAll.Activated = true;
-                Time.timeScale = 1f;
-                if (gameObject.activeInHierarchy)
+                if (gameObject.activeInHierarchy) {
+                    HF_BlockAll.Activated = true;
+                    Time.timeScale = 1f;
                     StartCoroutine(DelayedRestart());
+                }
             }
         }
     }

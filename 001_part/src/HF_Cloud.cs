@@ -39,8 +39,8 @@ public class HF_Cloud: MonoBehaviour {
             anim.scaleAnimations[1].startTime = flyTime * .45f;
             anim.scaleAnimations[1].endTime = flyTime;
             if (anim.scaleAnimations[1].sprite) {
-                // Both animations read the scale of the first sprite.
-                anim.scaleAnimations[1].Scale = anim.scaleAnimations[0].sprite.scale;
+                // The second stage scales back to its own sprite's scale.
+                anim.scaleAnimations[1].Scale = anim.scaleAnimations[1].sprite.scale;
             }
             anim.Play(false, true);
         }

@@ -178,7 +178,7 @@ public class HF_Combined : HF_Interactable
 		bool result = true;
 		for (int i = startIndex; i < ids.Length; i++)
 		{
-			result = SetComponentByID(ids[i], null, isInOrderCloud);
+			result &= SetComponentByID(ids[i], null, isInOrderCloud);
 		}
 		HF_CombinedCategory[] categories = Categories;
 		foreach (HF_CombinedCategory hF_CombinedCategory in categories)
@@ -232,9 +232,11 @@ public class HF_Combined : HF_Interactable
 					if (!isInOrderCloud)
 					{
 						FireOnDraggingSuccess();
-						// Also runs when isInOrderCloud is false, so droppedGO must then be
-						// non-null.
-						droppedGO.GetComponent<HF_Interactable>().FireOnDraggingSuccess();
+						// A dish filled from an id list has no dropped object to tell.
+						if ((bool)droppedGO)
+						{
+							droppedGO.GetComponent<HF_Interactable>().FireOnDraggingSuccess();
+						}
 						OnSuccess();
 					}
 					result = true;

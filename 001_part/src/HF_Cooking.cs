@@ -131,8 +131,7 @@ public class HF_Cooking : HF_Interactable
 			_sprite = base.transform.FindChild(_cookedName).GetComponent<tk2dSprite>();
 		}
 		Interaction = HF_InteractionType.SingleClick;
-		// Cooked runs once after CookTimer; if the HUD is not current at that moment, the item
-		// stays uncooked.
+		// Cooked runs after CookTimer; if the HUD is not current at that moment, it waits for it.
 		Invoke("Cooked", HF_Utils.dcsec(CookTimer));
 		if ((bool)_cookingSound)
 		{
@@ -158,8 +157,10 @@ public class HF_Cooking : HF_Interactable
 
 	private void Cooked()
 	{
+		// Off the HUD, cooking is tried again a moment later.
 		if (HF_UIController.Instance.CurrentState != HF_UIScreenState.HUD)
 		{
+			Invoke("Cooked", 0.1f);
 			return;
 		}
 		if (Spawner != null)
@@ -283,13 +284,7 @@ public class HF_Cooking : HF_Interactable
 		{
 			if (item.Id == ItemToFindId && item.gameObject.activeSelf)
 			{
-				// If a matching item is full, the tap does nothing unless a later item is refilled
-				// or unrefreshed, since flag is cleared and the loop stops.
-				if (item.IsFull())
-				{
-					flag = false;
-					break;
-				}
+				// A full matching item takes nothing, and the other items are still tried.
 				if (!item.IsFull())
 				{
 					item.Refill();

@@ -872,10 +872,11 @@ public class HF_GameController : MonoBehaviour
             HF_UIController.Instance.AllowBackKeys = false;
         }
 
-        // While the relax tutorial is pending this stops without clearing isTryUnlockNextRunning,
-        // so StartTryUnlockNext does nothing until another run resets the flag.
+        // While the relax tutorial is pending this stops; StartTryUnlockNext unlocks the next
+        // level once the tutorial exits.
         if (HF_ProfileController.Instance.CurrentProfile.shouldShowRelaxTutorial == true)
         {
+            isTryUnlockNextRunning = false;
             yield break;
         }
 

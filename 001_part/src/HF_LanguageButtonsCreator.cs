@@ -66,6 +66,7 @@ public class HF_LanguageButtonsCreator : MonoBehaviour
 		{
 			';'
 		});
+		www.Dispose();
 		for (int i = 0; i < locfiles.Length; i++)
 		{
 			// Only entries of the form "lang<code>.loc" count; the code between them becomes the

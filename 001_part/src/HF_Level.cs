@@ -173,8 +173,10 @@ public class HF_Level : ScriptableObject
         }
 
         // Rescales the times so the last order lands at (count - 1) * average. With 5 orders,
-        // average 20 and a raw last time of 90, k = 80/90. If every Time is 0, the division gives
-        // no finite scale.
+        // average 20 and a raw last time of 90, k = 80/90. An average of -1 set no times, so
+        // there is nothing to rescale.
+        if (average_wait == -1)
+            return;
         var k = (Orders.Length - 1) * average_wait/Orders[Orders.Length - 1].Time;
 
         for (var i = 0; i < Orders.Length; i++)

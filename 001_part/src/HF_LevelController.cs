@@ -205,9 +205,9 @@ public class HF_LevelController : MonoBehaviour
 		}
 		int levelsNumber = instance.packs[instance.CurrentPack].locations[instance.CurrentLocation].levelsNumber;
 		int lostCustomers = HF_ProfileController.Instance.CurrentProfile.GetLostCustomers(instance.CurrentPack, instance.CurrentLocation, instance.CurrentLevel);
-		// The lost count is saved when there is no earlier record (-1), or when the earlier record
-		// is beaten once open orders are counted as lost.
-		if (lostCustomers == -1 || Instance.LostCustomers + HF_OrdersController.Instance.activeOrdersClose + HF_OrdersController.Instance.activeOrdersFar < lostCustomers)
+		// The lost count is saved when there is no earlier record (-1), or when it beats the
+		// earlier record. Orders still open when time runs out are already in LostCustomers.
+		if (lostCustomers == -1 || LostCustomers < lostCustomers)
 		{
 			HF_ProfileController.Instance.CurrentProfile.SetLostCustomers(instance.CurrentPack, instance.CurrentLocation, instance.CurrentLevel, LostCustomers);
 		}

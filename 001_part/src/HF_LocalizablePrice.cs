@@ -161,10 +161,10 @@ public class HF_LocalizablePrice : MonoBehaviour
         {
             defaultPrice = MyProduct.defaultPrice;
             currentPrice = MyProduct.CurrentPrice;
-            // The offer is detected by the current store price differing from the base product
-            // price.
+            // The offer is detected by the current store price, once loaded, differing from the
+            // base product price.
             oldPrice = MyProduct.BaseProduct.price;
-            bool isOfferActive = currentPrice != oldPrice;
+            bool isOfferActive = !string.IsNullOrEmpty(currentPrice) && currentPrice != oldPrice;
 
             // Hides this object itself during an offer; the new and old price labels must
             // therefore live outside this object to stay visible.

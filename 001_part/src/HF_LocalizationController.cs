@@ -126,7 +126,8 @@ public class HF_LocalizationController : MonoBehaviour
             string tmpPath = Application.temporaryCachePath + "/";
             
             // Extracts the file from the APK jar into the cache once; the busy-wait blocks the
-            // main thread until the read finishes.
+            // main thread until the read finishes. A failed read caches nothing, so the next load
+            // tries again.
             if (!System.IO.File.Exists(tmpPath + g))
             {
                 WWW wwwTmp = new WWW("jar:file://" + prefix + "!/assets/Lang/" + g);
@@ -135,7 +136,8 @@ public class HF_LocalizationController : MonoBehaviour
                 {
                 }
                 
-                System.IO.File.WriteAllBytes(tmpPath + g, wwwTmp.bytes);
+                if (string.IsNullOrEmpty(wwwTmp.error))
+                    System.IO.File.WriteAllBytes(tmpPath + g, wwwTmp.bytes);
             }
             prefix = tmpPath + g;
             

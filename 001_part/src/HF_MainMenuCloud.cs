@@ -31,9 +31,9 @@ public class HF_MainMenuCloud : MonoBehaviour
 	{
 		if (this.anim)
 		{
-			// Travel time is distance / (10 × speed); the first scale animation takes 45% of it,
-			// the second the rest.
-			float num = Mathf.Sqrt((this.startPosition.x - this.endPosition.x) * (this.startPosition.x - this.endPosition.x) + (this.startPosition.y - this.endPosition.y) * (this.startPosition.y - this.endPosition.y)) / (10f * this.speed);
+			// Travel time is distance / speed, the step Update takes each second; the first scale
+			// animation takes 45% of it, the second the rest.
+			float num = Mathf.Sqrt((this.startPosition.x - this.endPosition.x) * (this.startPosition.x - this.endPosition.x) + (this.startPosition.y - this.endPosition.y) * (this.startPosition.y - this.endPosition.y)) / this.speed;
 			this.anim.scaleAnimations[0].startTime = 0f;
 			this.anim.scaleAnimations[0].endTime = num * 0.45f;
 			if (this.anim.scaleAnimations[0].sprite)
@@ -44,8 +44,8 @@ public class HF_MainMenuCloud : MonoBehaviour
 			this.anim.scaleAnimations[1].endTime = num;
 			if (this.anim.scaleAnimations[1].sprite)
 			{
-				// The second stage scales back using the first stage's sprite scale, not its own.
-				this.anim.scaleAnimations[1].Scale = this.anim.scaleAnimations[0].sprite.scale;
+				// The second stage scales back to its own sprite's scale.
+				this.anim.scaleAnimations[1].Scale = this.anim.scaleAnimations[1].sprite.scale;
 			}
 			this.anim.Play(false, true);
 		}

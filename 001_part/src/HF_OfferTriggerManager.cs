@@ -95,8 +95,8 @@ public class HF_OfferTriggerManager : MonoBehaviour
             return true;
         }
 
-        // Unlike TurnTrigger, this does not require "onallfinished" to be present first.
-        if (!HF_ProfileController.Instance.CurrentProfile.TriggerList.Contains("onallfinished+"))
+        // As in TurnTrigger, the second end-game trigger needs "onallfinished" first.
+        if (HF_ProfileController.Instance.CurrentProfile.TriggerList.Contains("onallfinished") && !HF_ProfileController.Instance.CurrentProfile.TriggerList.Contains("onallfinished+"))
         {
             if (HF_ProfileController.Instance.CurrentProfile.PackSaveDatas[4].Finished
                 || HF_ProfileController.Instance.CurrentProfile.PackSaveDatas[5].Finished)

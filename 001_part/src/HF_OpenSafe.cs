@@ -12,7 +12,8 @@ public class HF_OpenSafe : HF_Interactable {
 	private void OnDestroy()
 	{
         base.OnDestroy();
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
 	}
 	
 	void Start()

@@ -45,6 +45,11 @@ public class HF_OrderCloud : HF_OrderCloudBase
 
     void Start()
     {
+        if (!_progressBar)
+        {
+            _progressBar = GetComponentInChildren<tk2dUIProgressBar>();
+        }
+
         // On the first Hawaii level the bar is hidden and the countdown coroutine never starts, so
         // that order cannot time out.
         _progressBar.gameObject.SetActive(!isHawaiiFirstLevel);
@@ -97,11 +102,6 @@ public class HF_OrderCloud : HF_OrderCloudBase
                     tr.localPosition = new Vector3(0f, tr.localPosition.y, tr.localPosition.z);
                 }
             }
-        }
-
-        if (!_progressBar)
-        {
-            _progressBar = GetComponentInChildren<tk2dUIProgressBar>();
         }
 
         if (!_progressBarSprite)

@@ -442,6 +442,8 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
 
     void NoTimeLeft()
     {
+        // Several fixed steps can run before the destroy takes effect; the bubble is lost once.
+        if (failed) return;
         failed = true;
         HF_LevelController.Instance.LostCustomers++;
         LocalDestroy();

@@ -118,6 +118,10 @@ public class HF_OrderCloudBase : HF_Interactable
     {
 
         goname = gameObject.name;
+        // Removed first, so enabling again does not add a second handler.
+        HF_WaypointsController.Instance.OnNextWaypointDetected -= OnNextUpdate;
+        HF_WaypointsController.Instance.OnCurrentWaypointChanged -= OnCurrentUpdate;
+        HF_OrdersController.Instance.OnSpawn -= OnUpdateOnSpawn;
         HF_WaypointsController.Instance.OnNextWaypointDetected += OnNextUpdate;
         HF_WaypointsController.Instance.OnCurrentWaypointChanged += OnCurrentUpdate;
         HF_OrdersController.Instance.OnSpawn += OnUpdateOnSpawn;

@@ -432,6 +432,8 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
     }
 
     private void NoTimeLeft() {
+        // Several fixed steps can run before the destroy takes effect; the order is lost once.
+        if (failed) return;
         failed = true;
         HF_LevelController.Instance.LostCustomers++;
         // On expiry, anything already banked from a served first order is still paid, but with no

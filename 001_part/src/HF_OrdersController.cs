@@ -511,10 +511,9 @@ public class HF_OrdersController : MonoBehaviour
         startTime = Time.time;
 
         HF_Order lastOrder = _level.Orders[_level.Orders.Length - 1];
-        // The level ends when the last order's start time has passed, scaled by the location
-        // multiplier, plus that order's own duration. This assumes the last array entry is the
-        // latest order.
-        HF_LevelController.Instance.LevelTime = HF_Utils.dcsec(lastOrder.Time) * HF_LocationTiming.Instance.TimeMultiplier + lastOrder.GetOrderDuration();
+        // The level ends when the latest order's start time has passed (at least 10 seconds),
+        // scaled by the location multiplier, plus the last order's own duration.
+        HF_LevelController.Instance.LevelTime = maxOrderEndTime + lastOrder.GetOrderDuration();
 
         if (HF_GameController.Instance.CurrentLevelName == "Level 1" && HF_GameController.Instance.CurrentLevelLocation == "HawaiiLocation")
         {

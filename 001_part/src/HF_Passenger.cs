@@ -59,7 +59,9 @@ public class HF_Passenger : MonoBehaviour
         // Destroy other models
         if (Application.isPlaying)
         {
-            for (var i = 0; i < transform.childCount; i++)
+            // Walks backwards, since each destroyed child leaves the list at once and its sprites
+            // are not read again below.
+            for (var i = transform.childCount - 1; i >= 0; i--)
             {
                 var child = transform.GetChild(i);
                 // The picked variants, the child named _bodyName and any child whose name contains
@@ -67,7 +69,7 @@ public class HF_Passenger : MonoBehaviour
                 if(saveList.Contains(child.gameObject) || child.name == _bodyName || child.gameObject.name.Contains("_emotions"))
                     continue;
                 
-                Destroy(child.gameObject);
+                DestroyImmediate(child.gameObject);
             }
         }
 
@@ -145,13 +147,12 @@ public class HF_Passenger : MonoBehaviour
 
         _currentEmotion = emotionNum;
         // The sleep object is not in _emotions, so it is switched off here and only switched on
-        // again when mood 5 selects it.
+        // again when mood 5 selects it; the faces in _emotions are then all hidden.
         if(_emotionSleep)
             _emotionSleep.SetActive(false);
         if (emotion == _emotionSleep)
             _emotionSleep.SetActive(true);
-        else
-            HF_Utils.SetActiveAllExcept(_emotions, false, emotion);
+        HF_Utils.SetActiveAllExcept(_emotions, false, emotion);
     }
 
     public void OnSelectionActive()

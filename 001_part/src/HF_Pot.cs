@@ -102,8 +102,8 @@ public class HF_Pot : HF_Interactable
 
 	public void SuccessApply()
 	{
-	    // Needs stock left and a free spot now, yet the spot is checked again in OnSpawn, since it
-	    // may fill during the wait.
+	    // Needs stock left and a free spot now, yet both are checked again in OnSpawn, since an
+	    // earlier drop may take them during the wait.
 	    if (_lastChild > 0 && GetMinFreeSpawnPoint() > -1)
         {
             transform.FindChild(ChildToShow).gameObject.SetActive(true);
@@ -117,7 +117,7 @@ public class HF_Pot : HF_Interactable
 	{
         transform.FindChild(ChildToShow).gameObject.SetActive(false);
 		int freeSpawnPointIndex = GetMinFreeSpawnPoint();
-		if(freeSpawnPointIndex < 0)
+		if(freeSpawnPointIndex < 0 || _lastChild <= 0)
 			return;
 		    
 		// The spawn keeps the pot's own z so the item is layered with the pot, not at the spawn

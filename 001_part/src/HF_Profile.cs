@@ -942,6 +942,11 @@ public class HF_Profile : ScriptableObject
             {
                 result = ProfileDataReadResult.ProfileFileCorrupted;
             }
+            else
+            {
+                // Any other failure leaves a partly read profile, which is no better.
+                result = ProfileDataReadResult.ProfileFileCorrupted;
+            }
 
             // Whatever failed, the file at filePath is recreated and the global corrupted flag is
             // set.

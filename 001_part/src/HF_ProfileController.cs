@@ -558,8 +558,8 @@ public class HF_ProfileController : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call starts a new thread; the saving flag below makes overlapping calls return without
-    /// saving, so changes made during a save wait for the next call.
+    /// Each call starts a new thread; the lock below makes overlapping calls wait their turn, so
+    /// the last save writes the latest changes.
     /// </summary>
     public void Save()
     {
@@ -567,26 +567,22 @@ public class HF_ProfileController : MonoBehaviour
         saveThread.Start();
     }
 
-    bool saving;
+    readonly object saving = new object();
 
     /// <summary>
-    /// The flag is a plain bool with no lock, so two threads can both pass the check at the same
-    /// moment.
+    /// One save thread writes at a time.
     /// </summary>
     void SaveThread()
     {
-        if (saving)
-            return;
-
-        saving = true;
-
-        for (int i = 0; i < profilesNumber; i++)
+        lock (saving)
         {
-            // All three slots are serialized on every save, not only the changed one.
-            HF_SaveWrapper.Instance.SetString("Data", profiles[i].ToString(), HF_SaveController.ContainerType.Profiles, i);
+            for (int i = 0; i < profilesNumber; i++)
+            {
+                // All three slots are serialized on every save, not only the changed one.
+                HF_SaveWrapper.Instance.SetString("Data", profiles[i].ToString(), HF_SaveController.ContainerType.Profiles, i);
+            }
+            HF_SaveController.Instance.Save();
         }
-        HF_SaveController.Instance.Save();
-        saving = false;
     }
 
     /// <summary>

@@ -94,7 +94,7 @@ public class HF_Rotator : MonoBehaviour
 				Vector3 toSclae = e.scaleUp ? Vector3.one : Vector3.zero;
 				// The scale setter writes the shared Transform, so this write lasts even though e
 				// is a copy.
-				e.scale = Vector3.Lerp(Vector3.one, Vector3.zero, t);
+				e.scale = Vector3.Lerp(fromSclae, toSclae, t);
 				if (e.sprite)
 				{
 					// Alpha reaches full at a quarter of the animation, when t is 0.25.

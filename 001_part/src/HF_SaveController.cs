@@ -73,10 +73,14 @@ public class HF_SaveController : MonoBehaviour
     public void LoadOptions()
     {
         char slash = Path.DirectorySeparatorChar;
-        path = Directory.GetParent(AdSystemBridge.DlcPath).Parent.FullName + slash + "Saves" + slash;
-        if (!Directory.Exists(path))
+        // A save folder already set, such as a custom one, is kept.
+        if (path == "")
         {
-            Directory.CreateDirectory(path);
+            path = Directory.GetParent(AdSystemBridge.DlcPath).Parent.FullName + slash + "Saves" + slash;
+            if (!Directory.Exists(path))
+            {
+                Directory.CreateDirectory(path);
+            }
         }
 
         Options = HF_SaveDataContainer.LoadAndDecrypt(path + "options" + HF_Constants.FileSuffix + ".hf");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -62,7 +63,8 @@ public class HF_SaveDataContainer
     /// <summary>
     /// Writes each entry as key, '■', value, with '■' between entries and '²' closing each table,
     /// so two '²' always appear even when tables are empty. Example: ints {a:1,b:2}, no floats,
-    /// string {n:x} gives "a■1■b■2²²n■x".
+    /// string {n:x} gives "a■1■b■2²²n■x". Floats are written and read in the invariant culture, so a
+    /// file reads the same whatever the system's decimal separator.
     /// </summary>
     private static string ConvertToString(HF_SaveDataContainer container)
     {
@@ -97,7 +99,7 @@ public class HF_SaveDataContainer
         {
             result += array2[j];
             result += '\u25a0';
-            result += array5[j];
+            result += array5[j].ToString(CultureInfo.InvariantCulture);
             if (j != count2 - 1)
             {
                 result += '\u25a0';
@@ -154,7 +156,7 @@ public class HF_SaveDataContainer
                         }
                         else if (num == 1)
                         {
-                            hF_SaveDataContainer.FloatDataEntries.Add(text, float.Parse(text2));
+                            hF_SaveDataContainer.FloatDataEntries.Add(text, float.Parse(text2, CultureInfo.InvariantCulture));
                         }
                         else
                         {
@@ -210,7 +212,7 @@ public class HF_SaveDataContainer
                     }
                     else if (num == 1)
                     {
-                        hF_SaveDataContainer.FloatDataEntries.Add(text, float.Parse(text2));
+                        hF_SaveDataContainer.FloatDataEntries.Add(text, float.Parse(text2, CultureInfo.InvariantCulture));
                     }
                     else
                     {

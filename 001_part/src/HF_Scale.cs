@@ -38,19 +38,19 @@ public class HF_Scale : MonoBehaviour
 		{
 			if (currentTarget != value)
 			{
-				// Stopping by name only affects coroutines started with the string overload, and
-				// coScale is started by reference here.
+				// Stopping by name only affects coroutines started with the string overload, so
+				// coScale is always started by name.
 				StopCoroutine("coScale");
 				if (gameObject.activeInHierarchy)
 				{
-					StartCoroutine(coScale(value));
+					StartCoroutine("coScale", value);
 				}
 			}
 		}
 		else
 		{
 			if (gameObject.activeInHierarchy)	
-				StartCoroutine(coScale(value));		
+				StartCoroutine("coScale", value);		
 		}
 	}
 	

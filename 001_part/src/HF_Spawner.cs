@@ -167,7 +167,8 @@ public class HF_Spawner : HF_Interactable
 
         vibrator.vibration = vibration;
 
-        OnHiddenObjectsUpdate();
+        if (!IsInSafe)
+            OnHiddenObjectsUpdate();
     }
 
     void OnDestroy()
@@ -354,8 +355,14 @@ public class HF_Spawner : HF_Interactable
                     Invoke("EndVibrate", EndVibrateTime);
             }
 
+            // A cooked object still on the old helper is handed to the manager before the helper
+            // goes.
             if (coordsHelper != null)
+            {
+                while (coordsHelper.transform.childCount > 0)
+                    coordsHelper.transform.GetChild(0).parent = HF_InteractableManager.Instance.transform;
                 DestroyImmediate(coordsHelper);
+            }
 
             // The helper tracks the spawn point position so that the cooked object can follow it;
             // it is updated once more after 0.15 s.
@@ -401,10 +408,12 @@ public class HF_Spawner : HF_Interactable
 
     void CookingSpawn()
     {
-        // If the HUD is not showing when the timer fires, the spawn is dropped: the reservation,
-        // the inProgress flag and the cooking sound are all left as they were.
+        // If the HUD is not showing when the timer fires, the spawn is tried again a moment later.
         if (HF_UIController.Instance.CurrentState != HF_UIScreenState.HUD)
+        {
+            Invoke("CookingSpawn", 0.1f);
             return;
+        }
         
         SpawnPointsDonor.reservedCount--;
 
@@ -446,9 +455,9 @@ public class HF_Spawner : HF_Interactable
             spawned = (GameObject)Instantiate(PrefabToSpawn, position, Quaternion.identity);
         if (spawned)
         {
-            // A negative EndVibrateTime means the shaking lasts until the spawn, and the object is
-            // attached to the helper if it still exists.
-            if (EndVibrateTime < 0) {
+            // A negative EndVibrateTime means the shaking lasts until the spawn; the object is
+            // attached to the helper if it exists (a spawner in the cart has none).
+            if (EndVibrateTime < 0 || coordsHelper == null) {
 				if (coordsHelper != null) {
 					spawned.transform.parent = coordsHelper.transform;
 					spawned.transform.localPosition = Vector3.zero;
@@ -688,9 +697,10 @@ public class HF_Spawner : HF_Interactable
     public void ClearSpawnPointFill(int i)
     {
         if (!IsInSafe)
+        {
             SpawnPointsDonor.SpawnPointsFilled[i] = false;
-        
-        OnHiddenObjectsUpdate();
+            OnHiddenObjectsUpdate();
+        }
     }
 
     /// <summary>

@@ -5,13 +5,14 @@ public class HF_Stewardess : MonoBehaviour
 	private bool _isRedUpArrowActive;
 	
 	/// <summary>
-	/// Subscribes on every enable but unsubscribes only in OnDestroy, so each disable and enable
-	/// cycle adds another subscription.
+	/// Subscribes on every enable, removing the earlier subscription first, and unsubscribes in
+	/// OnDestroy.
 	/// </summary>
 	void OnEnable()
 	{
 		_isRedUpArrowActive = false;
 		animation.Stop();
+		HF_ArrowToMoveInCabin.OnRedUpArrowStateChange -= OnArrowStateChange;
 		HF_ArrowToMoveInCabin.OnRedUpArrowStateChange += OnArrowStateChange;
 	}
 	

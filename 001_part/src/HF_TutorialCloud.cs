@@ -24,9 +24,15 @@ public class HF_TutorialCloud : MonoBehaviour
 	private Color[] labelsBaseColor;
 	
 	private bool isShowing = false;
+	private bool visible = true;
 	/// <summary>
-	/// Static, so the flag is shared by every cloud and the info window; OnDisable reads it to
-	/// learn whether a fade was cut short.
+	/// This cloud's running fade, cleared when it ends; OnDisable reads it to learn whether this
+	/// cloud's fade was cut short.
+	/// </summary>
+	private IEnumerator fade;
+	/// <summary>
+	/// Static, so the flag is shared by every cloud and the info window: it tells that some fade
+	/// is running.
 	/// </summary>
 	public static bool animating = false;
     
@@ -71,14 +77,14 @@ public class HF_TutorialCloud : MonoBehaviour
     void Update()
     {
         // Runs every frame, so any other code that disables these renderers is overridden on the
-        // next frame.
+        // next frame; a cloud hidden through Visible stays hidden.
         if (HF_UIController.Instance.CurrentState != HF_UIScreenState.HUD && HF_UIController.Instance.CurrentState != HF_UIScreenState.WorldMapPopUp && HF_UIController.Instance.CurrentState != HF_UIScreenState.UpgradesPopUp)
         {
             rendrs = false;
         }
         else
         {
-            rendrs = true;
+            rendrs = visible;
         }
     }
 	
@@ -152,6 +158,7 @@ public class HF_TutorialCloud : MonoBehaviour
 		}
 		
 		animating = false;
+		fade = null;
 		
 		// Skipped when the coroutine is stopped early, which is why OnDisable puts the scale and
 		// colors back.
@@ -182,7 +189,7 @@ public class HF_TutorialCloud : MonoBehaviour
 	/// stay shrunk or transparent when shown again.
 	/// </summary>
 	void OnDisable(){
-		if(animating){
+		if(fade != null){
 			window.transform.localScale = baseScale;
             for (int i = 0; i < sprites.Length; i++)
             {
@@ -196,6 +203,7 @@ public class HF_TutorialCloud : MonoBehaviour
 				}
 			}
 			animating = false;
+			fade = null;
 		}
 		
 	}
@@ -332,6 +340,7 @@ public class HF_TutorialCloud : MonoBehaviour
     {
         set
         {
+            visible = value;
             // With its own MeshRenderer only the label and renderer are toggled, so the object
             // stays active; otherwise the whole object is.
             MeshRenderer meshR = GetComponent<MeshRenderer>();
@@ -355,18 +364,20 @@ public class HF_TutorialCloud : MonoBehaviour
 	
 	public void StartWindowAnimation(GameObject window){
 		gameObject.SetActive(true);
-		// Stopping by string name has no effect on coroutines started from an IEnumerator, so an
-		// earlier fade can keep running alongside the new one.
-		this.StopCoroutine("WindowAnimation");
-		if(gameObject.activeInHierarchy)this.StartCoroutine(WindowAnimation(window));
+		// An earlier fade is stopped through its own routine, so it does not run alongside the
+		// new one.
+		if(fade != null)this.StopCoroutine(fade);
+		fade = null;
+		if(gameObject.activeInHierarchy)this.StartCoroutine(fade = WindowAnimation(window));
 	}
 
     public virtual void Show()
     {
         gameObject.SetActive(true);
 
-		this.StopCoroutine("WindowAnimation");
-		if(gameObject.activeInHierarchy)this.StartCoroutine(WindowAnimation(gameObject));
+		if(fade != null)this.StopCoroutine(fade);
+		fade = null;
+		if(gameObject.activeInHierarchy)this.StartCoroutine(fade = WindowAnimation(gameObject));
     }
 
     public virtual void Hide()

@@ -64,8 +64,10 @@ public class HF_TutorialInMap : HF_TutorialCloud
 		{
 			_hint1.SetActive(true);			
 		}
-		// Subscribes on every enable but unsubscribes only in OnDestroy, so each disable and
-		// enable cycle adds another subscription.
+		// Subscribes on every enable, removing the earlier subscription first, and unsubscribes
+		// in OnDestroy.
+		_btnPack.ButtonPressedEvent -= NextStep;
+		_btnBackToMap.ButtonPressedEvent -= BackStep;
 		_btnPack.ButtonPressedEvent += NextStep;
 		_btnBackToMap.ButtonPressedEvent += BackStep;
 		if (_hint1)

@@ -167,15 +167,15 @@ public class HF_TutorialStep
 
         PreloadCloud();
 
+        // When the game is paused the step defers to the tutorial's CritEnd and does not show,
+        // freeze the timer or change state, with or without a cloud.
+        if (HF_GameController.Instance && HF_GameController.Instance.State == GameState.Pause) {
+            if (HF_Tutorial.Instance) HF_Tutorial.Instance.CritEnd();
+            return;
+        }
+
         if (_tutorialCloud != null)
         {
-            // When the game is paused the step defers to the tutorial's CritEnd and does not show,
-            // freeze the timer or change state.
-            if (HF_GameController.Instance && HF_GameController.Instance.State == GameState.Pause) {
-                if (HF_Tutorial.Instance) HF_Tutorial.Instance.CritEnd();
-                return;
-            }
-
             _tutorialCloud.Show();
 
             if (_objectType != HF_InteractableObjectType.HF_InfoWindow)
@@ -239,8 +239,9 @@ public class HF_TutorialStep
 
     private void PreloadCloud()
     {
-        // Runs only once per step, and only when an anchor is set.
-        if (_tutorialCloud == null && _anchor != null)
+        // Runs only once per step, and only when an anchor is set or the step is an info window,
+        // which needs none.
+        if (_tutorialCloud == null && (_anchor != null || _objectType == HF_InteractableObjectType.HF_InfoWindow))
         {
             if (_objectType == HF_InteractableObjectType.HF_InfoWindow)
             {
@@ -268,7 +269,7 @@ public class HF_TutorialStep
         if (_isActive == state)
             return;
         _isActive = state;
-        // Throws if no cloud was created, which happens when _anchor is null.
+        // Throws if no cloud was created, which happens when a hint step has no _anchor.
         _tutorialCloud.Visible = state;
     }
 

@@ -97,6 +97,9 @@ public class HF_UIAchievement : MonoBehaviour
 		}
 		this.achievement = achievement;
 		achievement.AchievementChanged += UpdateData;
+		// Once, whether or not Awake already subscribed this row.
+		HF_LocalizationController.Instance.OnLanguageChanged -= OnLanguageChanged;
+		HF_LocalizationController.Instance.OnLanguageChanged += OnLanguageChanged;
 		UpdateData();
 	}
 

@@ -239,8 +239,9 @@ public class HF_UIController : MonoBehaviour
 			}
 
 			// Upgrades opens only from a non-popup state; Info and Coins popups can sit on top of
-			// it without leaving it, so they neither re-trigger nor undo the upgrades setup.
-			if (value == HF_UIScreenState.UpgradesPopUp && (_currentState != HF_UIScreenState.InfoPopUp && _currentState != HF_UIScreenState.CoinsPopUp)) // Popups can be on top
+			// it without leaving it, so they, like Upgrades itself, neither re-trigger nor undo the
+			// upgrades setup.
+			if (value == HF_UIScreenState.UpgradesPopUp && (_currentState != HF_UIScreenState.InfoPopUp && _currentState != HF_UIScreenState.CoinsPopUp && _currentState != HF_UIScreenState.UpgradesPopUp)) // Popups can be on top
 			{
 				Instance.AllowBackKeys = false;
 
@@ -261,7 +262,7 @@ public class HF_UIController : MonoBehaviour
 					return;
 				}
 			}
-			else if (_currentState == HF_UIScreenState.UpgradesPopUp && (value != HF_UIScreenState.InfoPopUp && value != HF_UIScreenState.CoinsPopUp))
+			else if (_currentState == HF_UIScreenState.UpgradesPopUp && (value != HF_UIScreenState.InfoPopUp && value != HF_UIScreenState.CoinsPopUp && value != HF_UIScreenState.UpgradesPopUp))
 			{
 				Instance.AllowBackKeys = true;
 
@@ -1476,8 +1477,9 @@ public class HF_UIController : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		// Lets other code request a change that is applied here on the next fixed step.
-		if (nextState != HF_UIScreenState.Null)
+		// Lets other code request a change that is applied here on the first fixed step with no
+		// window fading, since the setter drops changes during a fade.
+		if (nextState != HF_UIScreenState.Null && HF_UIAnimatingWindow.windows.Count == 0)
 		{
 			CurrentState = nextState;
 			nextState = HF_UIScreenState.Null;

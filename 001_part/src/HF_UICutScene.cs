@@ -164,6 +164,7 @@ public class HF_UICutScene : MonoBehaviour
         }
 
         HF_AudioController.Instance.PlayPhrase(null);
+        checkForLoopedBackground = false;
         
         if(_musicSource)
         {

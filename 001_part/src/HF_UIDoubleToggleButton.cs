@@ -29,6 +29,7 @@ public class HF_UIDoubleToggleButton : MonoBehaviour {
 	
 	public void SetState(bool isOn){
 		button.IsOn = isOn;
+		secondButton.IsOn = !isOn;
 	}
 	
 	/// <summary>

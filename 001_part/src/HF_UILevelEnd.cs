@@ -193,7 +193,7 @@ public class HF_UILevelEnd : MonoBehaviour{
 		balance.Points = HF_ProfileController.Instance.CurrentProfile.Balance;
 		balance.Stop(false);
 
-		finished = false;
+		finished = true;
 		done = true;
 
 	}

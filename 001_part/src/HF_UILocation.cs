@@ -142,7 +142,7 @@ public class HF_UILocation : MapElement {
     public void SetFlagImage(bool Unlocked) {
         if(active_star != null) active_star.SetActive(false);
         if(active_completed != null) active_completed.SetActive(false);
-        if(active != null) active.SetActive(true);
+        if(active != null) active.SetActive(false);
         if(locked != null) locked.SetActive(false);
         if(line != null) line.SetActive(false);
 

@@ -221,8 +221,8 @@ public class HF_UIMapController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each call adds Deactivate to ButtonPressedEvent again for every pack, including packs whose
-	/// parent is inactive. Repeated calls from ProfileChanged and Init2 leave duplicate handlers.
+	/// Each call hooks Deactivate to ButtonPressedEvent once for every pack, including packs whose
+	/// parent is inactive, removing the earlier hook first.
 	/// </summary>
 	void Init ()
 	{
@@ -257,6 +257,7 @@ public class HF_UIMapController : MonoBehaviour
                 }
             }
 
+            zoomOutButton.ButtonPressedEvent -= packs[i].Deactivate;
             zoomOutButton.ButtonPressedEvent += packs[i].Deactivate;
         }        
 	}
@@ -294,6 +295,7 @@ public class HF_UIMapController : MonoBehaviour
 	            }
 			}
 
+            zoomOutButton.ButtonPressedEvent -= packs[i].Deactivate;
             zoomOutButton.ButtonPressedEvent += packs[i].Deactivate;
         }
     }
@@ -349,10 +351,10 @@ public class HF_UIMapController : MonoBehaviour
         if (HF_UILevelEnd.Instance)
             HF_UILevelEnd.Instance.ShowButtons();
 
-        bool unlockedNext = false;
+        bool unlockedNext = UnlockLevelInCurrentPackLocation(CurrentLevel + 1);
         // The location step is tried only when no next level could be unlocked and the caller
         // asked for it.
-        if (!UnlockLevelInCurrentPackLocation(CurrentLevel + 1) && locationIfLastLevel)
+        if (!unlockedNext && locationIfLastLevel)
         {
             // No next location either means the pack is finished. It is completed now if the map
             // is active; otherwise packToComplete is saved for OnEnable.
@@ -410,10 +412,6 @@ public class HF_UIMapController : MonoBehaviour
                 unlockLocation = CurrentLocation + 1;
                 unlockLocationInPack = CurrentPack;
             }
-        }
-        else
-        {
-            unlockedNext = true;
         }
 			AchievementsCheck ();
         return unlockedNext;

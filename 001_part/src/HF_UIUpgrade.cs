@@ -86,8 +86,8 @@ public class HF_UIUpgrade : MonoBehaviour
             }
             if(success2)
             {
-                // FirstPassenger is only a placeholder default: if the pack name matches none of
-                // the regions, the achievement with that ID gets Progress = 1.
+                // FirstPassenger is only a placeholder default: a pack that matches none of the
+                // regions has no such achievement.
                 var ach = HF_AchievementsController.AchievementIDs.FirstPassenger;
                 if (packName.Contains("America"))
                 {
@@ -100,6 +100,10 @@ public class HF_UIUpgrade : MonoBehaviour
                 else if (packName.Contains("Asia"))
                 {
                     ach = HF_AchievementsController.AchievementIDs.AllUpgradesInAsia;
+                }
+                else
+                {
+                    return;
                 }
                 foreach (HF_Achievement item in HF_AchievementsController.Instance.achievements)
                 {

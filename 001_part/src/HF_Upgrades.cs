@@ -35,7 +35,8 @@ public class HF_Upgrades : HF_Manager
 
     private void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
     }
 
     /// <summary>

@@ -42,7 +42,7 @@ public class HF_Vibrator : MonoBehaviour
             }
             this._isPlaying = value;
             // Stopping puts every shaken object back at its captured x.
-            if (!value && this.startTime > 0f)
+            if (!value && this.startTime >= 0f)
             {
                 this.startTime = -100500f;
                 base.transform.localPosition = new Vector3(this.startX, base.transform.localPosition.y, base.transform.localPosition.z);
@@ -68,6 +68,12 @@ public class HF_Vibrator : MonoBehaviour
             {
                 this.thisMustVibrateX = new float[this.m.thisMustVibrateToo.Length];
             }
+        }
+        // Shaking switched on before Start captured no extra objects, so it starts again here.
+        if (this._isPlaying)
+        {
+            this.startTime = -100500f;
+            this.isPlaying = true;
         }
     }
 

@@ -116,6 +116,7 @@ public class HF_WaypointsController : MonoBehaviour
 	public void SetDefaultPosition()
 	{
 		CurrentWaypoint = 2;
+		NextWaypoint = 2;
 		Timeline = 25;
 		_timelineLerpKoeff = 0.25f;
 

@@ -57,8 +57,8 @@ public class HH_LocalizableSprite : MonoBehaviour
     /// <summary>
     /// Inserts each language code after every underscore, in GetAllLanguages order, until SetSprite
     /// accepts the name. For example, "logo_" with "en" gives "logo_en". An id without an
-    /// underscore is tried unchanged on each pass. If no candidate exists, i runs past the list and
-    /// indexing throws.
+    /// underscore is tried unchanged on each pass. If no candidate exists, the loop ends after the
+    /// last language.
     /// </summary>
     void LoadSprite()
     {
@@ -73,7 +73,7 @@ public class HH_LocalizableSprite : MonoBehaviour
             else id = _id;
             i++;
         } 
-        while(!sprite.SetSprite(id));
+        while(!sprite.SetSprite(id) && i < tt.Length);
 
         // Rebuilds the sprite mesh at once, so the new frame shows without waiting.
         sprite.ForceBuild();

@@ -16,6 +16,13 @@ public class SetTextureFromWWW : MonoBehaviour
 
 		yield return www;
 
+        // A failed download keeps the current texture.
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            www.Dispose();
+            yield break;
+        }
+
         // The previous texture is destroyed to free it before the downloaded one is assigned.
         Destroy(material.mainTexture);
 

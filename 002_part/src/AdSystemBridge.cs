@@ -169,8 +169,9 @@ public class AdSystemBridge : MonoBehaviour, ICommunicator, IDLC, IDortarexInter
 			communicator.Start();
 			if(communicator != null) deviceID = communicator.GetDeviceID();
 		}
-		catch(System.Exception)
+		catch(System.Exception e)
 		{
+			AdLog(e);
 		}
 	}
 
@@ -678,7 +679,7 @@ public class AdSystemBridge : MonoBehaviour, ICommunicator, IDLC, IDortarexInter
 		// do/while logs ex itself first, so ex must not be null, then walks each InnerException.
 		do
 		{
-			AdLog("ERROR #{2}: {0}\n{1}", ex.Message, ex.StackTrace, i);
+			AdLog("ERROR #{2}: {0}\n{1}", ex.Message, ex.StackTrace, i++);
 			ex = ex.InnerException;
 		}
 		while(ex != null);

@@ -48,7 +48,8 @@ public class LevelTests : GameRun
 		Assert.Equal("3", Shown("HUD/OrdersLeft"));
 		Assert.Same(HF_GameController.Instance.Game.transform.GetChild(0).gameObject, GameObject.Find("HawaiiLocation"));
 		Assert.False(HF_UILevelTimer.Instance.IsDisabled());
-		Assert.Equal(1.6f + 5f + 10f + 0.6f * (LocationRig.ColaPrice + LocationRig.LemonadePrice), HF_LevelController.Instance.LevelTime, 3);
+		// The last order comes at 1.6 s, yet a level lasts at least ten seconds before its last order's time.
+		Assert.Equal(10f + 5f + 10f + 0.6f * (LocationRig.ColaPrice + LocationRig.LemonadePrice), HF_LevelController.Instance.LevelTime, 3);
 		Assert.Equal(GameState.Game, HF_GameController.Instance.State);
 	}
 

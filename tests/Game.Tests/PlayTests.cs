@@ -76,10 +76,12 @@ public class PlayTests : GameRun
 		Assert.False(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
 	}
 
+	bool booklets = true;
+
 	/// <summary>A level of its own (Level 2 of Hawaii) with the orders given, a passenger at each.</summary>
 	void StartLevelWith(int vipOrders, params string[] orders)
 	{
-		string xml = "<HF_Level><Target>10</Target><StarTarget>20</StarTarget><VipOrdersNumber>" + vipOrders + "</VipOrdersNumber><Passengers>";
+		string xml = "<HF_Level><Target>10</Target><StarTarget>20</StarTarget>" + (booklets ? "" : "<CologneOrdersNumber>-1</CologneOrdersNumber>") + "<VipOrdersNumber>" + vipOrders + "</VipOrdersNumber><Passengers>";
 		foreach (string order in orders) xml += "<HF_PassengerPlace ChairId=\"" + order.Split(' ')[0] + "\" PassengerNumber=\"1\" />";
 		xml += "</Passengers><Orders>";
 		foreach (string order in orders)
@@ -91,9 +93,11 @@ public class PlayTests : GameRun
 		Start("Level 2");
 	}
 
-	/// <summary>A level of one cola order at chair 11: it waits its tip window, then its patience.</summary>
+	/// <summary>A level of one cola order at chair 11 and no booklets: it waits its tip window, then its
+	/// patience.</summary>
 	void StartOneOrderLevel()
 	{
+		booklets = false;
 		StartLevelWith(0, "11 0 cola");
 	}
 
@@ -123,7 +127,8 @@ public class PlayTests : GameRun
 		StartOneOrderLevel();
 		Engine.Run(20f);
 		Assert.NotNull(Cloud(11));
-		Engine.Run(1.5f);
+		// The level ends half a second after its last order goes.
+		for (int frame = 0; frame < 75 && Cloud(11); frame++) Engine.Frame();
 		Assert.Null(Cloud(11));
 		Assert.Equal(1, HF_LevelController.Instance.LostCustomers);
 		Assert.Equal(0, HF_LevelController.Instance.Points);
