@@ -1,7 +1,8 @@
 // A location's scene and the prefabs its level spawns, which are not written: the Hawaii location
 // (a root tagged Respawn holding it) with its timing, upgrades, lamps, trash, four chairs in two rows, the
 // cola, lemonade, bread and cheese stands, a juice stand of three glasses with its refill a
-// plate spawner and the booklet and premium generator; the order clouds, the passengers and the points label.
+// plate spawner and the booklet and premium generator; the order clouds, which find their own
+// progress bars, the passengers with their mood faces and the points label.
 namespace GameTests;
 
 using UnityEngine;
@@ -37,7 +38,7 @@ public static class LocationRig
 		for (int number = 1; number <= 3; number++)
 		{
 			string name = "psg." + number;
-			Resources.Add("Characters/" + name, Engine.Prefab(() => Obj(name, (Transform)null, typeof(HF_Passenger))));
+			Resources.Add("Characters/" + name, Engine.Prefab(() => Passenger(name)));
 		}
 		Engine.RegisterScene("HawaiiLocation", Build);
 	}
@@ -48,10 +49,18 @@ public static class LocationRig
 		Obj("Middle", cloud);
 		GameObject bar = Obj("ProgressBar", cloud, typeof(tk2dUIProgressBar));
 		Obj("Sprite", bar, typeof(tk2dClippedSprite));
-		var orderCloud = cloud.AddComponent<T>();
-		Set(orderCloud, "_progressBar", bar.GetComponent<tk2dUIProgressBar>());
-		Set(orderCloud, "_progressBarSprite", bar.GetComponentInChildren<tk2dClippedSprite>());
+		cloud.AddComponent<T>();
 		return cloud;
+	}
+
+	/// <summary>A passenger with a face for each mood and one for sleep, the 51-75 one shown.</summary>
+	static GameObject Passenger(string name)
+	{
+		GameObject passenger = Obj(name, (Transform)null, typeof(HF_Passenger));
+		GameObject faces = Obj("_emotions", passenger);
+		foreach (string face in new[] { "_emotion0_10", "_emotion10_20", "_emotion20_50", "_emotion50_75", "_emotion75_100", "_emotionSleep" })
+			Set(passenger.GetComponent<HF_Passenger>(), face, Hidden(face, faces));
+		return passenger;
 	}
 
 	static void Build()

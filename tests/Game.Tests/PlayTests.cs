@@ -144,6 +144,10 @@ public class PlayTests : GameRun
 		Assert.Equal(1, HF_LevelController.Instance.LostCustomers);
 		Assert.Equal(0, HF_LevelController.Instance.Points);
 
+		Transform faces = Chair(12).GetComponentInChildren<HF_Passenger>().transform.Find("_emotions");
+		Assert.True(faces.Find("_emotionSleep").gameObject.activeSelf);
+		Assert.False(faces.Find("_emotion50_75").gameObject.activeSelf);
+
 		Engine.Run(2.5f);
 		var late = Chair(12).GetComponentInChildren<HF_OrderCloudAlarm>();
 		Assert.True(late.transform.Find("Awake").gameObject.activeSelf);
@@ -154,10 +158,30 @@ public class PlayTests : GameRun
 	}
 
 	[Fact]
+	public void AnExpiredVipOrAlarmOrderIsLostOnceHoweverManyFixedStepsRunBeforeItGoes()
+	{
+		StartLevelWith(1, "11 0 sleep!2-3", "12 0 cola", "21 0 lemonade");
+		Engine.Run(2.5f);
+		foreach (HF_OrderCloudBase cloud in new HF_OrderCloudBase[] { Object.FindObjectOfType<HF_OrderCloudVIP>(), Chair(11).GetComponentInChildren<HF_OrderCloudAlarm>() })
+		{
+			SceneBuilder.Set(cloud, "TimeLeft", 0f);
+			cloud.SendMessage("FixedUpdate");
+			cloud.SendMessage("FixedUpdate");
+		}
+		Assert.Equal(2, HF_LevelController.Instance.LostCustomers);
+		Assert.Equal("1", Shown("HUD/OrdersLeft"));
+	}
+
+	[Fact]
 	public void MovingAlongTheCabinChangesWhichRowsCanBeServed()
 	{
 		Start("Level 1");
 		Assert.Equal((int)WPts.right, HF_WaypointsController.Instance.CurrentWaypoint);
+		GameObject.Find("UI/HUD/UpArrow").GetComponent<HF_ArrowToMoveInCabin>().OnInteraction();
+		Engine.Run(3f);
+		Assert.Equal((int)WPts.left, HF_WaypointsController.Instance.CurrentWaypoint);
+		// Set back to the start position, the cabin takes the same move again.
+		HF_WaypointsController.Instance.SetDefaultPosition();
 		GameObject.Find("UI/HUD/UpArrow").GetComponent<HF_ArrowToMoveInCabin>().OnInteraction();
 		Engine.Run(3f);
 		Assert.Equal((int)WPts.left, HF_WaypointsController.Instance.CurrentWaypoint);
@@ -228,6 +252,49 @@ public class PlayTests : GameRun
 		Time.timeScale = 1;
 		Engine.Run(2.5f);
 		Assert.NotEqual(HF_CookingState.Cooked, dish.State);
+		Do("click btn_resume");
+		Assert.Equal(HF_CookingState.Cooked, dish.State);
+	}
+
+	[Fact]
+	public void ACookedDishIsUsedUpByWhatItRefreshesEvenWhenTheStandItRefillsIsFull()
+	{
+		Start("Level 1");
+		HF_Cooking dish = PutOnStove();
+		SceneBuilder.Set(dish, "IdToUnrefresh", "cola");
+		dish.ItemToFindId = "juice";
+		Engine.Run(2.5f);
+		dish.OnInteraction();
+		Engine.Frame();
+		Assert.False(dish);
+	}
+
+	[Fact]
+	public void ACookingStationKeepsItsDishThroughAPauseAndTheNextOrder()
+	{
+		Start("Level 1");
+		HF_Spawner stove = null;
+		Engine.Build(() =>
+		{
+			SceneBuilder.Obj("Spawners", SceneBuilder.Obj("Interactable", SceneBuilder.Obj("Cart", Location)));
+			stove = SceneBuilder.Obj("Stove", Location, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
+			stove.WaitTimer = 1;
+			stove.SpawnPoints = new[] { new HF_3dPoint(new Vector3(5, 0, 0)), new HF_3dPoint(new Vector3(10, 0, 0)) };
+			stove.PrefabToSpawn = Engine.Prefab(() => SceneBuilder.Obj("Omelette", (Transform)null, typeof(HF_Cooking)));
+		});
+		Engine.Frame();
+
+		stove.OnInteraction();
+		Do("click btn_pause");
+		Time.timeScale = 1;
+		Engine.Run(1.5f);
+		Assert.Empty(Object.FindObjectsOfType<HF_Cooking>());
+		Do("click btn_resume");
+		HF_Cooking first = Assert.Single(Object.FindObjectsOfType<HF_Cooking>());
+
+		stove.OnInteraction();
+		Engine.Frame();
+		Assert.True(first);
 	}
 
 	[Fact]
@@ -249,6 +316,12 @@ public class PlayTests : GameRun
 		Assert.True(cloud.OnInteraction(plate));
 		Assert.Equal(LocationRig.SandwichPrice + LocationRig.BreadPrice + LocationRig.CheesePrice, HF_LevelController.Instance.Proceeds);
 		Assert.Equal(1, HF_LevelController.Instance.ServCustomers);
+
+		// A plate can also be filled from a list of ids, with nothing dropped on it.
+		plates.OnInteraction();
+		HF_Combined filled = System.Array.Find(Object.FindObjectsOfType<HF_Combined>(), c => c.Spawner == plates && c != plate);
+		Assert.True(filled.SetComponentsByID(new[] { "bread", "cheese" }));
+		Assert.True(filled.transform.Find("bread").gameObject.activeSelf && filled.transform.Find("cheese").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -273,8 +346,10 @@ public class PlayTests : GameRun
 		Assert.False(pot.OnInteraction(LocationRig.TakeGlass("cheese")));
 		Assert.True(pot.transform.Find("WaitAnimation").gameObject.activeSelf);
 		Assert.Null(pot.GetComponentInChildren<HF_Cooking>());
+		// A second drop during the wait finds the last stock already taken.
+		pot.OnInteraction(LocationRig.TakeGlass("cheese"));
 		Engine.Run(1.2f);
-		HF_Cooking fondue = pot.GetComponentInChildren<HF_Cooking>();
+		HF_Cooking fondue = Assert.Single(pot.GetComponentsInChildren<HF_Cooking>());
 		Assert.Equal(pot, fondue.Pot);
 		Assert.False(pot.transform.Find("WaitAnimation").gameObject.activeSelf);
 		Assert.False(pot.Sprites[0].activeSelf);
@@ -342,6 +417,7 @@ public class PlayTests : GameRun
 			GameObject safe = SceneBuilder.Obj("Safe", Location, typeof(HF_Safe));
 			chocolates = SceneBuilder.Obj("Chocolates", safe, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
 			chocolates.IsInSafe = true;
+			chocolates.DisableWhenNotEmpty = SceneBuilder.Obj("EmptySign", safe);
 			chocolates.PrefabToSpawn = Engine.Prefab(() => SceneBuilder.Obj("PremiumChocolate", (Transform)null, typeof(HF_Combined)));
 		});
 		Engine.Frame();
@@ -359,6 +435,7 @@ public class PlayTests : GameRun
 			Assert.Equal(1, premiums.childCount);
 			Assert.Equal(chocolates, premiums.GetChild(0).GetComponent<HF_Combined>().Spawner);
 		}
+		Assert.DoesNotContain("NullReferenceException", console.ToString());
 	}
 
 	[Fact]
