@@ -81,6 +81,38 @@ public class LevelEndTests : GameRun
 	}
 
 	[Fact]
+	public void APendingRelaxTutorialLeavesTheNextLevelToItsExit()
+	{
+		Profile.shouldShowRelaxTutorial = true;
+		PlayLevel(130);
+		Assert.False(Profile.IsLevelUnlocked(0, 0, 1));
+		// The tutorial's exit marks it shown, then unlocks.
+		Profile.shouldShowRelaxTutorial = false;
+		Profile.isRelaxTutorialShowed = true;
+		HF_GameController.Instance.StartTryUnlockNext();
+		Assert.True(Profile.IsLevelUnlocked(0, 0, 1));
+	}
+
+	[Fact]
+	public void SkippingTheCountingOfTheResultsEndsTheirDelay()
+	{
+		PlayLevel(130);
+		Assert.True(HF_UILevelEnd.Instance.ShouldDelay());
+		Do("click LevelEnd/btn_menu");
+		Assert.False(HF_UILevelEnd.Instance.ShouldDelay());
+	}
+
+	[Fact]
+	public void ALevelOutOfTimeKeepsABetterLostCustomersRecord()
+	{
+		Profile.SetLostCustomers(0, 0, 0, 2);
+		EnterLevel();
+		Assert.NotNull(PlayTests.Cloud(11));
+		HF_OrdersController.Instance.OutOfTime();
+		Assert.Equal(1, Profile.GetLostCustomers(0, 0, 0));
+	}
+
+	[Fact]
 	public void AMissedTargetCountsALossAndUnlocksNothing()
 	{
 		PlayLevel(50);

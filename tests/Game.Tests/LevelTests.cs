@@ -53,11 +53,28 @@ public class LevelTests : GameRun
 		Assert.Equal(GameState.Game, HF_GameController.Instance.State);
 	}
 
+	static HF_Level FirstLevel()
+	{
+		return HF_Level.LoadFromText(((TextAsset)Resources.Load("Levels/Hawaii/Level 1")).text);
+	}
+
+	[Fact]
+	public void TheLevelToolPutsAnAdditionalItemBesideItsParent()
+	{
+		var tool = new GameObject("LevelTool").AddComponent<Dota100>();
+		var level = new Lvl { SharedLevel = FirstLevel() };
+		level.Items.Add(new Item { Id = "sandwich", Count = 3 });
+		level.Items.Add(new Item { Id = "cheese", ParentId = "sandwich", Count = 1, IsParent = false, bannedItem = "" });
+		tool.Levels = new[] { level };
+		tool.EditorStart();
+		Assert.Contains(level.SharedLevel.Orders, o => o.Order1 == "sandwich+cheese" || o.Order2 == "sandwich+cheese");
+	}
+
 	[Fact]
 	public void PointsReachTheTargetThenTheStarAndFillTheBar()
 	{
 		HF_LevelController levels = HF_LevelController.Instance;
-		levels.Level = HF_Level.LoadFromText(((TextAsset)Resources.Load("Levels/Hawaii/Level 1")).text);
+		levels.Level = FirstLevel();
 		levels.Points = 99;
 		Assert.False(levels.IsTargetReached());
 		levels.Points = 130;
