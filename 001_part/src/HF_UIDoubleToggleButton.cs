@@ -29,7 +29,6 @@ public class HF_UIDoubleToggleButton : MonoBehaviour {
 	
 	public void SetState(bool isOn){
 		button.IsOn = isOn;
-		secondButton.IsOn = !isOn;
 	}
 	
 	/// <summary>

@@ -16,4 +16,13 @@ public class BootTests : GameRun
 		Assert.Equal(Scenes.Startup, Application.loadedLevelName);
 		Assert.Null(GameObject.Find("LoadStartUp"));
 	}
+
+	[Fact]
+	public void AnEffectThatRemovesItselfRunsBeforeThereIsAnyUi()
+	{
+		Engine.LoadFirstScene(Scenes.First);
+		Engine.Build(() => SceneBuilder.Obj("Effect", (Transform)null, typeof(HF_Autodestroy)));
+		Engine.Frame();
+		Assert.DoesNotContain("NullReferenceException", console.ToString());
+	}
 }

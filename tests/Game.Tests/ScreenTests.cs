@@ -57,6 +57,12 @@ public class ScreenTests : GameRun
 		Engine.Run(Program.Settle);
 		ui.CurrentState = HF_UIScreenState.AchievementsPopUp;
 		Assert.Equal(HF_UIScreenState.AchievementsPopUp, Screen);
+
+		// A change queued through nextState waits for the fade to end, then is made.
+		ui.CurrentState = HF_UIScreenState.MainMenu;
+		ui.nextState = HF_UIScreenState.SettingsPopUp;
+		Engine.Run(Program.Settle);
+		Assert.Equal(HF_UIScreenState.SettingsPopUp, Screen);
 	}
 
 	[Fact]
@@ -91,6 +97,47 @@ public class ScreenTests : GameRun
 		Do("click btn_easy");
 		Assert.False(HF_ProfileController.Instance.CurrentProfile.easyMode);
 		Assert.True(HF_DifficultyButton.GameModeChanged);
+	}
+
+	[Fact]
+	public void ARotatorsDotGrowsFromNothing()
+	{
+		GameObject dot = null;
+		Engine.Build(() => dot = SceneBuilder.Obj("Dot", SceneBuilder.Obj("Spinner", (Transform)null, typeof(HF_Rotator))));
+		Engine.Run(0.1f);
+		Assert.InRange(dot.transform.localScale.x, 0.01f, 0.5f);
+	}
+
+	[Fact]
+	public void AnAnimationPlaysAgainWhenToldToAfterADelay()
+	{
+		HF_Animations animations = null;
+		Engine.Build(() =>
+		{
+			animations = SceneBuilder.Obj("Badge", (Transform)null, typeof(HF_Animations)).GetComponent<HF_Animations>();
+			animations.scaleAnimations = new[] { new HF_AnimationScale { transform = animations.transform, Scale = Vector2.one * 2, endTime = 0.5f } };
+		});
+		animations.Play();
+		Engine.Run(1f);
+		Assert.False(animations.isPlaying);
+		animations.PlayIn(0.2f);
+		Engine.Run(0.3f);
+		Assert.True(animations.isPlaying);
+	}
+
+	[Fact]
+	public void AFailedImageDownloadKeepsTheTexture()
+	{
+		var texture = new Texture2D(1, 1);
+		Engine.Build(() =>
+		{
+			var image = SceneBuilder.Obj("Banner", (Transform)null, typeof(SetTextureFromWWW)).GetComponent<SetTextureFromWWW>();
+			image.material = new Material { mainTexture = texture };
+			SceneBuilder.Set(image, "_imageSharingService", "file://" + System.IO.Path.Combine(dataFolder, "missing") + "/");
+		});
+		Engine.Run(0.1f);
+		Assert.Same(texture, Object.FindObjectOfType<SetTextureFromWWW>().material.mainTexture);
+		Assert.True(texture);
 	}
 
 	[Fact]
