@@ -16,7 +16,7 @@ public class LevelTutorialTests : GameRun
 		LocationRig.Register();
 		Resources.Add("Tutorial/TutorialHintCloud", Engine.Prefab(() =>
 		{
-			GameObject cloud = Obj("TutorialHintCloud", (Transform)null, typeof(HF_TutorialCloud));
+			GameObject cloud = Obj("TutorialHintCloud", (Transform)null, typeof(MeshRenderer), typeof(HF_TutorialCloud));
 			Set(cloud.GetComponent<HF_TutorialCloud>(), "_lbl", Text("Text", cloud));
 			return cloud;
 		}));
@@ -79,6 +79,47 @@ public class LevelTutorialTests : GameRun
 		Assert.Null(HF_Tutorial.Instance);
 		Assert.True(Profile.GetTutorial(0, 0, 0));
 		Assert.False(HF_InteractionController.Instance.BlockAll);
+	}
+
+	[Fact]
+	public void AHintOnItsOwnRendererStaysHiddenWhileTheGameIsPaused()
+	{
+		StartTutorial(Step("tut_take_cola", HF_TutorialInteractionType.Click));
+		HF_GameController.Instance.State = GameState.Pause;
+		Engine.Run(0.1f);
+		Assert.Equal(HF_UIScreenState.HUD, Screen);
+		Assert.False(HF_Tutorial.Instance.GetComponentInChildren<HF_TutorialCloud>().GetComponent<MeshRenderer>().enabled);
+	}
+
+	[Fact]
+	public void AStepWithNoHintThatStartsDuringThePauseLeavesThePauseAlone()
+	{
+		HF_TutorialStep noHint = Step("tut_take_cola", HF_TutorialInteractionType.Click);
+		Set(noHint, "_anchor", null);
+		StartTutorial(Step("tut_take_cola", HF_TutorialInteractionType.Click), noHint);
+		HF_GameController.Instance.State = GameState.Pause;
+		HF_Tutorial.Instance.CurrentStep = 1;
+		Assert.Equal(GameState.Pause, HF_GameController.Instance.State);
+	}
+
+	[Fact]
+	public void AnInfoStepWithNoAnchorShowsTheInfoWindowAndEndsAtItsOk()
+	{
+		Engine.Build(() =>
+		{
+			GameObject window = Obj("TutorialInfoWindow", HF_UIController.Instance.gameObject, typeof(HF_UITutorialInfoWindow));
+			GameObject visual = Obj("Visual", window);
+			Set(window.GetComponent<HF_UITutorialInfoWindow>(), "_lbl", Text("Text", visual));
+			Set(window.GetComponent<HF_UITutorialInfoWindow>(), "btnOk", Button("btn_tutorial_ok", visual, "btn_ok"));
+		});
+		HF_TutorialStep info = Step("tut_take_cola", HF_TutorialInteractionType.Click, HF_InteractableObjectType.HF_InfoWindow, "");
+		Set(info, "_anchor", null);
+		StartTutorial(info, Step("tut_take_cola", HF_TutorialInteractionType.Click));
+		Assert.Equal("Take a cola!", Shown("TutorialInfoWindow/Visual/Text"));
+		// Its OK button comes a second after the window.
+		Engine.Run(1f);
+		Do("click btn_tutorial_ok");
+		Assert.Equal(1, HF_Tutorial.Instance.CurrentStep);
 	}
 
 	[Fact]

@@ -35,6 +35,18 @@ public class TutorialTests : GameRun
 	}
 
 	[Fact]
+	public void HidingAHintThatNeverFadedLeavesAnotherHintsFadeRunning()
+	{
+		Do("click btn_play");
+		GameObject hint1 = Map.transform.Find("_tutorial/Hint1").gameObject, hint2 = Map.transform.Find("_tutorial/Hint2").gameObject;
+		hint1.GetComponent<HF_TutorialCloud>().StartWindowAnimation(hint1);
+		hint2.SetActive(true);
+		hint2.SetActive(false);
+		Assert.True(HF_TutorialCloud.animating);
+		Assert.DoesNotContain("NullReferenceException", console.ToString());
+	}
+
+	[Fact]
 	public void TheUpgradesTutorialShowsItsWindowThenItsHintAndEndsAtTheFirstPurchase()
 	{
 		GameObject window = null, hint = null;
