@@ -43,6 +43,7 @@ public class MapTests : GameRun
 		Assert.False(Shows(hawaii.levels[3], "EnabledLabel") || Shows(hawaii.levels[3], "PassedLabel"));
 		Assert.False(map.packs[0].locations[1].unlocked);
 		Assert.True(map.packs[0].locations[1].locked.activeSelf);
+		Assert.False(map.packs[0].locations[1].active.activeSelf);
 
 		Assert.False(map.packs[1].isBought);
 		Assert.True(map.packs[1].notBought.activeSelf);
@@ -62,6 +63,8 @@ public class MapTests : GameRun
 		HF_UIController.Instance.CurrentState = HF_UIScreenState.LevelEnd;
 		Engine.Run(Program.Settle);
 		map.CurrentLevel = WorldMap.LevelsNumber - 1;
+		Assert.False(map.UnlockNextLevel());
+		Assert.False(Profile.IsLocationUnlocked(0, 1));
 		Assert.False(map.UnlockNextLevel(true));
 		Assert.True(Profile.IsLocationUnlocked(0, 1));
 		Assert.Equal(1, Profile.LocationToUnlock);
@@ -93,6 +96,8 @@ public class MapTests : GameRun
 	[Fact]
 	public void APaidPackIsBoughtAndOpensWithItsFirstLevel()
 	{
+		// Its first location may already be open, its first level not.
+		Profile.UnlockLocation(1, 0);
 		Store.AppStore.PayNextPurchase("packamerica");
 		Do("click AmericaBtn");
 		Assert.True(map.packs[1].isBought);

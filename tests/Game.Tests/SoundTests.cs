@@ -43,5 +43,11 @@ public class SoundTests : GameRun
 		HF_AudioController.Instance.PlayPhrase(new AudioClip { name = "phrase" });
 		AudioSource phrase = System.Array.Find(GameObject.Find("AudioController/Sounds").GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "phrase");
 		Assert.Equal(0.5f, phrase.volume, 3);
+
+		// The next phrase waits for this one to fade out, then plays at the sound volume too.
+		HF_AudioController.Instance.PlayPhrase(new AudioClip { name = "next" });
+		Engine.Run(0.5f);
+		Assert.Equal("next", phrase.clip.name);
+		Assert.Equal(0.5f, phrase.volume, 3);
 	}
 }
