@@ -46,5 +46,14 @@ public class LanguageTests : GameRun
 
 		HF_LocalizationController.Instance.SetLanguage("fr");
 		Assert.Equal("Back", HF_LocalizationController.Get("btn_back"));
+
+		// A picture with no language in its name and none in its collection is given up on.
+		var shown = System.Threading.Tasks.Task.Run(() => Engine.Build(() =>
+		{
+			GameObject logo = SceneBuilder.Obj("Logo", (Transform)null, typeof(tk2dSprite));
+			logo.GetComponent<tk2dSprite>().Collection = SceneBuilder.Obj("Atlas", (Transform)null, typeof(tk2dSpriteCollectionData)).GetComponent<tk2dSpriteCollectionData>();
+			SceneBuilder.Set(logo.AddComponent<HH_LocalizableSprite>(), "_id", "logo");
+		}));
+		Assert.True(shown.Wait(5000));
 	}
 }
