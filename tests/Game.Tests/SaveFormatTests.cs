@@ -1,5 +1,6 @@
 namespace GameTests;
 
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -85,6 +86,38 @@ public class SaveFormatTests : GameRun
 		Assert.Equal(HF_UIScreenState.InfoPopUp, Screen);
 		Assert.Equal("The profile file was damaged and has been reset.", Shown("InfoPopUp/Message"));
 		Assert.False(HF_ProfileController.Instance.ProfileExists(0));
+	}
+
+	[Fact]
+	public void AFractionReadsBackWhateverTheSystemsDecimalSeparator()
+	{
+		CreateProfile("Anna");
+		WaitForSaves();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			HF_ProfileController.Instance.CurrentProfile.SetAchievementProgress(HF_AchievementsController.AchievementIDs.FiftyPassengers, 12.5f);
+			HF_SaveController.Instance.Save();
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			HF_SaveDataContainer read = HF_SaveDataContainer.LoadAndDecrypt(HF_SaveController.Instance.GetProfilePath(0));
+			Assert.Equal(12.5f, read.FloatDataEntries["AchievementFiftyPassengersProgress"]);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void ACustomSaveFolderIsKeptWhenTheOptionsAreRead()
+	{
+		string custom = Path.Combine(dataFolder, "Custom") + Path.DirectorySeparatorChar;
+		Directory.CreateDirectory(custom);
+		HF_SaveController.Instance.path = custom;
+		HF_SaveWrapper.Instance.GetInt("AmericaBtn", 0, HF_SaveController.ContainerType.Options, 0);
+		HF_SaveController.Instance.Save();
+		Assert.NotEmpty(Directory.GetFiles(custom));
 	}
 
 	[Fact]
