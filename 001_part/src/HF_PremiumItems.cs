@@ -101,12 +101,12 @@ public class HF_PremiumItems : MonoBehaviour
     }
 
     /// <summary>
-    /// Booklets currently counted as active: all spawned minus those lost or done. The premium
-    /// phase starts only when this is zero.
+    /// Booklets currently counted as active: all spawned minus those lost. The premium phase starts
+    /// only when this is zero.
     /// </summary>
     private int GetBookletsCount()
     {
-        return BookletsCounter - BookletsOrdersLost - BookletsOrdersDone;
+        return BookletsCounter - BookletsOrdersLost;
     }
 
     void GenerateNext()

@@ -1,6 +1,6 @@
 // A location's scene and the prefabs its level spawns, which are not written: the Hawaii location
 // (a root tagged Respawn holding it) with its timing, upgrades, lamps, trash, four chairs in two rows, the
-// cola, lemonade, bread and cheese stands, a juice stand of three glasses with its refill a
+// cola, lemonade, bread, cheese and booklet stands, a juice stand of three glasses with its refill a
 // plate spawner and the booklet and premium generator; the order clouds, which find their own
 // progress bars, the passengers with their mood faces and the points label.
 namespace GameTests;
@@ -98,6 +98,7 @@ public static class LocationRig
 		Stand(items, "lemonade", LemonadePrice);
 		Stand(items, "bread", BreadPrice);
 		Stand(items, "cheese", CheesePrice);
+		Stand(items, "booklet", 0);
 		HF_Item juice = Stand(items, "juice", JuicePrice);
 		juice.IsInfinite = false;
 		juice.Sprites.Add(Obj("Glass2", juice.gameObject));

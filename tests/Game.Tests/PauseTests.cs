@@ -55,4 +55,14 @@ public class PauseTests : GameRun
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(HF_UIScreenState.HUD, Screen);
 	}
+
+	[Fact]
+	public void ARestartConfirmedWithItsButtonHiddenLeavesTheInputFree()
+	{
+		Do("click btn_pause", "click btn_restart");
+		HF_UIController.Instance.transform.Find("Pause").gameObject.SetActive(false);
+		Do("click YesNoPopUp/btn_yes");
+		Assert.False(HF_BlockAll.Activated);
+		Assert.Equal(GameState.Pause, HF_GameController.Instance.State);
+	}
 }

@@ -76,12 +76,13 @@ public class PlayTests : GameRun
 		Assert.False(Cloud(11).OnInteraction(LocationRig.TakeGlass("cola")));
 	}
 
-	bool booklets = true;
+	/// <summary>The level's colognes after its booklets; -1 gives no booklets.</summary>
+	int colognes;
 
 	/// <summary>A level of its own (Level 2 of Hawaii) with the orders given, a passenger at each.</summary>
 	void StartLevelWith(int vipOrders, params string[] orders)
 	{
-		string xml = "<HF_Level><Target>10</Target><StarTarget>20</StarTarget>" + (booklets ? "" : "<CologneOrdersNumber>-1</CologneOrdersNumber>") + "<VipOrdersNumber>" + vipOrders + "</VipOrdersNumber><Passengers>";
+		string xml = "<HF_Level><Target>10</Target><StarTarget>20</StarTarget>" + "<CologneOrdersNumber>" + colognes + "</CologneOrdersNumber>" + "<VipOrdersNumber>" + vipOrders + "</VipOrdersNumber><Passengers>";
 		foreach (string order in orders) xml += "<HF_PassengerPlace ChairId=\"" + order.Split(' ')[0] + "\" PassengerNumber=\"1\" />";
 		xml += "</Passengers><Orders>";
 		foreach (string order in orders)
@@ -97,7 +98,7 @@ public class PlayTests : GameRun
 	/// patience.</summary>
 	void StartOneOrderLevel()
 	{
-		booklets = false;
+		colognes = -1;
 		StartLevelWith(0, "11 0 cola");
 	}
 
@@ -455,6 +456,29 @@ public class PlayTests : GameRun
 		Engine.Run(1.2f);
 		Assert.True(juice.IsFull());
 		Assert.True(juice.Sprites[2].activeSelf);
+	}
+
+	[Fact]
+	public void AServedBookletLetsTheLevelsPremiumItemsCome()
+	{
+		colognes = 1;
+		StartLevelWith(0, "11 0 cola");
+		HF_PremiumItems premiums = HF_PremiumItems.Instance;
+		premiums.ColognesIDList.Add("cologne");
+		premiums.WatchesIDList.Add("watch");
+		HF_OrderCloud booklet = null;
+		for (int frame = 0; frame < 150 && !booklet; frame++)
+		{
+			Engine.Frame();
+			booklet = System.Array.Find(Object.FindObjectsOfType<HF_OrderCloud>(), c => c.Orders[0] == "booklet");
+		}
+		Engine.Frame();
+		// No more booklets from now on; the premium items may come once the target is reached.
+		premiums.BookletGivingPercent = 0;
+		HF_LevelController.Instance.Points = 10;
+		Assert.True(booklet.OnInteraction(LocationRig.TakeGlass("booklet")));
+		Engine.Run(2.5f);
+		Assert.True(premiums.IsInvoking("SpawnPremium"));
 	}
 
 	[Fact]
