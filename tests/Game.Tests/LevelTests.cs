@@ -48,7 +48,7 @@ public class LevelTests : GameRun
 		Assert.Equal("3", Shown("HUD/OrdersLeft"));
 		Assert.Same(HF_GameController.Instance.Game.transform.GetChild(0).gameObject, GameObject.Find("HawaiiLocation"));
 		Assert.False(HF_UILevelTimer.Instance.IsDisabled());
-		// The last order comes at 1.6 s, yet a level lasts at least ten seconds before its last order's time.
+		// The last order comes at 1.6 s, but the orders of a level take at least ten seconds.
 		Assert.Equal(10f + 5f + 10f + 0.6f * (LocationRig.ColaPrice + LocationRig.LemonadePrice), HF_LevelController.Instance.LevelTime, 3);
 		Assert.Equal(GameState.Game, HF_GameController.Instance.State);
 	}

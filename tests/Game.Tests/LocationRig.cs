@@ -53,7 +53,7 @@ public static class LocationRig
 		return cloud;
 	}
 
-	/// <summary>A passenger with a face for each mood and one for sleep, the 51-75 one shown.</summary>
+	/// <summary>A passenger with a hidden face for each mood and one for sleep.</summary>
 	static GameObject Passenger(string name)
 	{
 		GameObject passenger = Obj(name, (Transform)null, typeof(HF_Passenger));
