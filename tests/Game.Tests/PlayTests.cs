@@ -270,18 +270,26 @@ public class PlayTests : GameRun
 		Assert.False(dish);
 	}
 
+	/// <summary>A cooking station under the parent given, making an omelette a second after a click.</summary>
+	static HF_Spawner Stove(Transform parent)
+	{
+		HF_Spawner stove = SceneBuilder.Obj("Stove", parent, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
+		stove.WaitTimer = 1;
+		stove.SpawnPoints = new[] { new HF_3dPoint(new Vector3(5, 0, 0)), new HF_3dPoint(new Vector3(10, 0, 0)) };
+		stove.PrefabToSpawn = Engine.Prefab(() => SceneBuilder.Obj("Omelette", (Transform)null, typeof(HF_Cooking)));
+		return stove;
+	}
+
 	[Fact]
 	public void ACookingStationKeepsItsDishThroughAPauseAndTheNextOrder()
 	{
 		Start("Level 1");
-		HF_Spawner stove = null;
+		HF_Spawner stove = null, cartStove = null;
 		Engine.Build(() =>
 		{
-			SceneBuilder.Obj("Spawners", SceneBuilder.Obj("Interactable", SceneBuilder.Obj("Cart", Location)));
-			stove = SceneBuilder.Obj("Stove", Location, typeof(HF_Spawner)).GetComponent<HF_Spawner>();
-			stove.WaitTimer = 1;
-			stove.SpawnPoints = new[] { new HF_3dPoint(new Vector3(5, 0, 0)), new HF_3dPoint(new Vector3(10, 0, 0)) };
-			stove.PrefabToSpawn = Engine.Prefab(() => SceneBuilder.Obj("Omelette", (Transform)null, typeof(HF_Cooking)));
+			stove = Stove(Location);
+			cartStove = Stove(SceneBuilder.Obj("Spawners", SceneBuilder.Obj("Interactable", SceneBuilder.Obj("Cart", Location))).transform);
+			SceneBuilder.Set(cartStove, "EndVibrateTime", 0.5f);
 		});
 		Engine.Frame();
 
@@ -296,6 +304,11 @@ public class PlayTests : GameRun
 		stove.OnInteraction();
 		Engine.Frame();
 		Assert.True(first);
+
+		// A station in the cart, which shakes only for a while, has no helper to put its dish on.
+		cartStove.OnInteraction();
+		Engine.Run(1.2f);
+		Assert.Contains(Object.FindObjectsOfType<HF_Cooking>(), dish => dish.Spawner == cartStove);
 	}
 
 	[Fact]
