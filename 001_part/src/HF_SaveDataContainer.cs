@@ -42,9 +42,7 @@ public class HF_SaveDataContainer
         {
             using (FileStream fileStream = new FileStream(path, FileMode.Create))
             {
-                string input = HF_SaveDataContainer.ConvertToString(this);
-                string input2 = HF_SaveDataContainer.EncryptDecryptString(input);
-                string text = HF_SaveDataContainer.AddHashsum(input2);
+                string text = HF_SaveDataContainer.AddHashsum(HF_SaveDataContainer.EncryptDecryptString(HF_SaveDataContainer.ConvertToString(this)));
                 using (StreamWriter streamWriter = new StreamWriter(fileStream))
                 {
                     for (int i = 0; i < text.Length; i++)
@@ -69,49 +67,49 @@ public class HF_SaveDataContainer
     private static string ConvertToString(HF_SaveDataContainer container)
     {
         string result = string.Empty;
-        int count = container.IntDataEntries.Count;
-        int count2 = container.FloatDataEntries.Count;
-        int count3 = container.StringDataEntries.Count;
-        string[] array = new string[count];
-        string[] array2 = new string[count2];
-        string[] array3 = new string[count3];
-        container.IntDataEntries.Keys.CopyTo(array, 0);
-        container.FloatDataEntries.Keys.CopyTo(array2, 0);
-        container.StringDataEntries.Keys.CopyTo(array3, 0);
-        int[] array4 = new int[count];
-        float[] array5 = new float[count2];
-        string[] array6 = new string[count3];
-        container.IntDataEntries.Values.CopyTo(array4, 0);
-        container.FloatDataEntries.Values.CopyTo(array5, 0);
-        container.StringDataEntries.Values.CopyTo(array6, 0);
-        for (int i = 0; i < count; i++)
+        int intCount = container.IntDataEntries.Count;
+        int floatCount = container.FloatDataEntries.Count;
+        int stringCount = container.StringDataEntries.Count;
+        string[] intKeys = new string[intCount];
+        string[] floatKeys = new string[floatCount];
+        string[] stringKeys = new string[stringCount];
+        container.IntDataEntries.Keys.CopyTo(intKeys, 0);
+        container.FloatDataEntries.Keys.CopyTo(floatKeys, 0);
+        container.StringDataEntries.Keys.CopyTo(stringKeys, 0);
+        int[] intValues = new int[intCount];
+        float[] floatValues = new float[floatCount];
+        string[] stringValues = new string[stringCount];
+        container.IntDataEntries.Values.CopyTo(intValues, 0);
+        container.FloatDataEntries.Values.CopyTo(floatValues, 0);
+        container.StringDataEntries.Values.CopyTo(stringValues, 0);
+        for (int i = 0; i < intCount; i++)
         {
-            result += array[i];
+            result += intKeys[i];
             result += '\u25a0';
-            result += array4[i];
-            if (i != count - 1)
+            result += intValues[i];
+            if (i != intCount - 1)
             {
                 result += '\u25a0';
             }
         }
         result += '\u00b2';
-        for (int j = 0; j < count2; j++)
+        for (int j = 0; j < floatCount; j++)
         {
-            result += array2[j];
+            result += floatKeys[j];
             result += '\u25a0';
-            result += array5[j].ToString(CultureInfo.InvariantCulture);
-            if (j != count2 - 1)
+            result += floatValues[j].ToString(CultureInfo.InvariantCulture);
+            if (j != floatCount - 1)
             {
                 result += '\u25a0';
             }
         }
         result += '\u00b2';
-        for (int k = 0; k < count3; k++)
+        for (int k = 0; k < stringCount; k++)
         {
-            result += array3[k];
+            result += stringKeys[k];
             result += '\u25a0';
-            result += array6[k];
-            if (k != count3 - 1)
+            result += stringValues[k];
+            if (k != stringCount - 1)
             {
                 result += '\u25a0';
             }
@@ -125,13 +123,13 @@ public class HF_SaveDataContainer
     /// </summary>
     private static HF_SaveDataContainer ParseStream(Stream stream)
     {
-        HF_SaveDataContainer hF_SaveDataContainer = new HF_SaveDataContainer();
+        HF_SaveDataContainer container = new HF_SaveDataContainer();
         using (StreamReader streamReader = new StreamReader(stream))
         {
-            string text = string.Empty;
-            string text2 = string.Empty;
-            int num = 0;
-            bool flag = true;
+            string key = string.Empty;
+            string value = string.Empty;
+            int table = 0;
+            bool readingKey = true;
             while (!streamReader.EndOfStream)
             {
                 char c = (char)streamReader.Read();
@@ -139,47 +137,47 @@ public class HF_SaveDataContainer
                 {
                     // '²' always starts a new key; '■' flips between reading a key and reading a
                     // value.
-                    flag = ((c != '²') ? (!flag) : true);
-                    if (flag && text != string.Empty)
+                    readingKey = ((c != '²') ? (!readingKey) : true);
+                    if (readingKey && key != string.Empty)
                     {
                         // The last char of the input has no separator after it, so it is appended
                         // to the value here before storing.
                         if (streamReader.EndOfStream)
                         {
-                            text2 += c;
+                            value += c;
                         }
-                        if (num == 0)
+                        if (table == 0)
                         {
                             // Add throws on a repeated key and int.Parse throws on a non-number,
                             // so a malformed body fails the whole load.
-                            hF_SaveDataContainer.IntDataEntries.Add(text, int.Parse(text2));
+                            container.IntDataEntries.Add(key, int.Parse(value));
                         }
-                        else if (num == 1)
+                        else if (table == 1)
                         {
-                            hF_SaveDataContainer.FloatDataEntries.Add(text, float.Parse(text2, CultureInfo.InvariantCulture));
+                            container.FloatDataEntries.Add(key, float.Parse(value, CultureInfo.InvariantCulture));
                         }
                         else
                         {
-                            hF_SaveDataContainer.StringDataEntries.Add(text, text2);
+                            container.StringDataEntries.Add(key, value);
                         }
-                        text = string.Empty;
-                        text2 = string.Empty;
+                        key = string.Empty;
+                        value = string.Empty;
                     }
                     if (c == '²')
                     {
-                        num++;
+                        table++;
                     }
                 }
-                else if (flag)
+                else if (readingKey)
                 {
-                    text += c;
+                    key += c;
                 }
                 else
                 {
-                    text2 += c;
+                    value += c;
                 }
             }
-            return hF_SaveDataContainer;
+            return container;
         }
     }
 
@@ -189,53 +187,53 @@ public class HF_SaveDataContainer
     /// </summary>
     private static HF_SaveDataContainer ParseString(string data)
     {
-        HF_SaveDataContainer hF_SaveDataContainer = new HF_SaveDataContainer();
-        string text = string.Empty;
-        string text2 = string.Empty;
-        int num = 0;
-        bool flag = true;
+        HF_SaveDataContainer container = new HF_SaveDataContainer();
+        string key = string.Empty;
+        string value = string.Empty;
+        int table = 0;
+        bool readingKey = true;
         for (int i = 0; i < data.Length; i++)
         {
             char c = data[i];
             if (c == '■' || c == '²' || i == data.Length - 1)
             {
-                flag = ((c != '²') ? (!flag) : true);
-                if (flag && text != string.Empty)
+                readingKey = ((c != '²') ? (!readingKey) : true);
+                if (readingKey && key != string.Empty)
                 {
                     if (i == data.Length - 1)
                     {
-                        text2 += c;
+                        value += c;
                     }
-                    if (num == 0)
+                    if (table == 0)
                     {
-                        hF_SaveDataContainer.IntDataEntries.Add(text, int.Parse(text2));
+                        container.IntDataEntries.Add(key, int.Parse(value));
                     }
-                    else if (num == 1)
+                    else if (table == 1)
                     {
-                        hF_SaveDataContainer.FloatDataEntries.Add(text, float.Parse(text2, CultureInfo.InvariantCulture));
+                        container.FloatDataEntries.Add(key, float.Parse(value, CultureInfo.InvariantCulture));
                     }
                     else
                     {
-                        hF_SaveDataContainer.StringDataEntries.Add(text, text2);
+                        container.StringDataEntries.Add(key, value);
                     }
-                    text = string.Empty;
-                    text2 = string.Empty;
+                    key = string.Empty;
+                    value = string.Empty;
                 }
                 if (c == '²')
                 {
-                    num++;
+                    table++;
                 }
             }
-            else if (flag)
+            else if (readingKey)
             {
-                text += c;
+                key += c;
             }
             else
             {
-                text2 += c;
+                value += c;
             }
         }
-        return hF_SaveDataContainer;
+        return container;
     }
 
     /// <summary>
@@ -264,9 +262,9 @@ public class HF_SaveDataContainer
         catch (Exception)
         {
             HF_SaveDataContainer.RecreateFile(path);
-            using (FileStream stream2 = new FileStream(path, FileMode.Open))
+            using (FileStream stream = new FileStream(path, FileMode.Open))
             {
-                return HF_SaveDataContainer.ParseStream(stream2);
+                return HF_SaveDataContainer.ParseStream(stream);
             }
         }
     }
@@ -295,8 +293,7 @@ public class HF_SaveDataContainer
                         HF_SaveController.thereIsCorruptedFile = true;
                         throw new Exception("Save data corrupted");
                     }
-                    string text2 = text;
-                    return HF_SaveDataContainer.LoadFromText(HF_SaveDataContainer.EncryptDecryptString(text2));
+                    return HF_SaveDataContainer.LoadFromText(HF_SaveDataContainer.EncryptDecryptString(text));
                 }
             }
         }
@@ -306,8 +303,7 @@ public class HF_SaveDataContainer
             HF_SaveDataContainer.RecreateFile(path);
             using (FileStream stream = new FileStream(path, FileMode.Open))
             {
-                string text2 = HF_SaveDataContainer.EncryptDecryptStream(stream);
-                return HF_SaveDataContainer.LoadFromText(text2);
+                return HF_SaveDataContainer.LoadFromText(HF_SaveDataContainer.EncryptDecryptStream(stream));
             }
         }
     }
