@@ -74,9 +74,9 @@ public class HF_Combined : HF_Interactable
 			HF_GameController.Instance.OnLevelRestart = (Action)Delegate.Combine(HF_GameController.Instance.OnLevelRestart, new Action(ItsRestart));
 		}
 		// The spawn effect is skipped during the tutorial.
-		if ((bool)particleOnSpawn && (bool)HF_GameController.Instance && HF_GameController.Instance.State != GameState.Tutorial)
+		if (particleOnSpawn && HF_GameController.Instance && HF_GameController.Instance.State != GameState.Tutorial)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(particleOnSpawn, base.transform.position - new Vector3(0f, 0f, 50f), Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(particleOnSpawn, base.transform.position - new Vector3(0f, 0f, 50f), Quaternion.identity);
 		}
 	}
 
@@ -95,30 +95,29 @@ public class HF_Combined : HF_Interactable
 	/// </summary>
 	public override bool DoNotScale()
 	{
-		string text = string.Empty;
+		string id = string.Empty;
 		if (HF_InteractionController.Instance.Dragging != null)
 		{
-			HF_Cooking component = HF_InteractionController.Instance.Dragging.GetComponent<HF_Cooking>();
-			HF_ItemChild component2 = HF_InteractionController.Instance.Dragging.GetComponent<HF_ItemChild>();
-			if (component != null)
+			HF_Cooking cooking = HF_InteractionController.Instance.Dragging.GetComponent<HF_Cooking>();
+			HF_ItemChild itemChild = HF_InteractionController.Instance.Dragging.GetComponent<HF_ItemChild>();
+			if (cooking != null)
 			{
-				text = component.Id;
+				id = cooking.Id;
 			}
 			else
 			{
-				if (!(component2 != null))
+				if (itemChild == null)
 				{
 					return true;
 				}
-				text = component2.Id;
+				id = itemChild.Id;
 			}
 			bool result = true;
-			HF_CombinedCategory[] categories = Categories;
-			foreach (HF_CombinedCategory hF_CombinedCategory in categories)
+			foreach (HF_CombinedCategory category in Categories)
 			{
-				foreach (HF_CombinedComponent component3 in hF_CombinedCategory.Components)
+				foreach (HF_CombinedComponent component in category.Components)
 				{
-					if (component3.ItemID == text)
+					if (component.ItemID == id)
 					{
 						result = false;
 					}
@@ -132,11 +131,11 @@ public class HF_Combined : HF_Interactable
 	public override void OnDown()
 	{
 		FireOnClick();
-		if ((bool)Spawner && (bool)Spawner.OnInteractionSound)
+		if (Spawner && Spawner.OnInteractionSound)
 		{
 			HF_AudioController.Play(Spawner.OnInteractionSound, false);
 		}
-		else if ((bool)Pot && (bool)Pot.OnInteractionSound)
+		else if (Pot && Pot.OnInteractionSound)
 		{
 			HF_AudioController.Play(Pot.OnInteractionSound, false);
 		}
@@ -146,24 +145,24 @@ public class HF_Combined : HF_Interactable
 	public override bool OnInteraction(HF_Interactable dropped)
 	{
 		string id = string.Empty;
-		HF_ItemChild component = dropped.gameObject.GetComponent<HF_ItemChild>();
-		if ((bool)component)
+		HF_ItemChild itemChild = dropped.gameObject.GetComponent<HF_ItemChild>();
+		if (itemChild)
 		{
-			id = component.Id;
-			if (component.Item.IsInfinite)
+			id = itemChild.Id;
+			if (itemChild.Item.IsInfinite)
 			{
-				component.Item.Refresh(false);
+				itemChild.Item.Refresh(false);
 			}
 		}
 		else
 		{
-			HF_Cooking component2 = dropped.gameObject.GetComponent<HF_Cooking>();
-			if ((bool)component2)
+			HF_Cooking cooking = dropped.gameObject.GetComponent<HF_Cooking>();
+			if (cooking)
 			{
-				id = component2.Id;
+				id = cooking.Id;
 				// A cooking item is accepted only after it is cooked; raw or spoiled ones are
 				// refused.
-				if (component2.State == HF_CookingState.Cooked && id == component2.Id)
+				if (cooking.State == HF_CookingState.Cooked && id == cooking.Id)
 				{
 					return SetComponentByID(id, dropped.gameObject);
 				}
@@ -180,10 +179,9 @@ public class HF_Combined : HF_Interactable
 		{
 			result &= SetComponentByID(ids[i], null, isInOrderCloud);
 		}
-		HF_CombinedCategory[] categories = Categories;
-		foreach (HF_CombinedCategory hF_CombinedCategory in categories)
+		foreach (HF_CombinedCategory category in Categories)
 		{
-			foreach (HF_CombinedComponent component in hF_CombinedCategory.Components)
+			foreach (HF_CombinedComponent component in category.Components)
 			{
 				if (!component.InUse)
 				{
@@ -197,32 +195,30 @@ public class HF_Combined : HF_Interactable
 	public virtual bool SetComponentByID(string id, GameObject droppedGO = null, bool isInOrderCloud = false)
 	{
 		bool result = false;
-		HF_CombinedCategory[] categories = Categories;
-		foreach (HF_CombinedCategory hF_CombinedCategory in categories)
+		foreach (HF_CombinedCategory category in Categories)
 		{
 			// Each category takes one ingredient; once it is filled it is skipped.
-			if (!hF_CombinedCategory.Available)
+			if (!category.Available)
 			{
 				continue;
 			}
-			HF_CombinedComponent[] components = hF_CombinedCategory.Components;
-			foreach (HF_CombinedComponent hF_CombinedComponent in components)
+			foreach (HF_CombinedComponent component in category.Components)
 			{
-				if (hF_CombinedComponent.InUse)
+				if (component.InUse)
 				{
 					continue;
 				}
-				if (hF_CombinedComponent.ItemID == id)
+				if (component.ItemID == id)
 				{
-					hF_CombinedCategory.Available = false;
-					hF_CombinedComponent.InUse = true;
+					category.Available = false;
+					component.InUse = true;
 					// Needs a grandparent transform; the sound plays only when this dish is not
 					// shown inside an order cloud.
 					if (base.transform.parent.parent.GetComponent<HF_OrderCloudBase>() == null)
 					{
-						if (hF_CombinedComponent.AdditionSound != null)
+						if (component.AdditionSound != null)
 						{
-							HF_AudioController.Play(hF_CombinedComponent.AdditionSound, false);
+							HF_AudioController.Play(component.AdditionSound, false);
 						}
 						else
 						{
@@ -233,7 +229,7 @@ public class HF_Combined : HF_Interactable
 					{
 						FireOnDraggingSuccess();
 						// A dish filled from an id list has no dropped object to tell.
-						if ((bool)droppedGO)
+						if (droppedGO)
 						{
 							droppedGO.GetComponent<HF_Interactable>().FireOnDraggingSuccess();
 						}
@@ -247,12 +243,12 @@ public class HF_Combined : HF_Interactable
 				}
 			}
 		}
-		if (result && (bool)droppedGO)
+		if (result && droppedGO)
 		{
-			HF_ItemChild component = droppedGO.GetComponent<HF_ItemChild>();
-			if (component != null)
+			HF_ItemChild itemChild = droppedGO.GetComponent<HF_ItemChild>();
+			if (itemChild != null)
 			{
-				component.Destroy();
+				itemChild.Destroy();
 			}
 			else
 			{
@@ -264,12 +260,10 @@ public class HF_Combined : HF_Interactable
 
 	protected void OnSuccess()
 	{
-		GameObject gameObject = Resources.Load("FX/CombinedDone", typeof(GameObject)) as GameObject;
-		if ((bool)gameObject)
+		GameObject effect = Resources.Load("FX/CombinedDone", typeof(GameObject)) as GameObject;
+		if (effect)
 		{
-			gameObject = (GameObject)UnityEngine.Object.Instantiate(gameObject, base.transform.position - new Vector3(0f, 0f, 5f), Quaternion.identity);
-			// The effect instance is not kept; its lifetime is its own.
-			gameObject = null;
+			UnityEngine.Object.Instantiate(effect, base.transform.position - new Vector3(0f, 0f, 5f), Quaternion.identity);
 		}
 		if (HideOnComponentAdd != null)
 		{
@@ -284,19 +278,18 @@ public class HF_Combined : HF_Interactable
 
 	private string[] GetThisIds()
 	{
-		List<string> list = new List<string>();
-		HF_CombinedCategory[] categories = Categories;
-		foreach (HF_CombinedCategory hF_CombinedCategory in categories)
+		List<string> ids = new List<string>();
+		foreach (HF_CombinedCategory category in Categories)
 		{
-			foreach (HF_CombinedComponent component in hF_CombinedCategory.Components)
+			foreach (HF_CombinedComponent component in category.Components)
 			{
 				if (component != null && component.InUse)
 				{
-					list.Add(component.ItemID);
+					ids.Add(component.ItemID);
 				}
 			}
 		}
-		return list.ToArray();
+		return ids.ToArray();
 	}
 
 	/// <summary>
@@ -305,21 +298,20 @@ public class HF_Combined : HF_Interactable
 	/// </summary>
 	public bool IdsMatches(string[] ids, int startIndex = 2)
 	{
-		int num = ids.Length - startIndex;
-		int num2 = GetThisIds().Length;
-		if (num != num2)
+		int idsCount = ids.Length - startIndex;
+		if (idsCount != GetThisIds().Length)
 		{
 			return false;
 		}
-		int num3 = 0;
+		int inUseCount = 0;
 		for (int i = startIndex; i < ids.Length; i++)
 		{
 			if (GetComponentById(ids[i]))
 			{
-				num3++;
+				inUseCount++;
 			}
 		}
-		if (num3 == num)
+		if (inUseCount == idsCount)
 		{
 			return true;
 		}
@@ -328,10 +320,9 @@ public class HF_Combined : HF_Interactable
 
 	public bool IsEmpty()
 	{
-		HF_CombinedCategory[] categories = Categories;
-		foreach (HF_CombinedCategory hF_CombinedCategory in categories)
+		foreach (HF_CombinedCategory category in Categories)
 		{
-			if (!hF_CombinedCategory.Available)
+			if (!category.Available)
 			{
 				return false;
 			}
@@ -341,13 +332,11 @@ public class HF_Combined : HF_Interactable
 
 	public bool GetComponentById(string id)
 	{
-		HF_CombinedCategory[] categories = Categories;
-		foreach (HF_CombinedCategory hF_CombinedCategory in categories)
+		foreach (HF_CombinedCategory category in Categories)
 		{
-			HF_CombinedComponent[] components = hF_CombinedCategory.Components;
-			foreach (HF_CombinedComponent hF_CombinedComponent in components)
+			foreach (HF_CombinedComponent component in category.Components)
 			{
-				if (hF_CombinedComponent.ItemID == id && hF_CombinedComponent.InUse)
+				if (component.ItemID == id && component.InUse)
 				{
 					return true;
 				}
@@ -359,12 +348,11 @@ public class HF_Combined : HF_Interactable
 	private void MarkAllComponentsAsUnusedExcept(HF_CombinedComponent component)
 	{
 		// Only the first category is touched.
-		HF_CombinedComponent[] components = Categories[0].Components;
-		foreach (HF_CombinedComponent hF_CombinedComponent in components)
+		foreach (HF_CombinedComponent other in Categories[0].Components)
 		{
-			if (hF_CombinedComponent != component)
+			if (other != component)
 			{
-				hF_CombinedComponent.InUse = false;
+				other.InUse = false;
 			}
 		}
 	}
@@ -402,7 +390,7 @@ public class HF_Combined : HF_Interactable
 			{
 				return;
 			}
-			if ((bool)Spawner)
+			if (Spawner)
 			{
 				Spawner.FireOnCombinedDestruction();
 				Spawner.ClearSpawnPointFill(SpawnPointIndex);
@@ -421,7 +409,7 @@ public class HF_Combined : HF_Interactable
 					}
 				}
 			}
-			else if ((bool)Pot)
+			else if (Pot)
 			{
 				Pot.ClearSpawnPointFill(SpawnPointIndex);
 			}
