@@ -31,11 +31,10 @@ public class HF_InteractableManager : HF_Manager
             this.Spawners = this._spawners.GetComponentsInChildren<HF_Spawner>().ToList<HF_Spawner>();
             if (HF_Safe.Instance)
             {
-                List<HF_Spawner> list = new List<HF_Spawner>();
-                list = HF_Safe.Instance.GetComponentsInChildren<HF_Spawner>().ToList<HF_Spawner>();
-                if (list.Count > 0)
+                List<HF_Spawner> safeSpawners = HF_Safe.Instance.GetComponentsInChildren<HF_Spawner>().ToList<HF_Spawner>();
+                if (safeSpawners.Count > 0)
                 {
-                    this.Spawners.AddRange(list);
+                    this.Spawners.AddRange(safeSpawners);
                 }
             }
         }
@@ -47,10 +46,10 @@ public class HF_InteractableManager : HF_Manager
         // having been filled above, otherwise Spawners may be null.
         if (this._refillers != null)
         {
-            List<HF_Spawner> list2 = this._refillers.GetComponentsInChildren<HF_Spawner>().ToList<HF_Spawner>();
-            for (int i = 0; i < list2.Count; i++)
+            List<HF_Spawner> refillerSpawners = this._refillers.GetComponentsInChildren<HF_Spawner>().ToList<HF_Spawner>();
+            for (int i = 0; i < refillerSpawners.Count; i++)
             {
-                this.Spawners.Add(list2[i]);
+                this.Spawners.Add(refillerSpawners[i]);
             }
         }
     }
@@ -108,18 +107,18 @@ public class HF_InteractableManager : HF_Manager
     {
         if (objType == HF_InteractableObjectType.HF_Item)
         {
-            HF_Item hf_Item = this.Items.Find((HF_Item c) => c.IDIfEnabled == id);
-            if (hf_Item != null)
+            HF_Item item = this.Items.Find((HF_Item c) => c.IDIfEnabled == id);
+            if (item != null)
             {
-                hf_Item.ReduceTo(number);
+                item.ReduceTo(number);
             }
         }
         else if (objType == HF_InteractableObjectType.HF_Machine)
         {
-            HF_Machine hf_Machine = this.Machines.Find((HF_Machine c) => c.IDIfEnabled == id);
-            if (hf_Machine != null)
+            HF_Machine machine = this.Machines.Find((HF_Machine c) => c.IDIfEnabled == id);
+            if (machine != null)
             {
-                hf_Machine.ReduceTo(number);
+                machine.ReduceTo(number);
             }
         }
     }
@@ -145,18 +144,17 @@ public class HF_InteractableManager : HF_Manager
     public bool IsInCart(HF_Spawner spawner)
     {
         bool result = false;
-        List<HF_Spawner> list = new List<HF_Spawner>();
-        list = base.transform.FindChild("Cart").FindChild("Interactable").FindChild("Spawners").gameObject.GetComponentsInChildren<HF_Spawner>().ToList<HF_Spawner>();
-        foreach (HF_Spawner hf_Spawner in list)
+        List<HF_Spawner> cartSpawners = base.transform.FindChild("Cart").FindChild("Interactable").FindChild("Spawners").gameObject.GetComponentsInChildren<HF_Spawner>().ToList<HF_Spawner>();
+        foreach (HF_Spawner cartSpawner in cartSpawners)
         {
-            if (spawner == hf_Spawner)
+            if (spawner == cartSpawner)
             {
                 result = true;
                 break;
             }
         }
-        list.Clear();
-        list = null;
+        cartSpawners.Clear();
+        cartSpawners = null;
         GC.Collect();
         return result;
     }
@@ -168,54 +166,54 @@ public class HF_InteractableManager : HF_Manager
     private void HideSomeItems()
     {
         HF_Level level = HF_LevelController.Instance.Level;
-        foreach (string text in level.ToHide)
+        foreach (string id in level.ToHide)
         {
-            foreach (HF_Item hf_Item in this.Items)
+            foreach (HF_Item item in this.Items)
             {
-                if (hf_Item)
+                if (item)
                 {
-                    if (hf_Item.Id == text)
+                    if (item.Id == id)
                     {
-                        hf_Item.gameObject.SetActive(false);
-                        for (int j = 0; j < hf_Item.DisableObjects.Count; j++)
+                        item.gameObject.SetActive(false);
+                        for (int j = 0; j < item.DisableObjects.Count; j++)
                         {
-                            hf_Item.DisableObjects[j].gameObject.SetActive(false);
+                            item.DisableObjects[j].gameObject.SetActive(false);
                         }
                     }
                 }
             }
-            foreach (HF_Spawner hf_Spawner in this.Spawners)
+            foreach (HF_Spawner spawner in this.Spawners)
             {
-                if (hf_Spawner && hf_Spawner.Id == text)
+                if (spawner && spawner.Id == id)
                 {
-                    hf_Spawner.gameObject.SetActive(false);
-                    for (int k = 0; k < hf_Spawner.DisableObjects.Count; k++)
+                    spawner.gameObject.SetActive(false);
+                    for (int k = 0; k < spawner.DisableObjects.Count; k++)
                     {
-                        hf_Spawner.DisableObjects[k].gameObject.SetActive(false);
+                        spawner.DisableObjects[k].gameObject.SetActive(false);
                     }
                 }
             }
-            foreach (HF_Refill hf_Refill in this.Refillers)
+            foreach (HF_Refill refill in this.Refillers)
             {
-                hf_Refill.CheckForHiding(text);
+                refill.CheckForHiding(id);
             }
-            foreach (HF_Machine hf_Machine in this.Machines)
+            foreach (HF_Machine machine in this.Machines)
             {
-                if (hf_Machine)
+                if (machine)
                 {
-                    if (hf_Machine.Id == text)
+                    if (machine.Id == id)
                     {
-                        hf_Machine.gameObject.SetActive(false);
-                        for (int i = 0; i < hf_Machine.DisableObjects.Count; i++)
+                        machine.gameObject.SetActive(false);
+                        for (int i = 0; i < machine.DisableObjects.Count; i++)
                         {
-                            hf_Machine.DisableObjects[i].gameObject.SetActive(false);
+                            machine.DisableObjects[i].gameObject.SetActive(false);
                         }
                     }
                 }
             }
-            foreach (HF_SwedenDrinkRefill hf_SwedenDrinkRefill in this.SwedenDrinkRefillers)
+            foreach (HF_SwedenDrinkRefill refill in this.SwedenDrinkRefillers)
             {
-                hf_SwedenDrinkRefill.CheckForHiding(text);
+                refill.CheckForHiding(id);
             }
         }
     }
@@ -235,32 +233,32 @@ public class HF_InteractableManager : HF_Manager
             {
                 if (HF_InteractableManager.Instance.Spawners[i].gameObject.activeSelf)
                 {
-                    HF_Spawner hf_Spawner = HF_InteractableManager.Instance.Spawners[i];
-                    HF_Interactable hf_Interactable = null;
-                    if (hf_Spawner.PrefabToSpawn)
+                    HF_Spawner spawner = HF_InteractableManager.Instance.Spawners[i];
+                    HF_Interactable interactable = null;
+                    if (spawner.PrefabToSpawn)
                     {
-                        hf_Interactable = hf_Spawner.PrefabToSpawn.GetComponent<HF_Interactable>();
-                        if (hf_Interactable != null && ordersIDs[0] == hf_Interactable.ID)
+                        interactable = spawner.PrefabToSpawn.GetComponent<HF_Interactable>();
+                        if (interactable != null && ordersIDs[0] == interactable.ID)
                         {
-                            result += hf_Interactable.Prc;
+                            result += interactable.Prc;
                             break;
                         }
                     }
-                    if (hf_Spawner.FirstMachineSpawn)
+                    if (spawner.FirstMachineSpawn)
                     {
-                        hf_Interactable = hf_Spawner.FirstMachineSpawn.GetComponent<HF_Interactable>();
-                        if (hf_Interactable != null && ordersIDs[0] == hf_Interactable.ID)
+                        interactable = spawner.FirstMachineSpawn.GetComponent<HF_Interactable>();
+                        if (interactable != null && ordersIDs[0] == interactable.ID)
                         {
-                            result += hf_Interactable.Prc;
+                            result += interactable.Prc;
                             break;
                         }
                     }
-                    if (hf_Spawner.SecondMachineSpawn)
+                    if (spawner.SecondMachineSpawn)
                     {
-                        hf_Interactable = hf_Spawner.SecondMachineSpawn.GetComponent<HF_Interactable>();
-                        if (hf_Interactable != null && ordersIDs[0] == hf_Interactable.ID)
+                        interactable = spawner.SecondMachineSpawn.GetComponent<HF_Interactable>();
+                        if (interactable != null && ordersIDs[0] == interactable.ID)
                         {
-                            result += hf_Interactable.Prc;
+                            result += interactable.Prc;
                             break;
                         }
                     }
@@ -270,27 +268,27 @@ public class HF_InteractableManager : HF_Manager
             // avoid counting it twice.
             for (int j = startIndex; j < ordersIDs.Length; j++)
             {
-                foreach (HF_Item hf_Item in HF_InteractableManager.Instance.Items)
+                foreach (HF_Item item in HF_InteractableManager.Instance.Items)
                 {
-                    if (hf_Item.gameObject.activeSelf)
+                    if (item.gameObject.activeSelf)
                     {
-                        if (ordersIDs[j] == hf_Item.Id)
+                        if (ordersIDs[j] == item.Id)
                         {
-                            result += hf_Item.Price;
+                            result += item.Price;
                         }
                     }
                 }
                 // Cooking prices are summed per spawner, so two spawners with the same cooking id
                 // add its price twice.
-                foreach (HF_Spawner hf_Spawner2 in HF_InteractableManager.Instance.Spawners)
+                foreach (HF_Spawner spawner in HF_InteractableManager.Instance.Spawners)
                 {
-                    if (!(hf_Spawner2.PrefabToSpawn != null))
+                    if (spawner.PrefabToSpawn == null)
                         continue;
 
-                    HF_Cooking hf_Cooking = hf_Spawner2.PrefabToSpawn.GetComponent<HF_Cooking>();
-                    if (hf_Cooking != null && hf_Cooking.Id == ordersIDs[j])
+                    HF_Cooking cooking = spawner.PrefabToSpawn.GetComponent<HF_Cooking>();
+                    if (cooking != null && cooking.Id == ordersIDs[j])
                     {
-                        result += hf_Cooking.Prc;
+                        result += cooking.Prc;
                     }
                 }
             }
@@ -298,13 +296,13 @@ public class HF_InteractableManager : HF_Manager
         }
         if (ordersIDs.Length == 1)
         {
-            foreach (HF_Item hf_Item2 in HF_InteractableManager.Instance.Items)
+            foreach (HF_Item item in HF_InteractableManager.Instance.Items)
             {
-                if (hf_Item2.gameObject.activeSelf)
+                if (item.gameObject.activeSelf)
                 {
-                    if (ordersIDs[0] == hf_Item2.Id)
+                    if (ordersIDs[0] == item.Id)
                     {
-                        return hf_Item2.Price;
+                        return item.Price;
                     }
                 }
             }
