@@ -126,20 +126,20 @@ public class HF_Cooking : HF_Interactable
 	private void Start()
 	{
 		_startPos = base.transform.position;
-		if ((bool)base.transform.FindChild(_cookedName))
+		if (base.transform.FindChild(_cookedName))
 		{
 			_sprite = base.transform.FindChild(_cookedName).GetComponent<tk2dSprite>();
 		}
 		Interaction = HF_InteractionType.SingleClick;
 		// Cooked runs after CookTimer; if the HUD is not current at that moment, it waits for it.
 		Invoke("Cooked", HF_Utils.dcsec(CookTimer));
-		if ((bool)_cookingSound)
+		if (_cookingSound)
 		{
 			_audio = HF_AudioController.Play(_cookingSound, false);
 		}
-		if ((bool)particleOnSpawn)
+		if (particleOnSpawn)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(particleOnSpawn, base.transform.position - new Vector3(0f, 0f, 50f), Quaternion.identity) as GameObject;
+			UnityEngine.Object.Instantiate(particleOnSpawn, base.transform.position - new Vector3(0f, 0f, 50f), Quaternion.identity);
 		}
 	}
 
@@ -148,7 +148,7 @@ public class HF_Cooking : HF_Interactable
 		// A spoiled item can only be dragged, for example to the trash.
 		Interaction = HF_InteractionType.Dragging;
 		State = HF_CookingState.Crap;
-		if ((bool)_cookingSound)
+		if (_cookingSound)
 		{
 			HF_AudioController.Stop(_cookingSound, false, _audio);
 			_audio = -1;
@@ -177,13 +177,13 @@ public class HF_Cooking : HF_Interactable
 		{
 			Invoke("Crap", HF_Utils.dcsec(LifeTimer));
 		}
-		if ((bool)_cookingSound)
+		if (_cookingSound)
 		{
 			HF_AudioController.Stop(_cookingSound, false, _audio);
 			_audio = -1;
 		}
 		HF_AudioController.Play("cooking_end", false);
-		if ((bool)base.collider)
+		if (base.collider)
 		{
 			base.collider.enabled = true;
 		}
@@ -202,13 +202,13 @@ public class HF_Cooking : HF_Interactable
 		}
 		else
 		{
-			AudioSource audioSource2 = HF_AudioController.Find(_cookingSound);
-			if (audioSource2 != null && HF_AudioController.Instance != null)
+			AudioSource audioSource = HF_AudioController.Find(_cookingSound);
+			if (audioSource != null && HF_AudioController.Instance != null)
 			{
-				audioSource2.volume = HF_AudioController.Instance.SoundsVolume / 100f;
+				audioSource.volume = HF_AudioController.Instance.SoundsVolume / 100f;
 			}
 		}
-		if (!(_sprite == null) && _redGlowing)
+		if (_sprite != null && _redGlowing)
 		{
 			if (State == HF_CookingState.Cooked)
 			{
@@ -233,11 +233,11 @@ public class HF_Cooking : HF_Interactable
 		base.OnDestroy();
 		if (!_isQuitting && !HF_GameController.Instance.isDestroyingLocation)
 		{
-			if ((bool)Spawner)
+			if (Spawner)
 			{
 				Spawner.ClearSpawnPointFill(SpawnPointIndex);
 			}
-			else if ((bool)Pot)
+			else if (Pot)
 			{
 				Pot.ClearSpawnPointFill(SpawnPointIndex);
 			}
@@ -251,7 +251,7 @@ public class HF_Cooking : HF_Interactable
 			return;
 		}
 		// Starts true when the item should be consumed even if nothing is refilled.
-		bool flag = _destroyEvenIfNothingWasRefilled;
+		bool used = _destroyEvenIfNothingWasRefilled;
 		FireOnClick();
 		if (Spawner != null)
 		{
@@ -264,18 +264,18 @@ public class HF_Cooking : HF_Interactable
 				if ((spawner.Id == SpawnerToFindId || spawner.Id == SecondSpawnerID) && spawner.gameObject.activeSelf && !spawner.IsFull())
 				{
 					spawner.Refill();
-					flag = true;
+					used = true;
 				}
 			}
 			// Machines are tried only if no spawner was refilled.
-			if (!flag)
+			if (!used)
 			{
 				foreach (HF_Machine machine in HF_InteractableManager.Instance.Machines)
 				{
 					if (machine.Id == SpawnerToFindId && machine.gameObject.activeSelf && !machine.IsFull())
 					{
 						machine.Refill();
-						flag = true;
+						used = true;
 					}
 				}
 			}
@@ -288,7 +288,7 @@ public class HF_Cooking : HF_Interactable
 				if (!item.IsFull())
 				{
 					item.Refill();
-					flag = true;
+					used = true;
 				}
 				else if (_destroyEvenIfNothingWasRefilled)
 				{
@@ -298,11 +298,11 @@ public class HF_Cooking : HF_Interactable
 			if (!string.IsNullOrEmpty(IdToUnrefresh) && item.Id == IdToUnrefresh && item.gameObject.activeSelf)
 			{
 				item.Unrefresh();
-				flag = true;
+				used = true;
 			}
 		}
 		// The item is destroyed only if something used it; otherwise it stays cooked.
-		if (flag)
+		if (used)
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 			HF_AudioController.Play(_onrefillSound, false);
@@ -316,8 +316,8 @@ public class HF_Cooking : HF_Interactable
 
 	public override void OnSelectionActive()
 	{
-		// Hover scaling is suppressed while in the default state.
-		if (!DoNotScale() && State != default(HF_CookingState))
+		// Hover scaling is suppressed while raw.
+		if (!DoNotScale() && State != HF_CookingState.Raw)
 		{
 			base.OnSelectionActive();
 		}
