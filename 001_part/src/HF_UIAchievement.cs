@@ -45,30 +45,30 @@ public class HF_UIAchievement : MonoBehaviour
 	{
 		description = base.transform.FindChild("_desc")
 			.GetComponent<HF_UILabel>();
-		Transform transform = base.transform.FindChild("Icon");
-		if ((bool)transform)
+		Transform iconTransform = base.transform.FindChild("Icon");
+		if (iconTransform)
 		{
-			icon = transform.GetComponent<tk2dSprite>();
+			icon = iconTransform.GetComponent<tk2dSprite>();
 		}
 		if (progressBar == null)
 		{
-			Transform transform2 = base.transform.FindChild("ProgressBar");
-			if ((bool)transform2)
+			Transform progressBarTransform = base.transform.FindChild("ProgressBar");
+			if (progressBarTransform)
 			{
-				progressBar = transform2.GetComponent<tk2dSprite>();
+				progressBar = progressBarTransform.GetComponent<tk2dSprite>();
 			}
 		}
 		if (progressBarWhenDone == null)
 		{
-			Transform transform3 = base.transform.FindChild("ProgressBarGold");
-			if ((bool)transform3)
+			Transform progressBarGoldTransform = base.transform.FindChild("ProgressBarGold");
+			if (progressBarGoldTransform)
 			{
-				progressBarWhenDone = transform3.GetComponent<tk2dSprite>();
+				progressBarWhenDone = progressBarGoldTransform.GetComponent<tk2dSprite>();
 			}
 		}
 		// Only a row that has an achievement assigned in the scene subscribes here; rows filled
 		// later subscribe through SetAchievement.
-		if ((bool)achievement)
+		if (achievement)
 		{
 			UpdateData();
 			achievement.AchievementChanged += UpdateData;
@@ -78,11 +78,11 @@ public class HF_UIAchievement : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		if ((bool)achievement)
+		if (achievement)
 		{
 			achievement.AchievementChanged -= UpdateData;
 		}
-		if ((bool)HF_LocalizationController.Instance)
+		if (HF_LocalizationController.Instance)
 		{
 			HF_LocalizationController.Instance.OnLanguageChanged -= OnLanguageChanged;
 		}
@@ -91,7 +91,7 @@ public class HF_UIAchievement : MonoBehaviour
 	public void SetAchievement(HF_Achievement achievement)
 	{
 		// Detaches from the previous achievement so that it no longer redraws this row.
-		if ((bool)this.achievement)
+		if (this.achievement)
 		{
 			this.achievement.AchievementChanged -= UpdateData;
 		}
@@ -116,7 +116,7 @@ public class HF_UIAchievement : MonoBehaviour
 		}
 		// Rows inside the achievements list never show the "progress/goal" suffix, whatever the
 		// caller passes.
-		if ((bool)base.transform.parent && base.transform.parent.name == "AchievementsContainer")
+		if (base.transform.parent && base.transform.parent.name == "AchievementsContainer")
 		{
 			includePercent = false;
 		}
@@ -131,21 +131,20 @@ public class HF_UIAchievement : MonoBehaviour
 			}
 			else
 			{
-				string text2 = text;
-				text = text2 + ": " + achievement.Progress + "/" + achievement.Goal;
+				text = text + ": " + achievement.Progress + "/" + achievement.Goal;
 			}
 		}
 		description.Set(text);
-		if ((bool)icon)
+		if (icon)
 		{
 			icon.SetSprite(achievement.Visual.ToString());
 		}
-		if ((bool)progressBar)
+		if (progressBar)
 		{
 			// Percent is used directly as the X scale, so 0.25 draws a quarter-length bar.
 			progressBar.scale = new Vector3(achievement.Percent, 1f, 1f);
 		}
-		if ((bool)progressBar && (bool)progressBarWhenDone)
+		if (progressBar && progressBarWhenDone)
 		{
 			// The swap to the gold bar happens only at exactly 1, so a value just under 1 still
 			// shows the normal bar.
