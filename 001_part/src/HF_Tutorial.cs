@@ -73,8 +73,8 @@ public class HF_Tutorial : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        bool num = LinkedTutorial && HF_ProfileController.Instance.CurrentProfile.GetTutorial(LinkedTutorialPack, LinkedTutorialLocation, LinkedTutorialLevel);
-        if (IsTutorialEnabled && !num)
+        bool linkedTutorialDone = LinkedTutorial && HF_ProfileController.Instance.CurrentProfile.GetTutorial(LinkedTutorialPack, LinkedTutorialLocation, LinkedTutorialLevel);
+        if (IsTutorialEnabled && !linkedTutorialDone)
         {
             // Delayed so the other managers' instances exist before setup uses them.
             Invoke("InitTutorial", 0.099f);
@@ -118,7 +118,7 @@ public class HF_Tutorial : MonoBehaviour
         // Parented under the chairs manager so it is destroyed together with the location.
         base.transform.parent = HF_ChairsManager.Instance.transform;
         HF_InteractionController.Instance.BlockAll = BlockAllBeforeStart;
-        if (DisablePremiumItems && (bool)HF_PremiumItems.Instance)
+        if (DisablePremiumItems && HF_PremiumItems.Instance)
         {
             Object.Destroy(HF_PremiumItems.Instance);
         }
@@ -145,13 +145,13 @@ public class HF_Tutorial : MonoBehaviour
         {
             return;
         }
-        HF_Interactable hF_Interactable = HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Spawner, ToSetSpawner.SpawnerId);
-        if (hF_Interactable != null)
+        HF_Interactable interactable = HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Spawner, ToSetSpawner.SpawnerId);
+        if (interactable != null)
         {
-            HF_Spawner component = hF_Interactable.GetComponent<HF_Spawner>();
-            if (component != null)
+            HF_Spawner spawner = interactable.GetComponent<HF_Spawner>();
+            if (spawner != null)
             {
-                component.Spawn(component.PrefabToSpawn, -1, false, true);
+                spawner.Spawn(spawner.PrefabToSpawn, -1, false, true);
             }
         }
     }
@@ -160,13 +160,13 @@ public class HF_Tutorial : MonoBehaviour
     {
         if (ToSetCombined.ShouldSet())
         {
-            List<string> list = new List<string>();
-            list.Add(ToSetCombined.OrderId1);
+            List<string> ids = new List<string>();
+            ids.Add(ToSetCombined.OrderId1);
             if (!string.IsNullOrEmpty(ToSetCombined.OrderId2))
             {
-                list.Add(ToSetCombined.OrderId2);
+                ids.Add(ToSetCombined.OrderId2);
             }
-            HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Combined, ToSetCombined.CombinedId).GetComponent<HF_Combined>().SetComponentsByID(list.ToArray(), 0, true);
+            HF_InteractableManager.Instance.GetById(HF_InteractableObjectType.HF_Combined, ToSetCombined.CombinedId).GetComponent<HF_Combined>().SetComponentsByID(ids.ToArray(), 0, true);
         }
     }
 
@@ -314,19 +314,19 @@ public class HF_Tutorial : MonoBehaviour
     /// </summary>
     public static void TryLoadTutorial(int pack, int location, int level, string locationName)
     {
-        string text = locationName.Replace("Location", string.Empty);
+        string tutorialName = locationName.Replace("Location", string.Empty);
         if (!HF_ProfileController.Instance.CurrentProfile.GetTutorial(pack, location, level))
         {
-            GameObject original = Resources.Load("Tutorial/" + text + (level + 1), typeof(GameObject)) as GameObject;
+            GameObject original = Resources.Load("Tutorial/" + tutorialName + (level + 1), typeof(GameObject)) as GameObject;
             if (original != null)
             {
-                GameObject gameObject = (GameObject)Object.Instantiate(original);
-                if (gameObject != null)
+                GameObject tutorialObject = (GameObject)Object.Instantiate(original);
+                if (tutorialObject != null)
                 {
-                    HF_Tutorial component = gameObject.GetComponent<HF_Tutorial>();
-                    if (component != null && HF_Constants.IsTutorialEnabled && (bool)component.TutorialLevel)
+                    HF_Tutorial tutorial = tutorialObject.GetComponent<HF_Tutorial>();
+                    if (tutorial != null && HF_Constants.IsTutorialEnabled && tutorial.TutorialLevel)
                     {
-                        HF_LevelController.Instance.Level = component.TutorialLevel;
+                        HF_LevelController.Instance.Level = tutorial.TutorialLevel;
                     }
                 }
             }
@@ -338,10 +338,10 @@ public class HF_Tutorial : MonoBehaviour
         Object original = Resources.Load("Tutorial/" + prefabName, typeof(GameObject));
         if (original != null)
         {
-            HF_Tutorial component = ((GameObject)Object.Instantiate(original)).GetComponent<HF_Tutorial>();
-            if (component != null && HF_Constants.IsTutorialEnabled && (bool)component.TutorialLevel)
+            HF_Tutorial tutorial = ((GameObject)Object.Instantiate(original)).GetComponent<HF_Tutorial>();
+            if (tutorial != null && HF_Constants.IsTutorialEnabled && tutorial.TutorialLevel)
             {
-                HF_LevelController.Instance.Level = component.TutorialLevel;
+                HF_LevelController.Instance.Level = tutorial.TutorialLevel;
             }
         }
     }
