@@ -70,7 +70,7 @@ public class HF_LevelController : MonoBehaviour
 			{
 				_points = 0;
 			}
-			else if ((bool)HF_PremiumItems.Instance && HF_GameController.Instance.State == GameState.Game && (UnityEngine.Object)Level != (UnityEngine.Object)null && _points > Level.Target && (bool)HF_UILevelTimer.Instance && HF_UILevelTimer.Instance.GetTimeDoneInPercents() >= 0.5f)
+			else if (HF_PremiumItems.Instance && HF_GameController.Instance.State == GameState.Game && Level != null && _points > Level.Target && HF_UILevelTimer.Instance && HF_UILevelTimer.Instance.GetTimeDoneInPercents() >= 0.5f)
 			{
 				HF_PremiumItems.Instance.GenerateBookletOrPremium(true);
 			}
@@ -80,22 +80,22 @@ public class HF_LevelController : MonoBehaviour
 			{
 				HF_AudioController.Play("level_target", false);
 				isTargetReachedFirstly = true;
-				if ((bool)HF_UIController.Instance.Target)
+				if (HF_UIController.Instance.Target)
 				{
-					GameObject gameObject = (GameObject)Resources.Load("FX/TargetParticle", typeof(GameObject));
-					GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, HF_UIController.Instance.Target.transform.position, Quaternion.identity);
-					gameObject2.transform.localScale = new Vector3(2f, 2f, 1f);
-					gameObject2.transform.parent = HF_UIController.Instance.UpArrowButton.transform.parent.parent.Find("HUDMain");
+					GameObject targetParticlePrefab = (GameObject)Resources.Load("FX/TargetParticle", typeof(GameObject));
+					GameObject targetParticle = (GameObject)UnityEngine.Object.Instantiate(targetParticlePrefab, HF_UIController.Instance.Target.transform.position, Quaternion.identity);
+					targetParticle.transform.localScale = new Vector3(2f, 2f, 1f);
+					targetParticle.transform.parent = HF_UIController.Instance.UpArrowButton.transform.parent.parent.Find("HUDMain");
 				}
 			}
 			else if (!isStarTargetReachedFirstly && IsStarTargetReached())
 			{
 				HF_AudioController.Play("level_star_target", false);
 				isStarTargetReachedFirstly = true;
-				if ((bool)HF_UIController.Instance.StarTarget)
+				if (HF_UIController.Instance.StarTarget)
 				{
-					GameObject gameObject3 = (GameObject)Resources.Load("FX/StarTargetParticle", typeof(GameObject));
-					StarTargetParticle = (GameObject)UnityEngine.Object.Instantiate(gameObject3, HF_UIController.Instance.StarTarget.transform.position, Quaternion.identity);
+					GameObject starTargetParticlePrefab = (GameObject)Resources.Load("FX/StarTargetParticle", typeof(GameObject));
+					StarTargetParticle = (GameObject)UnityEngine.Object.Instantiate(starTargetParticlePrefab, HF_UIController.Instance.StarTarget.transform.position, Quaternion.identity);
 					StarTargetParticle.transform.parent = HF_UIController.Instance.UpArrowButton.transform.parent.parent.Find("HUDMain");
 					StarTargetParticle.transform.localScale = new Vector3(1f, 1f, 1f);
 				}
@@ -105,7 +105,7 @@ public class HF_LevelController : MonoBehaviour
 				return;
 			}
 			HF_UIController.Instance.UpdatePoints(_points);
-			if ((bool)Level)
+			if (Level)
 			{
 				// Below the target the bar fills 0 to 0.66; from the target to the star target it
 				// fills 0.68 to 1. Example: target 100, star 200, 150 points gives 0.84.
@@ -157,10 +157,10 @@ public class HF_LevelController : MonoBehaviour
 
 	private void Update()
 	{
-		List<ScoreTime> list = new List<ScoreTime>();
-		foreach (HF_Achievement item in HF_AchievementsController.Instance.achievements)
+		List<ScoreTime> closedWindows = new List<ScoreTime>();
+		foreach (HF_Achievement achievement in HF_AchievementsController.Instance.achievements)
 		{
-			if (item.ID != HF_AchievementsController.AchievementIDs.XScoreInAMinute || item.IsAchieved)
+			if (achievement.ID != HF_AchievementsController.AchievementIDs.XScoreInAMinute || achievement.IsAchieved)
 			{
 				continue;
 			}
@@ -168,19 +168,19 @@ public class HF_LevelController : MonoBehaviour
 			{
 				// A window closes when it outlasts the time limit or reaches the goal. Its total
 				// is recorded as progress only if it beats the current progress.
-				if (Time.time - scoreTime[i].time > item.TimeInSeconds || scoreTime[i].Score >= item.Goal)
+				if (Time.time - scoreTime[i].time > achievement.TimeInSeconds || scoreTime[i].Score >= achievement.Goal)
 				{
-					if (scoreTime[i].Score > item.Progress)
+					if (scoreTime[i].Score > achievement.Progress)
 					{
-						item.Progress = scoreTime[i].Score;
+						achievement.Progress = scoreTime[i].Score;
 					}
-					list.Add(scoreTime[i]);
+					closedWindows.Add(scoreTime[i]);
 				}
 			}
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < closedWindows.Count; i++)
 		{
-			scoreTime.Remove(list[i]);
+			scoreTime.Remove(closedWindows[i]);
 		}
 	}
 
@@ -190,7 +190,7 @@ public class HF_LevelController : MonoBehaviour
 		{
 			// Moves every window far into the past so that the Update call below closes and
 			// records all of them before the list is cleared.
-			scoreTime[i].time = -9.999999E+06f;
+			scoreTime[i].time = -9999999f;
 		}
 		Update();
 		scoreTime.Clear();
@@ -211,18 +211,18 @@ public class HF_LevelController : MonoBehaviour
 		{
 			HF_ProfileController.Instance.CurrentProfile.SetLostCustomers(instance.CurrentPack, instance.CurrentLocation, instance.CurrentLevel, LostCustomers);
 		}
-		bool flag = true;
+		bool noMisses = true;
 		// The missless-location progress goes up only when every level of the current location has
 		// zero lost customers on record.
 		for (int i = 0; i < levelsNumber; i++)
 		{
 			if (HF_ProfileController.Instance.CurrentProfile.GetLostCustomers(instance.CurrentPack, instance.CurrentLocation, i) != 0)
 			{
-				flag = false;
+				noMisses = false;
 				break;
 			}
 		}
-		if (!flag)
+		if (!noMisses)
 		{
 			return;
 		}
@@ -247,12 +247,12 @@ public class HF_LevelController : MonoBehaviour
 
 	public bool IsTargetReached()
 	{
-		return (bool)Level && !(Points < Level.Target);
+		return Level && Points >= Level.Target;
 	}
 
 	public bool IsStarTargetReached()
 	{
-		return (bool)Level && !(Points < Level.StarTarget);
+		return Level && Points >= Level.StarTarget;
 	}
 
 	public void LevelEnded()
@@ -281,16 +281,16 @@ public class HF_LevelController : MonoBehaviour
 			pointsToShow = pointsToAdd.ToString();
 		}
 		GameObject prefab = GetPrefab("PointsToAdd");
-		tk2dTextMesh componentInChildren = ((GameObject)UnityEngine.Object.Instantiate(prefab, HF_Utils.WithNewZ(pos, prefab.transform.position.z), Quaternion.identity)).GetComponentInChildren<tk2dTextMesh>();
-		componentInChildren.transform.parent.parent = HF_GameController.Instance.Game.transform.GetChild(0);
+		tk2dTextMesh textMesh = ((GameObject)UnityEngine.Object.Instantiate(prefab, HF_Utils.WithNewZ(pos, prefab.transform.position.z), Quaternion.identity)).GetComponentInChildren<tk2dTextMesh>();
+		textMesh.transform.parent.parent = HF_GameController.Instance.Game.transform.GetChild(0);
 		if (pointsToAdd < 0)
 		{
 			// Negative amounts are shown in red.
-			componentInChildren.gameObject.GetComponentInChildren<HF_SetTextTransparency>().Text.color = Color.red;
+			textMesh.gameObject.GetComponentInChildren<HF_SetTextTransparency>().Text.color = Color.red;
 		}
-		if ((UnityEngine.Object)componentInChildren != (UnityEngine.Object)null)
+		if (textMesh != null)
 		{
-			componentInChildren.text = pointsToShow;
+			textMesh.text = pointsToShow;
 		}
 		Points += pointsToAdd;
 	}
