@@ -82,18 +82,18 @@ public class HF_Logo : MonoBehaviour
 	/// </summary>
 	private void OnNextState()
 	{
-		int num = this.state + 1;
-		if (num == 0)
+		int nextState = this.state + 1;
+		if (nextState == 0)
 		{
-			this.SwitchState(num, this.m_appearTime, this.ZeroFade, this.FullFade);
+			this.SwitchState(nextState, this.m_appearTime, this.ZeroFade, this.FullFade);
 		}
-		else if (num == 1)
+		else if (nextState == 1)
 		{
-			this.SwitchState(num, this.m_showTime, this.FullFade, this.FullFade);
+			this.SwitchState(nextState, this.m_showTime, this.FullFade, this.FullFade);
 		}
-		else if (num == 2)
+		else if (nextState == 2)
 		{
-			this.SwitchState(num, this.m_hideTime, this.FullFade, this.ZeroFade);
+			this.SwitchState(nextState, this.m_hideTime, this.FullFade, this.ZeroFade);
 		}
 		else
 		{
