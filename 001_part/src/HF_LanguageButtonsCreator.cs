@@ -127,7 +127,7 @@ public class HF_LanguageButtonsCreator : MonoBehaviour
 	private void InitializeScrollbar()
 	{
 		// Content length is the block count divided by 1.875, e.g. 3 blocks give 1.6.
-		this.scrollbar.transform.parent.FindChild("ScrollableArea").GetComponent<tk2dUIScrollableArea>().ContentLength = (float)this.elements / 1.875f;
+		this.scrollbar.transform.parent.FindChild("ScrollableArea").GetComponent<tk2dUIScrollableArea>().ContentLength = this.elements / 1.875f;
 		this.scrollbar.gameObject.SetActive(true);
 	}
 
@@ -137,22 +137,22 @@ public class HF_LanguageButtonsCreator : MonoBehaviour
 	/// </summary>
 	private void CreateBlock(ref List<GameObject> gos, int index)
 	{
-		GameObject gameObject = new GameObject("Block " + index, new Type[]
+		GameObject block = new GameObject("Block " + index, new Type[]
 		{
 			typeof(HF_UIScrollElement)
 		});
-		GameObject gameObject2 = new GameObject("_end");
+		GameObject end = new GameObject("_end");
 		// The "_end" child marks the block's lower edge one blockHeight below its origin.
-		gameObject2.transform.position = new Vector3(0f, -this.blockHeight, 0f);
-		gameObject2.transform.parent = gameObject.transform;
-		foreach (GameObject gameObject3 in gos)
+		end.transform.position = new Vector3(0f, -this.blockHeight, 0f);
+		end.transform.parent = block.transform;
+		foreach (GameObject go in gos)
 		{
-			gameObject3.transform.parent = gameObject.transform;
-			gameObject3.transform.localScale = Vector3.one;
+			go.transform.parent = block.transform;
+			go.transform.localScale = Vector3.one;
 		}
-		this.scrollbar.Content[index] = gameObject.GetComponent<HF_UIScrollElement>();
+		this.scrollbar.Content[index] = block.GetComponent<HF_UIScrollElement>();
 		// Parked far off-screen; the scrollbar is expected to position the blocks.
-		gameObject.transform.position = new Vector3(10000f, 0f, 0f);
+		block.transform.position = new Vector3(10000f, 0f, 0f);
 		gos.Clear();
 	}
 
@@ -162,19 +162,19 @@ public class HF_LanguageButtonsCreator : MonoBehaviour
 	/// </summary>
 	public static string GetLanguage(string locfile)
 	{
-		string value = "lang";
-		locfile = locfile.Remove(locfile.IndexOf(value), value.Length);
+		string prefix = "lang";
+		locfile = locfile.Remove(locfile.IndexOf(prefix), prefix.Length);
 		locfile = locfile.Remove(locfile.IndexOf(".loc"), ".loc".Length);
 		return locfile;
 	}
 
 	private GameObject Create(string locfile)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.LanguageButton, this.spawnPosition, base.transform.rotation) as GameObject;
-		gameObject.layer = LayerMask.NameToLayer("Default");
-		gameObject.transform.parent = ((!(this.ParentToCreate == null)) ? this.ParentToCreate : base.transform);
-		gameObject.name = string.Format("btn_{0}", locfile.ToUpper());
-		this.SetImage(gameObject.GetComponent<HF_ChangeLanguageButton>(), locfile);
+		GameObject button = UnityEngine.Object.Instantiate(this.LanguageButton, this.spawnPosition, base.transform.rotation) as GameObject;
+		button.layer = LayerMask.NameToLayer("Default");
+		button.transform.parent = (this.ParentToCreate != null ? this.ParentToCreate : base.transform);
+		button.name = string.Format("btn_{0}", locfile.ToUpper());
+		this.SetImage(button.GetComponent<HF_ChangeLanguageButton>(), locfile);
 		// Cycles x through -betweenLength, 0 and +betweenLength, giving three columns per row.
 		if (this.spawnPosition.x == this.betweenLength)
 		{
@@ -184,7 +184,7 @@ public class HF_LanguageButtonsCreator : MonoBehaviour
 		{
 			this.spawnPosition += new Vector3(this.betweenLength, 0f, 0f);
 		}
-		return gameObject;
+		return button;
 	}
 
 	private void SetImage(HF_ChangeLanguageButton btn, string language)
