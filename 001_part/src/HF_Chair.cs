@@ -49,14 +49,14 @@ public class HF_Chair : MonoBehaviour
 		{
 			return;
 		}
-		tk2dSprite componentInChildren = base.GetComponentInChildren<tk2dSprite>();
-		if (!componentInChildren)
+		tk2dSprite sprite = base.GetComponentInChildren<tk2dSprite>();
+		if (!sprite)
 		{
 			return;
 		}
 		// Looks for a sprite named with the level appended, e.g. "seat" at level 2 becomes
 		// "seat2"; if none exists, the id of the current sprite name is passed as the fallback.
-		componentInChildren.SetSprite(componentInChildren.Collection.GetSpriteIdByName(componentInChildren.CurrentSprite.name + string.Concat(this.UpgradeLevel), componentInChildren.Collection.GetSpriteIdByName(componentInChildren.CurrentSprite.name)));
+		sprite.SetSprite(sprite.Collection.GetSpriteIdByName(sprite.CurrentSprite.name + string.Concat(this.UpgradeLevel), sprite.Collection.GetSpriteIdByName(sprite.CurrentSprite.name)));
 	}
 
 	/// <summary>
@@ -76,11 +76,11 @@ public class HF_Chair : MonoBehaviour
 		passenger.localEulerAngles = Vector3.zero;
 		// Second digit of the Id; assumes an Id of at least two digits, otherwise Substring
 		// throws.
-		int num = int.Parse(this.Id.ToString().Substring(1, 1));
+		int seatInRow = int.Parse(this.Id.ToString().Substring(1, 1));
 		passenger.localScale = Vector3.one * HF_Constants.GlobalPassengerScale;
 		// Seats whose second Id digit is below 4 get the passenger mirrored, along with a
 		// component that flips its particles to match.
-		if (num < 4)
+		if (seatInRow < 4)
 		{
 			HF_Flip.FlipAllChildsRecursively(passenger.gameObject, true);
 			passenger.gameObject.AddComponent<HF_ParticlesFlip>();
@@ -101,21 +101,21 @@ public class HF_Chair : MonoBehaviour
 		}
 		if (Application.isPlaying)
 		{
-			HF_HUDMapController instance = HF_HUDMapController.Instance;
-			if (instance)
+			HF_HUDMapController hudMap = HF_HUDMapController.Instance;
+			if (hudMap)
 			{
-				if (instance.IsOrderAlreadyActive(this.Id))
+				if (hudMap.IsOrderAlreadyActive(this.Id))
 				{
-					HF_OrderCloudBase componentInChildren = base.gameObject.GetComponentInChildren<HF_OrderCloudBase>();
-					if (componentInChildren != null)
+					HF_OrderCloudBase orderCloudBase = base.gameObject.GetComponentInChildren<HF_OrderCloudBase>();
+					if (orderCloudBase != null)
 					{
-						componentInChildren.NextOrder = order;
+						orderCloudBase.NextOrder = order;
 					}
 					return false;
 				}
 				// Registered before the bubble is moved, so a second call for the same seat during
 				// play takes the queue path.
-				instance.ActivateOrder(this.Id);
+				hudMap.ActivateOrder(this.Id);
 			}
 		}
 		orderCloud.parent = ((type != HF_CloudType.Down) ? this.OrderUpAnchor : this.OrderDownAnchor);
@@ -135,26 +135,26 @@ public class HF_Chair : MonoBehaviour
 	/// </summary>
 	public List<GameObject> GetUpgrades()
 	{
-		List<GameObject> list = new List<GameObject>();
-		Transform transform = base.transform.FindChild("Sprites");
-		if (!transform)
+		List<GameObject> upgrades = new List<GameObject>();
+		Transform sprites = base.transform.FindChild("Sprites");
+		if (!sprites)
 		{
-			transform = base.transform.FindChild("Sprite");
+			sprites = base.transform.FindChild("Sprite");
 		}
-		for (int i = 0; i < transform.childCount; i++)
+		for (int i = 0; i < sprites.childCount; i++)
 		{
-			Transform child = transform.GetChild(i);
+			Transform child = sprites.GetChild(i);
 			// Matches on the last character of each child's name, so upgrades are expected to be
 			// named with a one-character suffix.
-			Transform childThatContains = HF_Utils.GetChildThatContains(transform, child.name.Substring(child.name.Length - 1));
+			Transform childThatContains = HF_Utils.GetChildThatContains(sprites, child.name.Substring(child.name.Length - 1));
 			if (childThatContains)
 			{
 				childThatContains.gameObject.SetActive(true);
-				list.Add(childThatContains.gameObject);
+				upgrades.Add(childThatContains.gameObject);
 			}
 		}
-		list.Sort((GameObject i1, GameObject i2) => i1.name.CompareTo(i2.name));
-		return list;
+		upgrades.Sort((GameObject i1, GameObject i2) => i1.name.CompareTo(i2.name));
+		return upgrades;
 	}
 
 	/// <summary>
@@ -163,12 +163,10 @@ public class HF_Chair : MonoBehaviour
 	/// </summary>
 	public int GetPassengerID()
 	{
-		HF_Passenger componentInChildren = this._passengerAnchor.GetComponentInChildren<HF_Passenger>();
-		if (componentInChildren != null)
+		HF_Passenger passenger = this._passengerAnchor.GetComponentInChildren<HF_Passenger>();
+		if (passenger != null)
 		{
-			string text = componentInChildren.transform.name.Replace("psg.", string.Empty).Replace("(Clone)", string.Empty);
-			int result = int.Parse(text);
-			return result;
+			return int.Parse(passenger.transform.name.Replace("psg.", string.Empty).Replace("(Clone)", string.Empty));
 		}
 		return -1;
 	}
