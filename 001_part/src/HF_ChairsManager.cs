@@ -50,16 +50,16 @@ public class HF_ChairsManager : HF_Manager
         this.RowOfChairs = new List<HF_RowOfChairs>();
         for (int i = 0; i < this._chairsParent.childCount; i++)
         {
-            Transform substringedChild = HF_Utils.GetSubstringedChild(this._chairsParent, (i + 1).ToString(), -1);
-            for (int j = 0; j < substringedChild.childCount; j++)
+            Transform section = HF_Utils.GetSubstringedChild(this._chairsParent, (i + 1).ToString(), -1);
+            for (int j = 0; j < section.childCount; j++)
             {
-                Transform substringedChild2 = HF_Utils.GetSubstringedChild(substringedChild, (j + 1).ToString(), -1);
-                if (!substringedChild2)
+                Transform rowTransform = HF_Utils.GetSubstringedChild(section, (j + 1).ToString(), -1);
+                if (!rowTransform)
                 {
                     continue;
                 }
-                HF_RowOfChairs item = new HF_RowOfChairs(substringedChild2, i);
-                this.RowOfChairs.Add(item);
+                HF_RowOfChairs row = new HF_RowOfChairs(rowTransform, i);
+                this.RowOfChairs.Add(row);
             }
         }
     }
@@ -70,29 +70,29 @@ public class HF_ChairsManager : HF_Manager
     /// </summary>
     public void BanEmptyChairs()
     {
-        List<int> list = new List<int>();
-        foreach (HF_PassengerPlace current in HF_LevelController.Instance.Level.Passengers)
+        List<int> emptyChairIds = new List<int>();
+        foreach (HF_PassengerPlace place in HF_LevelController.Instance.Level.Passengers)
         {
-            if (current.PassengerNumber <= 0)
+            if (place.PassengerNumber <= 0)
             {
-                list.Add(current.ChairId);
+                emptyChairIds.Add(place.ChairId);
             }
         }
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < emptyChairIds.Count; i++)
         {
-            foreach (HF_RowOfChairs current2 in this.RowOfChairs)
+            foreach (HF_RowOfChairs row in this.RowOfChairs)
             {
-                foreach (HF_Chair current3 in current2.Chairs)
+                foreach (HF_Chair chair in row.Chairs)
                 {
-                    if (current3.Id == list[i])
+                    if (chair.Id == emptyChairIds[i])
                     {
-                        current3.OrderState = -1f;
+                        chair.OrderState = -1f;
                     }
                 }
             }
         }
-        list.Clear();
-        list = null;
+        emptyChairIds.Clear();
+        emptyChairIds = null;
     }
 
     /// <summary>
@@ -101,15 +101,15 @@ public class HF_ChairsManager : HF_Manager
     /// </summary>
     public bool IsOddRow(int id)
     {
-        string text = id.ToString();
-        text = text.Trim();
-        if (string.IsNullOrEmpty(text) || text.Length == 1)
+        string digits = id.ToString();
+        digits = digits.Trim();
+        if (string.IsNullOrEmpty(digits) || digits.Length == 1)
         {
             return false;
         }
-        int num = -1;
-        int.TryParse(text.Substring(0, 1), out num);
-        return num > 0 && num % 2 != 0;
+        int row = -1;
+        int.TryParse(digits.Substring(0, 1), out row);
+        return row > 0 && row % 2 != 0;
     }
 
     /// <summary>
@@ -118,31 +118,29 @@ public class HF_ChairsManager : HF_Manager
     /// </summary>
     public HF_Chair GetChair(int id)
     {
-        string text = id.ToString();
-        text = text.Trim();
-        if (string.IsNullOrEmpty(text) || text.Length == 1)
+        string digits = id.ToString();
+        digits = digits.Trim();
+        if (string.IsNullOrEmpty(digits) || digits.Length == 1)
         {
             return null;
         }
-        int num = -1;
-        int num2 = -1;
-        int.TryParse(text.Substring(0, 1), out num);
-        int.TryParse(text.Substring(1, 1), out num2);
-        if (num <= 0 || num2 <= 0)
+        int row = -1;
+        int seat = -1;
+        int.TryParse(digits.Substring(0, 1), out row);
+        int.TryParse(digits.Substring(1, 1), out seat);
+        if (row <= 0 || seat <= 0)
         {
             return null;
         }
-        HF_Chair result = null;
         try
         {
-            foreach (HF_RowOfChairs current in this.RowOfChairs)
+            foreach (HF_RowOfChairs rowOfChairs in this.RowOfChairs)
             {
-                foreach (HF_Chair current2 in current.Chairs)
+                foreach (HF_Chair chair in rowOfChairs.Chairs)
                 {
-                    if (current2.Id == id)
+                    if (chair.Id == id)
                     {
-                        result = current2;
-                        return result;
+                        return chair;
                     }
                 }
             }
@@ -150,7 +148,7 @@ public class HF_ChairsManager : HF_Manager
         catch (ArgumentOutOfRangeException)
         {
         }
-        return result;
+        return null;
     }
 
     public Transform _chairsParent;
