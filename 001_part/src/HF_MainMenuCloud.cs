@@ -33,15 +33,15 @@ public class HF_MainMenuCloud : MonoBehaviour
 		{
 			// Travel time is distance / speed, the step Update takes each second; the first scale
 			// animation takes 45% of it, the second the rest.
-			float num = Mathf.Sqrt((this.startPosition.x - this.endPosition.x) * (this.startPosition.x - this.endPosition.x) + (this.startPosition.y - this.endPosition.y) * (this.startPosition.y - this.endPosition.y)) / this.speed;
+			float travelTime = Mathf.Sqrt((this.startPosition.x - this.endPosition.x) * (this.startPosition.x - this.endPosition.x) + (this.startPosition.y - this.endPosition.y) * (this.startPosition.y - this.endPosition.y)) / this.speed;
 			this.anim.scaleAnimations[0].startTime = 0f;
-			this.anim.scaleAnimations[0].endTime = num * 0.45f;
+			this.anim.scaleAnimations[0].endTime = travelTime * 0.45f;
 			if (this.anim.scaleAnimations[0].sprite)
 			{
 				this.anim.scaleAnimations[0].Scale = this.anim.scaleAnimations[0].sprite.scale * 3f;
 			}
-			this.anim.scaleAnimations[1].startTime = num * 0.45f;
-			this.anim.scaleAnimations[1].endTime = num;
+			this.anim.scaleAnimations[1].startTime = travelTime * 0.45f;
+			this.anim.scaleAnimations[1].endTime = travelTime;
 			if (this.anim.scaleAnimations[1].sprite)
 			{
 				// The second stage scales back to its own sprite's scale.
@@ -101,10 +101,10 @@ public class HF_MainMenuCloud : MonoBehaviour
 	{
 		if (this.cloud.gameObject.activeSelf)
 		{
-			float num = this.Speed * Time.deltaTime;
-			this.cloud.localPosition += new Vector3(num * this.cos, num * this.sin, 0f);
+			float step = this.Speed * Time.deltaTime;
+			this.cloud.localPosition += new Vector3(step * this.cos, step * this.sin, 0f);
 			// Stops when within one frame's step of the end so it is not overshot.
-			if (Vector3.Distance((Vector2)this.cloud.localPosition, this.endPosition) < num)
+			if (Vector3.Distance((Vector2)this.cloud.localPosition, this.endPosition) < step)
 			{
 				this.cloud.gameObject.SetActive(false);
 			}
