@@ -49,39 +49,37 @@ public class HF_Order
     {
         _ids1.Clear();
         _ids2.Clear();
-        var str = new[]
+        var orders = new[]
                       {
                           Order1,
                           Order2
                       };
-        float num = 0;
-        if (str.Length > 0)
+        float itemsSum = 0;
+        if (orders.Length > 0)
         {
             // Order1 and Order2 must not be null: Length is read with no null check.
-            if (str[0].Length > 0)
+            if (orders[0].Length > 0)
             {
-                ParseIds(str[0], 0);
-                num += str[0].Contains(":") ? HF_InteractableManager.Instance.
+                ParseIds(orders[0], 0);
+                itemsSum += orders[0].Contains(":") ? HF_InteractableManager.Instance.
                     GetSumOfAllItemsById(getIds(0).ToArray(), 1) :
-                        HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { str[0] }, 0);
+                        HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { orders[0] }, 0);
             }
-            if (str[1].Length > 0)
+            if (orders[1].Length > 0)
             {
-                var input = str[1];
-                ParseIds(input, 1);
-                num += input.Contains(":")
+                ParseIds(orders[1], 1);
+                itemsSum += orders[1].Contains(":")
                            ? HF_InteractableManager.Instance.GetSumOfAllItemsById(getIds(1).ToArray(), 1)
-                           : HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { input }, 0);
+                           : HF_InteractableManager.Instance.GetSumOfAllItemsById(new[] { orders[1] }, 0);
             }
         }
-        var instance = HF_LocationTiming.Instance;
+        var timing = HF_LocationTiming.Instance;
         // Shared times plus 60% of the item sum, scaled by the location multiplier. For example,
         // shared times of 2 and 3, items 10 and multiplier 1 give 11.
-        var num2 = (HF_Utils.dcsec(instance.SharedTT) +
-             HF_Utils.dcsec(instance.SharedPT) +
-             (num * 0.6f))*
-            instance.TimeMultiplier;
-        return num2;
+        return (HF_Utils.dcsec(timing.SharedTT) +
+             HF_Utils.dcsec(timing.SharedPT) +
+             (itemsSum * 0.6f))*
+            timing.TimeMultiplier;
     }
 
     private void ParseIds(string order, int orderId)
