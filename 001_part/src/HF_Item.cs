@@ -223,11 +223,11 @@ public class HF_Item : HF_Interactable
         {
             return;
         }
-        bool flag = true;
+        bool spawnParticle = true;
         // A single-sprite item that is already full spawns no completion particle.
         if (Sprites.Count == 1 && _oneAtTime && _lastChild == 1)
         {
-            flag = false;
+            spawnParticle = false;
         }
         if (_animOnRefill && !_animOnRefill.isPlaying)//if animation exist we will play it
         {
@@ -262,7 +262,7 @@ public class HF_Item : HF_Interactable
             Refresh(false);
         }
 
-        if (_hideAllSpritesOnStart && HF_UIMapController.Instance.CurrentLevel != _levelException && flag)//if child spawned
+        if (_hideAllSpritesOnStart && HF_UIMapController.Instance.CurrentLevel != _levelException && spawnParticle)//if child spawned
         {
             HF_Particles.Spawn("CombinedDoneBigItem", transform);
 
