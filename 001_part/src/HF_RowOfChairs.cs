@@ -14,14 +14,14 @@ public class HF_RowOfChairs
         
         for (int i = 0; i < ParentOfChairs.childCount; i++)
         {
-            GameObject gameObject = ParentOfChairs.GetChild(i).GetChild(0).gameObject;
-            HF_Chair hf_Chair = gameObject.GetComponent<HF_Chair>();
-            if (!hf_Chair)
+            GameObject seat = ParentOfChairs.GetChild(i).GetChild(0).gameObject;
+            HF_Chair chair = seat.GetComponent<HF_Chair>();
+            if (!chair)
             {
                 // Adds the component when a seat lacks it, so every slot gets a chair.
-                hf_Chair = gameObject.AddComponent<HF_Chair>();
+                chair = seat.AddComponent<HF_Chair>();
             }
-            this.Chairs.Add(hf_Chair);
+            this.Chairs.Add(chair);
         }
         // Sorted by object name, so the order is alphabetical: "10" comes before "2".
         this.Chairs.Sort((HF_Chair i1, HF_Chair i2) => i1.name.CompareTo(i2.name));
