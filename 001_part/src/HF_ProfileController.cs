@@ -414,21 +414,21 @@ public class HF_ProfileController : MonoBehaviour
 
         var tms = profileButtons[index].gameObject.GetComponentsInChildren<tk2dTextMesh>(true);
 
-        foreach (var item in tms)
+        foreach (var textMesh in tms)
         {
-            string text;
+            string label;
             if (profiles[index].Exists)
             {
-                text = profiles[index].name;
+                label = profiles[index].name;
             }
             else
             {
-                text = HF_LocalizationController.Get(createProfileLocalizationId);
+                label = HF_LocalizationController.Get(createProfileLocalizationId);
             }
 
             // Every text mesh under the button, including inactive ones, gets the same label
             // fitted to profileNameBounds.
-            HF_UICurrentProfileToText.SetText(text, item, profileNameBounds);
+            HF_UICurrentProfileToText.SetText(label, textMesh, profileNameBounds);
         }
     }
 
