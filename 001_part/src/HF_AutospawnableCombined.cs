@@ -68,21 +68,21 @@ public class HF_AutospawnableCombined : MonoBehaviour
 		{
 			Sprites.Add(GetImagedCombinedCopy(FakePlatesPoints[i].Position));
 		}
-		List<GameObject> list = Sprites.FindAll((GameObject t) => t != null && t.activeSelf);
-		if (list.Count <= 0)
+		List<GameObject> plates = Sprites.FindAll((GameObject t) => t != null && t.activeSelf);
+		if (plates.Count <= 0)
 		{
 			return;
 		}
-		list.Reverse();
-		for (int j = 0; j < list.Count; j++)
+		plates.Reverse();
+		for (int j = 0; j < plates.Count; j++)
 		{
-			tk2dSprite component = list[j].GetComponent<tk2dSprite>();
-			if (component != null)
+			tk2dSprite sprite = plates[j].GetComponent<tk2dSprite>();
+			if (sprite != null)
 			{
 				// Lower copies shrink more: with 2 copies and _scaleKoeff 0.05, j=0 gives 1 -
 				// 2*0.95/2 = 0.05 and j=1 gives 0.525.
-				float num = 1f - (float)(list.Count - j) * (1f - _scaleKoeff) / (float)list.Count;
-				component.scale = new Vector2(num, num);
+				float scale = 1f - (plates.Count - j) * (1f - _scaleKoeff) / plates.Count;
+				sprite.scale = new Vector2(scale, scale);
 			}
 		}
 	}
@@ -137,32 +137,32 @@ public class HF_AutospawnableCombined : MonoBehaviour
 	/// </summary>
 	private void StartStackAnimation(bool reverse = true)
 	{
-		List<GameObject> list = Sprites.FindAll((GameObject t) => t != null && t.activeSelf);
-		if (list.Count <= 0)
+		List<GameObject> plates = Sprites.FindAll((GameObject t) => t != null && t.activeSelf);
+		if (plates.Count <= 0)
 		{
 			return;
 		}
 		if (reverse)
 		{
-			list.Reverse();
+			plates.Reverse();
 		}
 		// Reuses one HF_Animations on this object, replacing its move arrays on every call.
 		_animations = HF_Utils.GetOrAddComponent<HF_Animations>(base.gameObject);
-		_animations.moveAnimations = new HF_AnimationMove[list.Count];
-		for (int i = 0; i < list.Count; i++)
+		_animations.moveAnimations = new HF_AnimationMove[plates.Count];
+		for (int i = 0; i < plates.Count; i++)
 		{
 			_animations.moveAnimations[i] = new HF_AnimationMove();
 			_animations.moveAnimations[i].useWorldCoord = true;
-			_animations.moveAnimations[i].transform = list[i].transform;
+			_animations.moveAnimations[i].transform = plates[i].transform;
 			_animations.moveAnimations[i].endTime = HF_Constants.StackAnimationSpeed;
 			if (!reverse)
 			{
 				_animations.moveAnimations[i].endTime = 0f;
 			}
 			_animations.moveAnimations[i].waypoints = new Vector2[1];
-			if (i + 1 < list.Count && list.Count != 1)
+			if (i + 1 < plates.Count && plates.Count != 1)
 			{
-				_animations.moveAnimations[i].waypoints[0] = list[i + 1].transform.position;
+				_animations.moveAnimations[i].waypoints[0] = plates[i + 1].transform.position;
 			}
 			else if (!reverse)
 			{
@@ -175,14 +175,14 @@ public class HF_AutospawnableCombined : MonoBehaviour
 		}
 		if (reverse)
 		{
-			_animations.scaleAnimations = new HF_AnimationScale[list.Count];
-			for (int j = 0; j < list.Count; j++)
+			_animations.scaleAnimations = new HF_AnimationScale[plates.Count];
+			for (int j = 0; j < plates.Count; j++)
 			{
 				_animations.scaleAnimations[j] = new HF_AnimationScale();
-				_animations.scaleAnimations[j].sprite = list[j].GetComponent<tk2dSprite>();
+				_animations.scaleAnimations[j].sprite = plates[j].GetComponent<tk2dSprite>();
 				_animations.scaleAnimations[j].endTime = HF_Constants.StackAnimationSpeed;
-				float num = 1f - (float)(list.Count - j) * (1f - _scaleKoeff) / (float)list.Count;
-				_animations.scaleAnimations[j].Scale = new Vector2(num, num);
+				float scale = 1f - (plates.Count - j) * (1f - _scaleKoeff) / plates.Count;
+				_animations.scaleAnimations[j].Scale = new Vector2(scale, scale);
 			}
 		}
 		_animations.Play(false, true);
