@@ -95,24 +95,20 @@ public class HF_LanguageButtonsCreator : MonoBehaviour
 		int availableElements = 0;
 		int currentBlockIndex = 0;
 		List<GameObject> availableButtons = new List<GameObject>();
-		using (List<string>.Enumerator enumerator = languageList.GetEnumerator())
+		foreach (string language in languageList)
 		{
-			while (enumerator.MoveNext())
+			availableButtons.Add(this.Create(language));
+			// Every third button closes a block; the leftover one or two are closed after the
+			// loop.
+			if (availableElements == 2)
 			{
-				string current = enumerator.Current;
-				availableButtons.Add(this.Create(current));
-				// Every third button closes a block; the leftover one or two are closed after the
-				// loop.
-				if (availableElements == 2)
-				{
-					this.CreateBlock(ref availableButtons, currentBlockIndex);
-					currentBlockIndex++;
-					availableElements = 0;
-				}
-				else
-				{
-					availableElements++;
-				}
+				this.CreateBlock(ref availableButtons, currentBlockIndex);
+				currentBlockIndex++;
+				availableElements = 0;
+			}
+			else
+			{
+				availableElements++;
 			}
 		}
 		if (availableButtons.Count > 0)
