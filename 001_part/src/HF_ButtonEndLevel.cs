@@ -46,7 +46,7 @@ public class HF_ButtonEndLevel: MonoBehaviour {
         popup.OnFinish += OnUnlockConfirm;
     }
 
-    private void OnUnlockConfirm(bool flag) {
+    private void OnUnlockConfirm(bool accepted) {
         // Guards against OnFinish firing more than once for the same popup.
         if (confirmed)
             return;
@@ -54,7 +54,7 @@ public class HF_ButtonEndLevel: MonoBehaviour {
         confirmed = true;
         popup.OnFinish -= OnUnlockConfirm;
 
-        if (!flag) {
+        if (!accepted) {
             return;
         }
 

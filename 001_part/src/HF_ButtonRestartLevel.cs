@@ -55,7 +55,7 @@ public class HF_ButtonRestartLevel: MonoBehaviour {
         }
     }
 
-    private void OnUnlockConfirm(bool flag) {
+    private void OnUnlockConfirm(bool accepted) {
         // Guards against OnFinish firing more than once for the same popup.
         if (confirmed)
             return;
@@ -65,7 +65,7 @@ public class HF_ButtonRestartLevel: MonoBehaviour {
             popup.OnFinish -= OnUnlockConfirm;
         }
 
-        if (!flag) {
+        if (!accepted) {
             return;
         }
         HF_AudioController.Instance.KillAllSounds(0.2f);
