@@ -401,13 +401,12 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
     {
         HF_LevelController.Instance.ServCustomers++;
 
-        GameObject obj1 = Resources.Load("FX/OrderAlarmDone", typeof(GameObject)) as GameObject;
+        GameObject effect = Resources.Load("FX/OrderAlarmDone", typeof(GameObject)) as GameObject;
 
-        if (obj1)
+        if (effect)
         {
-            obj1 = Instantiate(obj1, _doneParticleAnchor.position, Quaternion.identity) as GameObject;
             // The spawned effect is not tracked, and this bubble does not destroy it.
-            obj1 = null;
+            Instantiate(effect, _doneParticleAnchor.position, Quaternion.identity);
         }
 
         var timing = HF_LocationTiming.Instance;
