@@ -72,35 +72,35 @@ public class HF_PassengersController : MonoBehaviour
 
     private int GetRandomPassengerNumber(int chairID = 0)
     {
-        var num = 0;
+        var passengerNumber = 0;
 
         var psgList = HF_PassengersList.Instance;
 
-        if (!psgList) return num;
+        if (!psgList) return passengerNumber;
 
         if (chairID != 0)
         {
-            int[] arr = new int[3];
+            int[] neighbourPassengers = new int[3];
 
             // Ids need at least two digits, and the second digit is the seat. For 37: '7' - 48 =
             // 7, so the row runs from 30 to 37.
             int rowFirstChair = chairID - (chairID.ToString()[1] - 48);
             int rowLastChair = rowFirstChair + 7;
 
-            HF_Chair adder;
+            HF_Chair acrossChair;
             // Rows starting at 10 or 30 look ten ids up, other rows ten ids down. For example, 13
             // checks 23 and 25 checks 15.
             if (rowFirstChair == 10 || rowFirstChair == 30)
             {
-                adder = HF_ChairsManager.Instance.GetChair(chairID + 10);
+                acrossChair = HF_ChairsManager.Instance.GetChair(chairID + 10);
             }
             else
             {
-                adder = HF_ChairsManager.Instance.GetChair(chairID - 10);
+                acrossChair = HF_ChairsManager.Instance.GetChair(chairID - 10);
             }
-            if (adder != null)
+            if (acrossChair != null)
             {
-                arr[2] = adder.GetPassengerID();
+                neighbourPassengers[2] = acrossChair.GetPassengerID();
             }
 
             // Walks toward the row start until a chair exists. Setting i to rowFirstChair ends the
@@ -109,10 +109,10 @@ public class HF_PassengersController : MonoBehaviour
             while (i > rowFirstChair)
             {
                 i--;
-                var adder1 = HF_ChairsManager.Instance.GetChair(i);
-                if (adder1 != null)
+                var previousChair = HF_ChairsManager.Instance.GetChair(i);
+                if (previousChair != null)
                 {
-                    arr[0] = adder1.GetPassengerID();
+                    neighbourPassengers[0] = previousChair.GetPassengerID();
                     i = rowFirstChair;
                 }
             }
@@ -121,10 +121,10 @@ public class HF_PassengersController : MonoBehaviour
             while (i < rowLastChair)
             {
                 i++;
-                var adder2 = HF_ChairsManager.Instance.GetChair(i);
-                if (adder2 != null)
+                var nextChair = HF_ChairsManager.Instance.GetChair(i);
+                if (nextChair != null)
                 {
-                    arr[1] = adder2.GetPassengerID();
+                    neighbourPassengers[1] = nextChair.GetPassengerID();
                     i = rowLastChair;
                 }
             }
@@ -133,7 +133,7 @@ public class HF_PassengersController : MonoBehaviour
             // left at 0 also excludes any entry numbered 0.
             foreach (HF_PassengerRandomData t in psgList.Passengers)
             {
-                if (t.PassengerNumber == arr[0] || t.PassengerNumber == arr[1] || t.PassengerNumber == arr[2])
+                if (t.PassengerNumber == neighbourPassengers[0] || t.PassengerNumber == neighbourPassengers[1] || t.PassengerNumber == neighbourPassengers[2])
                 {
                 	t.used = true;
                 }
@@ -153,7 +153,7 @@ public class HF_PassengersController : MonoBehaviour
             var passengerProbabilityMass = passenger.ProbabilityMass;
             if (random < passengerProbabilityMass)
             {
-                num = passenger.PassengerNumber;
+                passengerNumber = passenger.PassengerNumber;
                 break;
             }
 
@@ -166,7 +166,7 @@ public class HF_PassengersController : MonoBehaviour
 	    	t.used = false;
 	    }
 
-        return num;
+        return passengerNumber;
     }
 
     private void OnDestroy()
