@@ -786,10 +786,10 @@ public class HF_GameController : MonoBehaviour
                 if (HF_UIRateMePopUp.Instance)
                     HF_UIRateMePopUp.Instance.IncLevelCompleted();
 
-                HF_UIMapController current = HF_UIMapController.Instance;
+                HF_UIMapController map = HF_UIMapController.Instance;
                 HF_ProfileController.Instance.CurrentProfile.SetScore(
-                    current.CurrentPack, 
-                    current.CurrentLocation, 
+                    map.CurrentPack, 
+                    map.CurrentLocation, 
                     HF_UILevel.SelectedLevelNumber, 
                     levelController.Points);
                 
@@ -799,37 +799,37 @@ public class HF_GameController : MonoBehaviour
                 // target on the level, or when a star is earned in normal mode; the last case can
                 // clear an earlier relaxed mark.
                 if ((levelController.IsStarTargetReached()
-                        && !(HF_ProfileController.Instance.CurrentProfile.GetStarTarget(current.CurrentPack,
-                            current.CurrentLocation, HF_UILevel.SelectedLevelNumber)))
-                    || !HF_ProfileController.Instance.CurrentProfile.GetTarget(current.CurrentPack, current.CurrentLocation,
+                        && !(HF_ProfileController.Instance.CurrentProfile.GetStarTarget(map.CurrentPack,
+                            map.CurrentLocation, HF_UILevel.SelectedLevelNumber)))
+                    || !HF_ProfileController.Instance.CurrentProfile.GetTarget(map.CurrentPack, map.CurrentLocation,
                         HF_UILevel.SelectedLevelNumber))
                 {                    
                     HF_ProfileController.Instance.CurrentProfile.SetRelaxed(
-                        current.CurrentPack,
-                        current.CurrentLocation,
+                        map.CurrentPack,
+                        map.CurrentLocation,
                         HF_UILevel.SelectedLevelNumber, IsRelaxMode);
                 }
 
                 if (levelController.IsStarTargetReached() && !IsRelaxMode)
                 {
                     HF_ProfileController.Instance.CurrentProfile.SetRelaxed(
-                        current.CurrentPack,
-                        current.CurrentLocation,
+                        map.CurrentPack,
+                        map.CurrentLocation,
                         HF_UILevel.SelectedLevelNumber, IsRelaxMode);
 
                 }
 
                 if (levelController.IsTargetReached())
                 {
-                    HF_ProfileController.Instance.CurrentProfile.SetTarget(current.CurrentPack,
-                    current.CurrentLocation, HF_UILevel.SelectedLevelNumber, true);
+                    HF_ProfileController.Instance.CurrentProfile.SetTarget(map.CurrentPack,
+                    map.CurrentLocation, HF_UILevel.SelectedLevelNumber, true);
                 }
                 
                 if (levelController.IsStarTargetReached())
                 {
                     HF_ProfileController.Instance.CurrentProfile.SetStarTarget(
-                    current.CurrentPack,
-                    current.CurrentLocation,
+                    map.CurrentPack,
+                    map.CurrentLocation,
                     HF_UILevel.SelectedLevelNumber, true);
                 }
 
