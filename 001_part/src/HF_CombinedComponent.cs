@@ -26,7 +26,7 @@ public class HF_CombinedComponent
 		set
 		{
 			_inUse = value;
-			if ((bool)Child)
+			if (Child)
 			{
 				Child.SetActive(_inUse);
 			}

@@ -30,7 +30,7 @@ public class HF_UIAchievementPopUp : MonoBehaviour
 	private void OnDestroy()
 	{
 		HF_UIAchievementPopUp.Instance = null;
-		if ((bool)HF_ProfileController.Instance)
+		if (HF_ProfileController.Instance)
 		{
 			HF_ProfileController.Instance.ProfileChanged -= ForceStop;
 		}

@@ -527,7 +527,7 @@ public class HF_UIMapController : MonoBehaviour
             return;
         }
 
-        if ((bool)HF_UIController.Instance.transform.FindChild(HF_UIScreenState.UpgradesPopUp.ToString()))
+        if (HF_UIController.Instance.transform.FindChild(HF_UIScreenState.UpgradesPopUp.ToString()))
         {
             return;
         }
