@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -46,7 +45,7 @@ public class HF_AutospawnableCombined : MonoBehaviour
 		_spawn.AutospawnableParent = this;
 		// Subscribes so each destruction of the spawned dish triggers the stack animation;
 		// OnDestroy removes the same handler.
-		_spawn.OnCombinedDestruction = (Action)Delegate.Combine(_spawn.OnCombinedDestruction, new Action(OnCombinedDestruction));
+		_spawn.OnCombinedDestruction += OnCombinedDestruction;
 		// Sprites is still null here unless assigned in the inspector; FindAll would then throw.
 		StartStackAnimation();
 	}
@@ -55,7 +54,7 @@ public class HF_AutospawnableCombined : MonoBehaviour
 	{
 		if (_spawn)
 		{
-			_spawn.OnCombinedDestruction = (Action)Delegate.Remove(_spawn.OnCombinedDestruction, new Action(OnCombinedDestruction));
+			_spawn.OnCombinedDestruction -= OnCombinedDestruction;
 		}
 	}
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -71,7 +70,7 @@ public class HF_Combined : HF_Interactable
 	{
 		if (Autospawn && HF_GameController.Instance)
 		{
-			HF_GameController.Instance.OnLevelRestart = (Action)Delegate.Combine(HF_GameController.Instance.OnLevelRestart, new Action(ItsRestart));
+			HF_GameController.Instance.OnLevelRestart += ItsRestart;
 		}
 		// The spawn effect is skipped during the tutorial.
 		if (particleOnSpawn && HF_GameController.Instance && HF_GameController.Instance.State != GameState.Tutorial)
@@ -380,7 +379,7 @@ public class HF_Combined : HF_Interactable
 		{
 			return;
 		}
-		HF_GameController.Instance.OnLevelRestart = (Action)Delegate.Remove(HF_GameController.Instance.OnLevelRestart, new Action(ItsRestart));
+		HF_GameController.Instance.OnLevelRestart -= ItsRestart;
 		GameState state = HF_GameController.Instance.State;
 		if (state == GameState.Tutorial || state == GameState.Game)
 		{
