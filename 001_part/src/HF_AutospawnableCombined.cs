@@ -88,15 +88,15 @@ public class HF_AutospawnableCombined : MonoBehaviour
 
 	private GameObject GetImagedCombinedCopy(Vector3 pos)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(_comb.gameObject, pos, Quaternion.identity);
+		GameObject copy = (GameObject)UnityEngine.Object.Instantiate(_comb.gameObject, pos, Quaternion.identity);
 		// Strips the HF_Combined component and its collider so the copy is only a picture and its
 		// OnDestroy never respawns or clears a slot.
-		gameObject.GetComponent<HF_Combined>().DestroyComponent(false);
+		copy.GetComponent<HF_Combined>().DestroyComponent(false);
 		if (HF_InteractableManager.Instance)
 		{
-			gameObject.transform.parent = HF_InteractableManager.Instance.transform;
+			copy.transform.parent = HF_InteractableManager.Instance.transform;
 		}
-		return gameObject;
+		return copy;
 	}
 
 	private void Update()
