@@ -129,15 +129,15 @@ public class HF_SwedenGlass : HF_Combined
             if (i >= LowToHighAnchors.Length)
                 return;
 
-            var gameObject = toPosition[i].Components[0].Child;
+            var layer = toPosition[i].Components[0].Child;
 
             // The new layer, and every layer in an order cloud, jumps straight to its anchor; the
             // other layers animate to theirs over AnimationDuration.
             if (isInOrderCloud || addedInCategory == toPosition[i])
-                gameObject.transform.position = LowToHighAnchors[i].position;
+                layer.transform.position = LowToHighAnchors[i].position;
             else
             {
-                var anim = HF_Utils.GetOrAddComponent<HF_Animations>(gameObject);
+                var anim = HF_Utils.GetOrAddComponent<HF_Animations>(layer);
 
                 var move = new HF_AnimationMove() {
                 
@@ -148,13 +148,13 @@ public class HF_SwedenGlass : HF_Combined
                 move.endTime = AnimationDuration;
                 move.PlayWhenPaused = false;
                 move.useWorldCoord = true;
-                move.transform = gameObject.transform;
+                move.transform = layer.transform;
                 move.waypoints = new[] { (Vector2)LowToHighAnchors[i].position };
 
                 anim.Play();
                 // The move animation uses 2D waypoints, so depth is set straight to the anchor's
                 // z.
-                gameObject.transform.position = gameObject.transform.position.WithNewZ(LowToHighAnchors[i].position.z);
+                layer.transform.position = layer.transform.position.WithNewZ(LowToHighAnchors[i].position.z);
             }
         }
     }
