@@ -31,12 +31,12 @@ public class HF_HUDMapController : HF_Manager {
         Chairs.Clear();
         Parts.Clear();
 
-        var list = gameObject.GetComponentsInChildren<Transform>(true);
+        var children = gameObject.GetComponentsInChildren<Transform>(true);
 
-        foreach(var transform in list) {
-            var c = transform.gameObject.GetComponent<HF_HUDChair>();
+        foreach(var child in children) {
+            var c = child.gameObject.GetComponent<HF_HUDChair>();
             if(c) Chairs.Add(c);
-            var p = transform.gameObject
+            var p = child.gameObject
                 .GetComponent<HF_HUDMapPartOfCabin>();
             if(p) Parts.Add(p);
         }
