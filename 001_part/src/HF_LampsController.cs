@@ -15,10 +15,10 @@ public class HF_LampsController : HF_Manager {
         Lamps.Clear();
 
         // Inactive children are skipped here, unlike the map controller.
-        var list = gameObject.GetComponentsInChildren<Transform>();
+        var children = gameObject.GetComponentsInChildren<Transform>();
 
-        foreach(var transform in list) {
-            var c = transform.gameObject.GetComponent<HF_Lamp>();
+        foreach(var child in children) {
+            var c = child.gameObject.GetComponent<HF_Lamp>();
             if(c) Lamps.Add(c);
         }
     }
