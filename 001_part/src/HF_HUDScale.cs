@@ -10,12 +10,12 @@ public class HF_HUDScale : MonoBehaviour
 {
 	private void Start()
 	{
-		foreach (Transform transform in this.HUD)
+		foreach (Transform hudElement in this.HUD)
 		{
-			HF_AttachToAnchor component = transform.GetComponent<HF_AttachToAnchor>();
-			if (component)
+			HF_AttachToAnchor attachToAnchor = hudElement.GetComponent<HF_AttachToAnchor>();
+			if (attachToAnchor)
 			{
-				this.anchors.Add(component._anchor.GetComponent<tk2dCameraAnchor>());
+				this.anchors.Add(attachToAnchor._anchor.GetComponent<tk2dCameraAnchor>());
 			}
 		}
 	}
