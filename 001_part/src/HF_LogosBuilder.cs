@@ -46,8 +46,7 @@ public class HF_LogosBuilder : MonoBehaviour
 		yield return null;
 		WWW www = new WWW(HF_StreamingAssets.GetPath("Logos", "logos", "xml", true, false));
 		yield return www;
-		string text = www.text;
-		XmlTextReader reader = new XmlTextReader(new StringReader(text));
+		XmlTextReader reader = new XmlTextReader(new StringReader(www.text));
 		// A null resolver stops the reader from fetching external entities.
 		reader.XmlResolver = null;
 		reader.WhitespaceHandling = WhitespaceHandling.None;
@@ -58,32 +57,32 @@ public class HF_LogosBuilder : MonoBehaviour
 			{
 				if (reader.Name == "logo")
 				{
-					string attribute = reader.GetAttribute("name");
+					string logoId = reader.GetAttribute("name");
 					float appearingTime = float.Parse(reader.GetAttribute("appearingTime"));
 					float showingTime = float.Parse(reader.GetAttribute("showingTime"));
 					float hidingTime = float.Parse(reader.GetAttribute("hidingTime"));
 					float scale = float.Parse(reader.GetAttribute("scale"));
 					UnityEngine.Object original = Resources.Load("Logo", typeof(GameObject));
-					GameObject gameObject = UnityEngine.Object.Instantiate(original) as GameObject;
-					gameObject.transform.parent = base.transform;
-					gameObject.name = counter.ToString();
-					HF_Logo component = gameObject.GetComponent<HF_Logo>();
-					component.localizableSprite.id = attribute;
-					component.m_appearTime = appearingTime;
-					component.m_showTime = showingTime;
-					component.m_hideTime = hidingTime;
-					component.transform.localScale *= scale;
+					GameObject logoObject = UnityEngine.Object.Instantiate(original) as GameObject;
+					logoObject.transform.parent = base.transform;
+					logoObject.name = counter.ToString();
+					HF_Logo logo = logoObject.GetComponent<HF_Logo>();
+					logo.localizableSprite.id = logoId;
+					logo.m_appearTime = appearingTime;
+					logo.m_showTime = showingTime;
+					logo.m_hideTime = hidingTime;
+					logo.transform.localScale *= scale;
 					// Logos are linked in file order; the first has no predecessor and the last
 					// keeps nextLogo null.
 					if (this.firstLogo == null)
 					{
-						this.firstLogo = component;
+						this.firstLogo = logo;
 					}
 					else
 					{
-						this.lastLogo.nextLogo = component;
+						this.lastLogo.nextLogo = logo;
 					}
-					this.lastLogo = component;
+					this.lastLogo = logo;
 					counter++;
 				}
 			}
