@@ -74,7 +74,7 @@ public class HF_ButtonEndLevel: MonoBehaviour {
     }
 
     private IEnumerator ExitToMainMenu() {
-        yield return new WaitForSeconds(0.41f);
+        yield return new WaitForSeconds(HF_Constants.ResultScreenButtonsDelay);
         
         HF_SpriteCollectionUnloader.UnloadUpgradeCollections(HF_GameController.Instance.Game.transform.GetChild(0).gameObject);
         // exitingToMenu is set only for the duration of the state change and EndLevel call below.
