@@ -24,7 +24,7 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 	/// Extra scale factor shared by every arrow: set to 0.875 on a click and reset to 1 by Nothing
 	/// after 0.1 s, so the hovered arrow briefly shrinks to 1.1 * 0.875 = 0.9625 of its start size.
 	/// </summary>
-	private static float k = 1;
+	private static float clickScale = 1;
 
 	private void Start(){
 		scaleOnStart = transform.localScale;
@@ -105,7 +105,7 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 	}
 	
 	private void Nothing() {
-		k = 1;
+		clickScale = 1;
 	}
 
 	private void OnUp () {
@@ -151,7 +151,7 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 	}
 	
 	public override void OnSelectionActive () {
-		transform.localScale = scaleOnStart * 1.1f * k;
+		transform.localScale = scaleOnStart * 1.1f * clickScale;
 	}
 
 	public override void OnSelectionLost () {
@@ -164,7 +164,7 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 		if(isUpTexture) MoveInCabinUp();
 		else MoveInCabinDown();
 		// Shrinks the hover scale for 0.1 s as click feedback; Nothing restores it.
-		k = 0.875f;
+		clickScale = HF_Constants.OnButtonDownScaleMultiplier;
 		Invoke("Nothing", 0.1f);
 	}
 
