@@ -170,9 +170,9 @@ public class HF_Animations : MonoBehaviour
         }
         if (hideAnimations != null)
         {
-            foreach (HF_AnimationHide hideaAnimation in hideAnimations)
+            foreach (HF_AnimationHide hideAnimation in hideAnimations)
             {
-                hideaAnimation.Stop();
+                hideAnimation.Stop();
             }
         }
         if (moveAnimations != null)
@@ -283,9 +283,9 @@ public class HF_Animations : MonoBehaviour
             isPlaying = false;
             if (showAnimations != null)
             {
-                foreach (HF_AnimationShow hideAnimation in showAnimations)
+                foreach (HF_AnimationShow showAnimation in showAnimations)
                 {
-                    if (hideAnimation.isPlaying)
+                    if (showAnimation.isPlaying)
                     {
                         isPlaying = true;
                         break;
