@@ -28,15 +28,15 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 
 	private void Start(){
 		scaleOnStart = transform.localScale;
-        HF_WaypointsController wpc = HF_WaypointsController.Instance;
+        HF_WaypointsController waypointsController = HF_WaypointsController.Instance;
         // Without a waypoint controller the arrow has no job, so the component removes itself
         // before subscribing to anything.
-        if(!wpc) {
+        if(!waypointsController) {
             Destroy(this);
             return;
         }
 		animator = GetComponent<HF_Animations>();
-        wpc.OnCurrentWaypointChanged += OnNewWaypoint;
+        waypointsController.OnCurrentWaypointChanged += OnNewWaypoint;
 		// Only red arrows listen to the UI arrow buttons; the up one handles up presses and the
 		// down one down presses.
 		if(isRed){
