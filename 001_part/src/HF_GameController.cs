@@ -30,7 +30,7 @@ public class HF_GameController : MonoBehaviour
     private GameObject _game;
     [HideInInspector]
     public bool lastLevelGood;
-    private int _lir = 0;
+    private int _losingInRow = 0;
     public bool CheatsOn = false;
     public bool isDestroyingLocation = false;
     private string result;
@@ -140,15 +140,15 @@ public class HF_GameController : MonoBehaviour
     {
         get
         {
-            return _lir;
+            return _losingInRow;
         }
 
         set
         {
-            _lir = value;
+            _losingInRow = value;
             // The relax-mode offer appears once per profile: exactly on the third loss in a row,
             // never in relax mode, and GameOverThree stops it repeating.
-            if (!IsRelaxMode && _lir == 3 && !HF_ProfileController.Instance.CurrentProfile.GameOverThree)
+            if (!IsRelaxMode && _losingInRow == 3 && !HF_ProfileController.Instance.CurrentProfile.GameOverThree)
             {
                 HF_UIController.Instance.ShowInfoPopUp(HF_LocalizationController.Instance.Losing3RelaxLbl, HF_UIScreenState.YesNoPopUp, OnRelaxPopUp, "btn_switch", "proposal_no");
                 HF_ProfileController.Instance.CurrentProfile.GameOverThree = true;
@@ -253,17 +253,17 @@ public class HF_GameController : MonoBehaviour
     public void OnDestroyLocation()
     {
         isDestroyingLocation = true;
-        List<GameObject> godestory = new List<GameObject>();
+        List<GameObject> toDestroy = new List<GameObject>();
         foreach (Transform child in _game.transform)
         {
-            godestory.Add(child.gameObject);
+            toDestroy.Add(child.gameObject);
         }
-        godestory.ForEach(child =>
+        toDestroy.ForEach(child =>
         {
             Destroy(child.gameObject);
         });
-        godestory.Clear();
-        godestory = null;
+        toDestroy.Clear();
+        toDestroy = null;
 
         HF_SpriteCollectionUnloader.UnloadCollections(_game.transform.GetChild(0).gameObject);
 
