@@ -537,8 +537,8 @@ public class HF_OrderCloud : HF_OrderCloudBase
                 // Expects the passenger object to be named like "prefix.N" or "prefix.N(Clone)",
                 // and N is parsed as its id. A name without a dot or with a non-numeric N throws
                 // here.
-                int idd = int.Parse(_psg.name.Split('.')[1].Replace("(Clone)", string.Empty));
-                HF_OrdersController.Instance.PassengerServed(idd);
+                int passengerId = int.Parse(_psg.name.Split('.')[1].Replace("(Clone)", string.Empty));
+                HF_OrdersController.Instance.PassengerServed(passengerId);
             }
 
             LocalDestroy();
