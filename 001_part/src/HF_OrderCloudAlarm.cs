@@ -103,11 +103,11 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
 
         _timeLeftLabel.text = _timerLeft.ToString();
 
-        int w = HF_WaypointsController.Instance.CurrentWaypoint;
+        int waypoint = HF_WaypointsController.Instance.CurrentWaypoint;
 
         // Near means waypoint 2 with chair ids below 27, or waypoint 3 with ids above 27; chair 27
         // always counts as far. FixedUpdate and Tick repeat this test.
-        if (w == 2 && _chr.Id < 27 || w == 3 && _chr.Id > 27)
+        if (waypoint == 2 && _chr.Id < 27 || waypoint == 3 && _chr.Id > 27)
         {
             far = false;
         }
@@ -222,9 +222,9 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
             sleepingSound.Stop();
         }
 
-        HF_HUDMapController mapc = HF_HUDMapController.Instance;
-        if (mapc)
-            mapc.DeactivateOrder(ChairID);
+        HF_HUDMapController hudMap = HF_HUDMapController.Instance;
+        if (hudMap)
+            hudMap.DeactivateOrder(ChairID);
         // LeftOrders is decremented without a lower bound, so every bubble must reach this path at
         // most once.
         HF_OrdersController.Instance.LeftOrders--;
@@ -249,17 +249,17 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
         if (_timerLeft <= 0)
         {
             CancelInvoke("Tick");
-            HF_HUDMapController mapc = HF_HUDMapController.Instance;
-            if (mapc)
-                mapc.ActivateOrder(ChairID);
+            HF_HUDMapController hudMap = HF_HUDMapController.Instance;
+            if (hudMap)
+                hudMap.ActivateOrder(ChairID);
             HF_OrdersController.Instance.UpdateActiveOrders(_chr.Id < 29, true);
             SpriteOfState1.SetActive(false);
             SpriteOfState2.SetActive(true);
             _progressBar.gameObject.SetActive(true);
 
-            int w = HF_WaypointsController.Instance.CurrentWaypoint;
+            int waypoint = HF_WaypointsController.Instance.CurrentWaypoint;
 
-            if (w == 2 && _chr.Id< 27 || w == 3 && _chr.Id>27)
+            if (waypoint == 2 && _chr.Id< 27 || waypoint == 3 && _chr.Id>27)
             {
                 if (sleepingSound != null)
                 {
@@ -321,27 +321,27 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
         _progressBar.Value = Mathf.Lerp(0, 1, Mathf.InverseLerp(0, MaxTime, TimeLeft));
         UpdateProgressBarColor();
 
-        int w = HF_WaypointsController.Instance.CurrentWaypoint;
+        int waypoint = HF_WaypointsController.Instance.CurrentWaypoint;
 
-        bool cfar;
-        if (w == 2 &&  _chr.Id< 27 || w == 3 && _chr.Id >27)
+        bool isFar;
+        if (waypoint == 2 &&  _chr.Id< 27 || waypoint == 3 && _chr.Id >27)
         {
-            cfar = false;
+            isFar = false;
         }
         else
         {
-            cfar = true;
+            isFar = true;
         }
 
         // The sleep loop is swapped only when the view crosses between near and far, not on every
         // step.
-        if (cfar == far)
+        if (isFar == far)
         {
             return;
         }
         else
         {
-            far = cfar;
+            far = isFar;
         }
 
         if (far)
@@ -426,9 +426,9 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
 
         // The passenger's name must have the form "prefix.N" or "prefix.N(Clone)"; N becomes the
         // served passenger id. Any other name makes this throw.
-        int psid = int.Parse(_psg.name.Split(new[] { '.' })[1].Replace("(Clone)", string.Empty));
+        int passengerId = int.Parse(_psg.name.Split(new[] { '.' })[1].Replace("(Clone)", string.Empty));
 
-        HF_OrdersController.Instance.PassengerServed(psid);
+        HF_OrdersController.Instance.PassengerServed(passengerId);
 
         foreach (var item in HF_AchievementsController.Instance.achievements)
         {
@@ -476,44 +476,44 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
             // instantiating stops any duplicate bubbles.
             for (int i = 0; i < HF_InteractableManager.Instance.Spawners.Count; i++)
             {
-                HF_Spawner ispanwer = HF_InteractableManager.Instance.Spawners[i];
+                HF_Spawner spawner = HF_InteractableManager.Instance.Spawners[i];
                 GameObject prefab = null;
                 HF_Combined comb = null;
 
                 //We have 2 mode of machine: one, which has MachineCup - don't care about active state there
-                if (ispanwer.MachineCup != null)
+                if (spawner.MachineCup != null)
                 {
-                    List<HF_Machine> mchs = HF_InteractableManager.Instance.Machines;
+                    List<HF_Machine> machines = HF_InteractableManager.Instance.Machines;
 
-                    for (int j = 0; j < mchs.Count; j++)
+                    for (int j = 0; j < machines.Count; j++)
                     {
-                        if (mchs[j].PrefabToSpawn)
+                        if (machines[j].PrefabToSpawn)
                         {
-                            HF_Combined ncomb = mchs[j].PrefabToSpawn.GetComponent<HF_Combined>();
+                            HF_Combined combined = machines[j].PrefabToSpawn.GetComponent<HF_Combined>();
 
                             // getId(orderId, 0) is the base id taken from before the ':'
                             // character.
-                            if (ncomb && ncomb.Id == getId(orderId, 0))
+                            if (combined && combined.Id == getId(orderId, 0))
                             {
-                                prefab = mchs[j].PrefabToSpawn;
-                                comb = ncomb;
+                                prefab = machines[j].PrefabToSpawn;
+                                comb = combined;
                                 break;
                             }
                         }
                     }
                 }
-                else if (ispanwer.PrefabToSpawn && ispanwer.PrefabToSpawn.GetComponent<HF_Combined>())
+                else if (spawner.PrefabToSpawn && spawner.PrefabToSpawn.GetComponent<HF_Combined>())
                 {
-                    if (ispanwer.gameObject.activeSelf || ispanwer.IsInSafe)
+                    if (spawner.gameObject.activeSelf || spawner.IsInSafe)
                     {
-                        comb = ispanwer.PrefabToSpawn.GetComponent<HF_Combined>();
+                        comb = spawner.PrefabToSpawn.GetComponent<HF_Combined>();
                         if (comb.Id != getId(orderId, 0))
                         {
                             comb = null;
                         }
                         else
                         {
-                            prefab = ispanwer.PrefabToSpawn;
+                            prefab = spawner.PrefabToSpawn;
                         }
                     }
                 }
@@ -526,12 +526,12 @@ public class HF_OrderCloudAlarm : HF_OrderCloudBase
                     {
                         if (pots[j].PrefabToSpawn)
                         {
-                            HF_Combined ncomb = pots[j].PrefabToSpawn.GetComponent<HF_Combined>();
+                            HF_Combined combined = pots[j].PrefabToSpawn.GetComponent<HF_Combined>();
 
-                            if (ncomb && ncomb.Id == getId(orderId, 0))
+                            if (combined && combined.Id == getId(orderId, 0))
                             {
                                 prefab = pots[j].PrefabToSpawn;
-                                comb = ncomb;
+                                comb = combined;
                                 break;
                             }
                         }
