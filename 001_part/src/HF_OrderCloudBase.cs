@@ -257,9 +257,9 @@ public class HF_OrderCloudBase : HF_Interactable
 
 
                     // Row-1 chairs fade ten times faster.
-                    var fdm = int.Parse(ChairID.ToString().Substring(0, 1)) == 1 ? FirstRowFadeMultiplier : 1;
+                    var fadeMultiplier = int.Parse(ChairID.ToString().Substring(0, 1)) == 1 ? FirstRowFadeMultiplier : 1;
 
-                    colorLerpResult = Color.Lerp(Act, InAct, (Time.realtimeSinceStartup - _startT) * HF_Constants.OrderCloudTransparencySpeedMultiplier * fdm);
+                    colorLerpResult = Color.Lerp(Act, InAct, (Time.realtimeSinceStartup - _startT) * HF_Constants.OrderCloudTransparencySpeedMultiplier * fadeMultiplier);
                     sprites[i].color = colorLerpResult;
                     
                     // Exact colour equality ends the fade once Lerp clamps at t >= 1.
