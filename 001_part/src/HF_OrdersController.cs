@@ -312,8 +312,8 @@ public class HF_OrdersController : MonoBehaviour
         // read here and keep piling up until ResetTimeAchievements clears them.
         if (!achieved)
         {
-            List<TimedOrders> to_del = new List<TimedOrders>();
-            List<TimedOrders> to_del2 = new List<TimedOrders>();
+            List<TimedOrders> closedOrders = new List<TimedOrders>();
+            List<TimedOrders> closedOrders2 = new List<TimedOrders>();
             foreach (HF_Achievement ach in HF_AchievementsController.Instance.achievements)
             {
                 if (ach.ID == HF_AchievementsController.AchievementIDs.TenInAMinute)
@@ -329,7 +329,7 @@ public class HF_OrdersController : MonoBehaviour
                             {
                                 ach.Progress = to.served;
                             }
-                            to_del.Add(to);
+                            closedOrders.Add(to);
                         }
                     }
                 }
@@ -343,17 +343,17 @@ public class HF_OrdersController : MonoBehaviour
                             {
                                 ach.Progress = to.served;
                             }
-                            to_del2.Add(to);
+                            closedOrders2.Add(to);
                         }
                     }
                 }
             }
-            foreach (TimedOrders to in to_del)
+            foreach (TimedOrders to in closedOrders)
             {
                 timedOrders.Remove(to);
             }
 
-            foreach (TimedOrders to in to_del2)
+            foreach (TimedOrders to in closedOrders2)
             {
                 timedOrders2.Remove(to);
             }
