@@ -122,13 +122,13 @@ public class HF_Pot : HF_Interactable
 		    
 		// The spawn keeps the pot's own z so the item is layered with the pot, not at the spawn
 		// point's depth.
-		GameObject spwnd = Instantiate(PrefabToSpawn,
+		GameObject spawned = Instantiate(PrefabToSpawn,
                                        HF_Utils.WithNewZ(SpawnPoints[freeSpawnPointIndex].Position, transform.position.z), 
                                        Quaternion.identity) as GameObject;
 
-		if (spwnd)
+		if (spawned)
 		{
-            HF_Combined combined = spwnd.GetComponent<HF_Combined>();
+            HF_Combined combined = spawned.GetComponent<HF_Combined>();
             if (combined)
             {
                 combined.Pot = this;
@@ -136,7 +136,7 @@ public class HF_Pot : HF_Interactable
             }
             else
             {
-                HF_Cooking cooking = spwnd.GetComponent<HF_Cooking>();
+                HF_Cooking cooking = spawned.GetComponent<HF_Cooking>();
                 if (cooking)
                 {
                     cooking.Pot = this;
