@@ -374,17 +374,17 @@ public class HF_PremiumItems : MonoBehaviour
     {
         // A chair qualifies only if its next scripted order is further away than one booklet
         // duration (with upgrades) plus the interval, so the booklet can finish first.
-        float diration = Duration * HF_Upgrades.Instance.GetSumOfTimeMultiplers() + HF_Utils.dcsec(IntervalBetweenOrders);
-        var houRowOfChairsArray = HF_ChairsManager.Instance.RowOfChairs;
+        float duration = Duration * HF_Upgrades.Instance.GetSumOfTimeMultiplers() + HF_Utils.dcsec(IntervalBetweenOrders);
+        var rowsOfChairs = HF_ChairsManager.Instance.RowOfChairs;
 
         List<HF_Chair> chairsNoOrdersList = new List<HF_Chair>();
-        foreach (HF_RowOfChairs rowOfChairs in houRowOfChairsArray)
+        foreach (HF_RowOfChairs rowOfChairs in rowsOfChairs)
         {
             var chairsArray = rowOfChairs.Chairs;
             foreach (HF_Chair chair in chairsArray)
             {
                 // OrderState of -1 or below excludes the chair.
-                if (chair.OrderState > -1f && GetTimeToNextOrder(chair.Id) > diration)
+                if (chair.OrderState > -1f && GetTimeToNextOrder(chair.Id) > duration)
                 {
                     chairsNoOrdersList.Add(chair);
                 }
