@@ -334,8 +334,7 @@ public class HF_Spawner : HF_Interactable
 
                 if (FailParticle)
                 {
-                    var failp = (GameObject)Instantiate(FailParticle, transform.position + FailParticleOffset, Quaternion.identity);
-                    failp = null;
+                    Instantiate(FailParticle, transform.position + FailParticleOffset, Quaternion.identity);
                     System.GC.Collect();
                 }
 
@@ -501,9 +500,9 @@ public class HF_Spawner : HF_Interactable
 
     private HF_Interactable spawnedInteractable;
 
-    public HF_Interactable GetSpawnedInteractable(bool instifnull = false)
+    public HF_Interactable GetSpawnedInteractable(bool spawnIfNull = false)
     {
-        if (instifnull)
+        if (spawnIfNull)
             if (spawnedInteractable == null)
                 Spawn(PrefabToSpawn, -1, true);
 
