@@ -139,16 +139,16 @@ public class HF_TutorialCloud : MonoBehaviour
 
                 window.transform.localScale = isShowing ? Vector3.Lerp(finalScale, this.baseScale, time) : Vector3.Lerp(this.baseScale, finalScale, time);
                 for (int i = 0; i < this.sprites.Length; i++) {
-                    Color disalphedClr = this.spritesBaseColor[i];
-                    disalphedClr.a = 0;
-                    this.sprites[i].color = isShowing ? Color.Lerp(disalphedClr, this.spritesBaseColor[i], time) : Color.Lerp(this.spritesBaseColor[i], disalphedClr, time);
+                    Color transparentColor = this.spritesBaseColor[i];
+                    transparentColor.a = 0;
+                    this.sprites[i].color = isShowing ? Color.Lerp(transparentColor, this.spritesBaseColor[i], time) : Color.Lerp(this.spritesBaseColor[i], transparentColor, time);
                 }
                 for (int i = 0; i < this.labels.Length; i++) {
-                    Color disalphedClr = this.labelsBaseColor[i];
+                    Color transparentColor = this.labelsBaseColor[i];
                     // Label alpha is forced to 1 at one end of the lerp, so labels stay fully
                     // opaque for either direction.
-                    disalphedClr.a = 1;
-                    this.labels[i].color = !isShowing ? Color.Lerp(disalphedClr, this.labelsBaseColor[i], time) : Color.Lerp(this.labelsBaseColor[i], disalphedClr, time);
+                    transparentColor.a = 1;
+                    this.labels[i].color = !isShowing ? Color.Lerp(transparentColor, this.labelsBaseColor[i], time) : Color.Lerp(this.labelsBaseColor[i], transparentColor, time);
                 }
                 yield return null;
             }
@@ -267,18 +267,18 @@ public class HF_TutorialCloud : MonoBehaviour
 
     void ScaleSprite()
     {
-        tk2dTextMesh lable = transform.GetComponentInChildren<tk2dTextMesh>();
+        tk2dTextMesh label = transform.GetComponentInChildren<tk2dTextMesh>();
 
-        string patern = "\n";
+        string pattern = "\n";
 
         if (_lbl != null)
         {
             // Line count equals the newline count plus 1. For example, "a\nb\nc" gives 3.
-            int stringCount = ((_lbl.text.Length - _lbl.text.Replace(patern, string.Empty).Length) / patern.Length) + 1;
+            int stringCount = ((_lbl.text.Length - _lbl.text.Replace(pattern, string.Empty).Length) / pattern.Length) + 1;
 
             tk2dSlicedSprite sprite = transform.GetComponentInChildren<tk2dSlicedSprite>();
 
-            if (sprite != null && lable != null)
+            if (sprite != null && label != null)
             {
                 if (Dir != HF_TutorialCloudDir.None)
                 {
@@ -306,14 +306,14 @@ public class HF_TutorialCloud : MonoBehaviour
                         // Subtracting the z component sets the sprite's local z to 0 while nudging
                         // it 5 units toward the arrow.
                         sprite.transform.localPosition -= new Vector3(0, -5f, sprite.transform.localPosition.z);
-                        lable.transform.localPosition = sprite.transform.localPosition + new Vector3(0, 2f, 0);
-                        lable.anchor = TextAnchor.LowerCenter;
+                        label.transform.localPosition = sprite.transform.localPosition + new Vector3(0, 2f, 0);
+                        label.anchor = TextAnchor.LowerCenter;
                         break;
                     case HF_TutorialCloudDir.Up:
                         sprite.anchor = tk2dBaseSprite.Anchor.UpperCenter;
                         sprite.transform.localPosition -= new Vector3(0, 5, sprite.transform.localPosition.z);
-                        lable.transform.localPosition = sprite.transform.localPosition - new Vector3(0, 2f, 0);
-                        lable.anchor = TextAnchor.UpperCenter;
+                        label.transform.localPosition = sprite.transform.localPosition - new Vector3(0, 2f, 0);
+                        label.anchor = TextAnchor.UpperCenter;
                         break;
                     case HF_TutorialCloudDir.Left:
                         sprite.anchor = tk2dBaseSprite.Anchor.MiddleLeft;
@@ -327,11 +327,11 @@ public class HF_TutorialCloud : MonoBehaviour
                 }
             }
         }
-        if (lable != null)
+        if (label != null)
         {
             // Keeps the label at z -0.25 so it draws in front of the background sprite.
-            lable.transform.localPosition = new Vector3(lable.transform.localPosition.x,
-                                    lable.transform.localPosition.y,
+            label.transform.localPosition = new Vector3(label.transform.localPosition.x,
+                                    label.transform.localPosition.y,
                                     -0.25f);
         }
     }
