@@ -1181,7 +1181,7 @@ public class HF_UIController : MonoBehaviour
 		myCallback = callback;
 	}
 
-	public void ShowInfoPopUp(string localizationKey, HF_UIScreenState popupType = HF_UIScreenState.InfoPopUp, bool textWithVarialbe = false, int variable = 0)
+	public void ShowInfoPopUp(string localizationKey, HF_UIScreenState popupType = HF_UIScreenState.InfoPopUp, bool textWithVariable = false, int variable = 0)
 	{
 		if (_dummyCollider != null)
 		{
@@ -1207,7 +1207,7 @@ public class HF_UIController : MonoBehaviour
 		}
 		else if (popupType == HF_UIScreenState.InfoPopUp)
 		{
-			if (!textWithVarialbe)
+			if (!textWithVariable)
 			{
 				Invoke("Actually_ShowInfoPopUp", 0.3f);
 			}
