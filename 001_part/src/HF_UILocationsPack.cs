@@ -228,10 +228,10 @@ public class HF_UILocationsPack : MapElement
             GameObject particle = HF_Particles.Spawn("Pack" + name.Replace("Btn", string.Empty) + "Unlock", transform);
 			if (particle != null)
 			{
-				HF_Autodestroy hfa = particle.GetComponent<HF_Autodestroy>();
-				if (hfa)
+				HF_Autodestroy autodestroy = particle.GetComponent<HF_Autodestroy>();
+				if (autodestroy)
 				{
-					hfa.onDestroy += OnUnlockAnimationFinished;
+					autodestroy.onDestroy += OnUnlockAnimationFinished;
 				}
 
                 isUnlockAnimationPlaying = true;
@@ -378,10 +378,10 @@ public class HF_UILocationsPack : MapElement
 		GameObject particle = HF_Particles.Spawn("Pack" + name.Replace("Btn", string.Empty) + "Completed", transform);
 		if (particle != null)
 		{
-			HF_Autodestroy hfa = particle.GetComponent<HF_Autodestroy>();
-			if (hfa)
+			HF_Autodestroy autodestroy = particle.GetComponent<HF_Autodestroy>();
+			if (autodestroy)
 			{
-                hfa.onDestroy += OnCompletedAnimationFinished;
+                autodestroy.onDestroy += OnCompletedAnimationFinished;
 			}
 		}
 
@@ -731,12 +731,12 @@ public class HF_UILocationsPack : MapElement
         GameObject particle = HF_Particles.Spawn("Pack" + name.Replace("Btn", string.Empty) + "forSale", transform);
         if (particle != null)
         {
-            HF_Autodestroy hfa = particle.GetComponent<HF_Autodestroy>();
-            if (hfa)
+            HF_Autodestroy autodestroy = particle.GetComponent<HF_Autodestroy>();
+            if (autodestroy)
             {
                 // When the for sale particle is destroyed, Disable runs and shows the unavailable
                 // look.
-                hfa.onDestroy += Disable;
+                autodestroy.onDestroy += Disable;
             }
         }
     }
