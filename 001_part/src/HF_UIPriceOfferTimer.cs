@@ -76,9 +76,9 @@ public class HF_UIPriceOfferTimer : MonoBehaviour
         }
 
 		// The timer is shown if any of the listed products is currently on offer.
-		foreach (HF_InAppsProductType hitemp in productTypes)
+		foreach (HF_InAppsProductType productType in productTypes)
 		{
-			if (HF_InAppsController.Instance.inAppsInfo.currentPlatform.GetProductByType(hitemp).isOffer)
+			if (HF_InAppsController.Instance.inAppsInfo.currentPlatform.GetProductByType(productType).isOffer)
 			{
 				OnOfferStart();
 				return;
