@@ -38,31 +38,31 @@ public class HF_UISetActiveOnClick : MonoBehaviour
         if (!enabled) return;
 
 		// Hiding runs before activating, so an object in both lists ends up active.
-		foreach (GameObject _goo in ToHide)
+		foreach (GameObject go in ToHide)
 		{
-			_goo.SetActive(false);
+			go.SetActive(false);
 		}
 
-		foreach (GameObject _goo in ToActivate)
+		foreach (GameObject go in ToActivate)
 		{
-			_goo.SetActive(true);
+			go.SetActive(true);
 		}
 
 		// Only renderers are switched here; the objects themselves stay active, so their scripts
 		// and colliders keep running.
-		foreach (GameObject _goo in ToHideRenderers)
+		foreach (GameObject go in ToHideRenderers)
 		{
 			// The true argument also reaches renderers under inactive children.
-			foreach (Renderer childRenderer in _goo.GetComponentsInChildren<Renderer>(true))
+			foreach (Renderer childRenderer in go.GetComponentsInChildren<Renderer>(true))
 			{
 				childRenderer.enabled = false;
 			}
 		}
 
 		// Renderer enabling runs last, so it wins over hiding for objects in both renderer lists.
-		foreach (GameObject _goo in ToActivateRenderers)
+		foreach (GameObject go in ToActivateRenderers)
 		{
-			foreach (Renderer childRenderer in _goo.GetComponentsInChildren<Renderer>(true))
+			foreach (Renderer childRenderer in go.GetComponentsInChildren<Renderer>(true))
 			{
 				childRenderer.enabled = true;
 			}
