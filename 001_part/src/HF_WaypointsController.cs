@@ -145,25 +145,25 @@ public class HF_WaypointsController : MonoBehaviour
             return result;
         }
 
-		int nextWayppoint = CurrentWaypoint + dir;
+		int nextWaypoint = CurrentWaypoint + dir;
 
-		if (nextWayppoint >= HF_Waypoints.WaypointsNumber)
+		if (nextWaypoint >= HF_Waypoints.WaypointsNumber)
 		{
-			nextWayppoint = HF_Waypoints.WaypointsNumber - 1;
+			nextWaypoint = HF_Waypoints.WaypointsNumber - 1;
             result = false;
 		}
-		else if (nextWayppoint < 1)
+		else if (nextWaypoint < 1)
 		{
-			nextWayppoint = 1;
+			nextWaypoint = 1;
             result = false;
 		}
 
 		_direction = dir;
 
 		// Motion starts only when the target differs from NextWaypoint.
-		if (NextWaypoint != nextWayppoint)
+		if (NextWaypoint != nextWaypoint)
 		{
-			NextWaypoint = nextWayppoint;
+			NextWaypoint = nextWaypoint;
 			if(OnNextWaypointDetected != null) OnNextWaypointDetected();
 			PlayOrPause();
 			UpdateWaypoints();
