@@ -56,7 +56,7 @@ public class HF_Chair : MonoBehaviour
 		}
 		// Looks for a sprite named with the level appended, e.g. "seat" at level 2 becomes
 		// "seat2"; if none exists, the id of the current sprite name is passed as the fallback.
-		sprite.SetSprite(sprite.Collection.GetSpriteIdByName(sprite.CurrentSprite.name + string.Concat(this.UpgradeLevel), sprite.Collection.GetSpriteIdByName(sprite.CurrentSprite.name)));
+		sprite.SetSprite(sprite.Collection.GetSpriteIdByName(sprite.CurrentSprite.name + this.UpgradeLevel, sprite.Collection.GetSpriteIdByName(sprite.CurrentSprite.name)));
 	}
 
 	/// <summary>

@@ -38,7 +38,7 @@ public class HF_KeyboardNavigator : MonoBehaviour
 		HF_UIScreenState currentState = HF_UIController.Instance.CurrentState;
 		// The "levels_buttons" object also responds while the world map popup is the current
 		// state.
-		if (currentState.ToString() != base.gameObject.name && (currentState != HF_UIScreenState.WorldMapPopUp || !(base.gameObject.name == "levels_buttons")))
+		if (currentState.ToString() != base.gameObject.name && (currentState != HF_UIScreenState.WorldMapPopUp || base.gameObject.name != "levels_buttons"))
 		{
 			return;
 		}

@@ -524,7 +524,7 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
 
                         c.SetComponentsByID(getIds(orderId).ToArray(), 1, true);
 
-                        c.OnBecameImage(Orders[1].Length > 0, !(orderId == 0));
+                        c.OnBecameImage(Orders[1].Length > 0, orderId != 0);
                         break;
                     }
                 }
@@ -544,7 +544,7 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
                     HF_ItemChild pc = c.GetComponent<HF_ItemChild>();
                     pc.transform.localPosition = target + pc.GetOffset(orderId <= 0 ? -1 : 1);
 
-                    pc.OnBecameImage(Orders[1].Length > 0, !(orderId == 0));
+                    pc.OnBecameImage(Orders[1].Length > 0, orderId != 0);
                     break;
                 }
             }

@@ -43,7 +43,7 @@ public class HF_Passenger : MonoBehaviour
 
         // Random.Range(0, 0) returns 0, and indexing an empty array at 0 would throw, so any empty
         // variant array skips randomisation.
-        if (!(_suits.Length > 0) || !(_hairs.Length > 0) || !(_accs.Length > 0))
+        if (_suits.Length <= 0 || _hairs.Length <= 0 || _accs.Length <= 0)
             return;
 
         var nSuit = Random.Range(0, _suits.Length);
