@@ -226,9 +226,8 @@ public class HF_Level : ScriptableObject
     {
         // The range runs from 0.8*average to -0.8*average, so with 0.2 the result spans about 0.2
         // to 1.8 times the average, truncated toward zero.
-        var a = averageTime + UnityEngine.Random.Range((1 - percent)*averageTime, (percent - 1)*averageTime);
-        var b = (int)a;
-        return b;
+        var time = averageTime + UnityEngine.Random.Range((1 - percent)*averageTime, (percent - 1)*averageTime);
+        return (int)time;
     }
     #endregion
 }
