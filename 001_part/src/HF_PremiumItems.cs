@@ -300,7 +300,7 @@ public class HF_PremiumItems : MonoBehaviour
         float takenPart = 0f;
         if (BookletsCounter > 0)
         {
-            takenPart = (float)BookletsOrdersDone / (float)BookletsCounter;
+            takenPart = (float)BookletsOrdersDone / BookletsCounter;
         }
 
         HF_Level level = HF_LevelController.Instance.Level;

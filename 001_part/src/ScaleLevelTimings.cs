@@ -30,11 +30,11 @@ public class ScaleLevelTimings : MonoBehaviour
         {
             var level = Levels[i].level;
 
-            float koef = (float)Levels[i].NewTiming / (float)getLevelsAverageTimeForOrder(level);
+            float factor = (float)Levels[i].NewTiming / getLevelsAverageTimeForOrder(level);
 
             for (var j = 0; j < level.Orders.Length; j++)
             {
-                level.Orders[j].Time = (int)(koef * level.Orders[j].Time);
+                level.Orders[j].Time = (int)(factor * level.Orders[j].Time);
             }
         }
     }
@@ -44,6 +44,6 @@ public class ScaleLevelTimings : MonoBehaviour
     /// </summary>
     private int getLevelsAverageTimeForOrder(HF_Level level)
     {
-        return (int)((float)level.Orders[level.Orders.Length - 1].Time/(float)(level.Orders.Length - 1));
+        return (int)((float)level.Orders[level.Orders.Length - 1].Time/(level.Orders.Length - 1));
     }
 }
