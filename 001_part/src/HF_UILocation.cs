@@ -267,7 +267,7 @@ public class HF_UILocation : MapElement {
 					
 					// The prefab must exist under Resources at this path and carry
 					// HF_TutorialCloud, or GetComponent on the instance fails.
-					relaxTutorial = ((GameObject) Instantiate (Resources.Load ("Tutorial/TutorialHintCloudUI")) as GameObject).GetComponent<HF_TutorialCloud>();
+					relaxTutorial = ((GameObject) Instantiate (Resources.Load ("Tutorial/TutorialHintCloudUI"))).GetComponent<HF_TutorialCloud>();
                 relaxTutorial.transform.parent = levels[HF_ProfileController.Instance.CurrentProfile.RelaxTutorialLevel].transform;
                 relaxTutorial.transform.localPosition = new Vector3(-8, 11.3f, -500);
                 relaxTutorial.transform.localScale = new Vector3(0.4f, 0.4f, 1);
