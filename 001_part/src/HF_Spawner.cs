@@ -510,11 +510,11 @@ public class HF_Spawner : HF_Interactable
     }
 
     /// <summary>
-    /// Spawns xxx at once. forceSpawnPoint is used only when it is above 0, so forcing point 0
+    /// Spawns prefab at once. forceSpawnPoint is used only when it is above 0, so forcing point 0
     /// falls back to the lowest free point. Returns false when no point is free, when a charge is
     /// needed and none is left, or when nothing was spawned.
     /// </summary>
-    public bool Spawn(GameObject xxx, int forceSpawnPoint = -1, bool useCharges = true, bool isTutor = false)
+    public bool Spawn(GameObject prefab, int forceSpawnPoint = -1, bool useCharges = true, bool isTutor = false)
     {
         int i = -1;
         if (IsInSafe)
@@ -542,7 +542,7 @@ public class HF_Spawner : HF_Interactable
             HF_AudioController.Play(OnSpawnSound); 
 
         // Prefab names starting with "Premium" or "premium" also play the premium refill sound.
-        if (xxx.name.StartsWith("Premium") || xxx.name.StartsWith("premium"))
+        if (prefab.name.StartsWith("Premium") || prefab.name.StartsWith("premium"))
             HF_AudioController.Play("refill_premium_item");
 
         Vector3 position = Vector3.zero;
@@ -550,7 +550,7 @@ public class HF_Spawner : HF_Interactable
 
         GameObject spawned = null;
         if (MachineCup == null)
-            spawned = (GameObject)Instantiate(xxx, position, Quaternion.identity);
+            spawned = (GameObject)Instantiate(prefab, position, Quaternion.identity);
         if (spawned)
         {
             if (HF_InteractableManager.Instance)
