@@ -21,7 +21,7 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 	public static event ArrowChangeHandler OnRedUpArrowStateChange;
 
 	/// <summary>
-	/// Extra scale factor shared by every arrow: set to 0.875 on a click and reset to 1 by Nothing
+	/// Extra scale factor shared by every arrow: set to 0.875 on a click and reset to 1 by ResetClickScale
 	/// after 0.1 s, so the hovered arrow briefly shrinks to 1.1 * 0.875 = 0.9625 of its start size.
 	/// </summary>
 	private static float clickScale = 1;
@@ -88,7 +88,7 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 	void OnDestroy(){
 		if(HF_WaypointsController.Instance)
 			HF_WaypointsController.Instance.OnCurrentWaypointChanged -= OnNewWaypoint;
-		// Stops a pending Nothing call so it cannot run on a destroyed object.
+		// Stops a pending ResetClickScale call so it cannot run on a destroyed object.
 		CancelInvoke();
 		// During shutdown the UI controller may already be gone, and then there is nothing to
 		// unsubscribe from.
@@ -104,7 +104,7 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 		}
 	}
 	
-	private void Nothing() {
+	private void ResetClickScale() {
 		clickScale = 1;
 	}
 
@@ -163,9 +163,9 @@ public class HF_ArrowToMoveInCabin : HF_Interactable {
 		OnAnyClick();
 		if(isUpTexture) MoveInCabinUp();
 		else MoveInCabinDown();
-		// Shrinks the hover scale for 0.1 s as click feedback; Nothing restores it.
+		// Shrinks the hover scale for 0.1 s as click feedback; ResetClickScale restores it.
 		clickScale = HF_Constants.OnButtonDownScaleMultiplier;
-		Invoke("Nothing", 0.1f);
+		Invoke("ResetClickScale", 0.1f);
 	}
 
 	public void MoveInCabinUp() {
