@@ -90,11 +90,11 @@ public class HF_Rotator : MonoBehaviour
 				// t reaches 1 after 1/_scaleSpeed seconds, which is 0.2 s at the default speed of
 				// 5.
 				float t = (Time.realtimeSinceStartup - e.startTime) * _scaleSpeed;
-				Vector3 fromSclae = e.scaleUp ? Vector3.zero : Vector3.one;
-				Vector3 toSclae = e.scaleUp ? Vector3.one : Vector3.zero;
+				Vector3 fromScale = e.scaleUp ? Vector3.zero : Vector3.one;
+				Vector3 toScale = e.scaleUp ? Vector3.one : Vector3.zero;
 				// The scale setter writes the shared Transform, so this write lasts even though e
 				// is a copy.
-				e.scale = Vector3.Lerp(fromSclae, toSclae, t);
+				e.scale = Vector3.Lerp(fromScale, toScale, t);
 				if (e.sprite)
 				{
 					// Alpha reaches full at a quarter of the animation, when t is 0.25.
