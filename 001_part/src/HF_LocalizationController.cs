@@ -119,27 +119,27 @@ public class HF_LocalizationController : MonoBehaviour
             
             string prefix = Application.dataPath;
             
-            string g = "lang" + GetLanguage();
+            string fileName = "lang" + GetLanguage();
             
-            g += ".loc";
+            fileName += ".loc";
 
             string tmpPath = Application.temporaryCachePath + "/";
             
             // Extracts the file from the APK jar into the cache once; the busy-wait blocks the
             // main thread until the read finishes. A failed read caches nothing, so the next load
             // tries again.
-            if (!System.IO.File.Exists(tmpPath + g))
+            if (!System.IO.File.Exists(tmpPath + fileName))
             {
-                WWW wwwTmp = new WWW("jar:file://" + prefix + "!/assets/Lang/" + g);
+                WWW wwwTmp = new WWW("jar:file://" + prefix + "!/assets/Lang/" + fileName);
 
                 while (!wwwTmp.isDone)
                 {
                 }
                 
                 if (string.IsNullOrEmpty(wwwTmp.error))
-                    System.IO.File.WriteAllBytes(tmpPath + g, wwwTmp.bytes);
+                    System.IO.File.WriteAllBytes(tmpPath + fileName, wwwTmp.bytes);
             }
-            prefix = tmpPath + g;
+            prefix = tmpPath + fileName;
             
             XmlTextReader reader = XmlHelper.GetXmlTextReader(prefix, false);
             if (reader == null)
