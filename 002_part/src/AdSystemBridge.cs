@@ -192,8 +192,8 @@ public class AdSystemBridge : MonoBehaviour, ICommunicator, IDLC, IDortarexInter
 
 	void CheckAndReport(String dlcFileName) 
 	{
-		bool check = dlc.DlcFileExists(dlcFileName);
-		int ok = dlc.UpdateDlcFile(dlcFileName, true);
+		dlc.DlcFileExists(dlcFileName);
+		dlc.UpdateDlcFile(dlcFileName, true);
 	}
 
 	/////////////////////////////////////////////////////////////////////////////
@@ -365,10 +365,8 @@ public class AdSystemBridge : MonoBehaviour, ICommunicator, IDLC, IDortarexInter
 		if(state==null)
 			return;
 		
-		int preProgress = (int) (10 * state.progress);
 		// Fraction from 0 to 1: 3 MB of 4 MB gives 0.75.
 		state.progress = (float)current/total;
-		int afterProgress = (int) (10 * state.progress);
 
 		state.state = DlcState.Loading;
 	}
