@@ -419,11 +419,10 @@ public class HF_GameController : MonoBehaviour
         // return -1 and Remove throw.
         string locationName = CurrentLevelLocation.Remove(CurrentLevelLocation.LastIndexOf("Location"));
         string path = "Levels/" + locationName + "/" + CurrentLevelName;
-        TextAsset www = Resources.Load(path) as TextAsset;
-        // A missing level asset makes Resources.Load return null and this line throw; a text that
-        // fails to parse stops loading with the loading screen still showing.
-        string result = www.text;
-        HF_Level newLevel = HF_Level.LoadFromText(result);
+        TextAsset levelText = Resources.Load(path) as TextAsset;
+        // A missing level asset makes Resources.Load return null and the next line throw; a text
+        // that fails to parse stops loading with the loading screen still showing.
+        HF_Level newLevel = HF_Level.LoadFromText(levelText.text);
         if (newLevel != null)
             HF_LevelController.Instance.Level = newLevel;
         else
