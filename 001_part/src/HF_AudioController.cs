@@ -146,8 +146,8 @@ public class HF_AudioController : MonoBehaviour {
 	}
 	
 	private IEnumerator InitNames_co (){
-		TextAsset www = Resources.Load("Config/sounds") as TextAsset;
-		XmlTextReader reader = new XmlTextReader(new System.IO.StringReader(www.text));
+		TextAsset soundsConfig = Resources.Load("Config/sounds") as TextAsset;
+		XmlTextReader reader = new XmlTextReader(new System.IO.StringReader(soundsConfig.text));
 		// Blocks resolving external entities while reading the config.
 		reader.XmlResolver = null;
 		reader.WhitespaceHandling = WhitespaceHandling.Significant;
