@@ -332,8 +332,8 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
     /// orderNum matters only for combined orders; it picks which id list is used to price them.
     /// </summary>
     private void OrderDone(string order, int orderNum = 0) {
-        int cr = HF_OrdersController.Instance.CheckStreak();
-        switch (cr) {
+        int streakCount = HF_OrdersController.Instance.CheckStreak();
+        switch (streakCount) {
             case 1:
                 HF_AudioController.Play("good_food");
                 break;
@@ -403,8 +403,8 @@ public class HF_OrderCloudVIP : HF_OrderCloudBase {
             if (_psg != null) {
                 // Expects a passenger object name of the form "x.N" or "x.N(Clone)", and reads N
                 // as the passenger number.
-                int w = int.Parse(_psg.name.Split(new[] { '.' })[1].Replace("(Clone)", string.Empty));
-                HF_OrdersController.Instance.PassengerServed(w);
+                int passengerId = int.Parse(_psg.name.Split(new[] { '.' })[1].Replace("(Clone)", string.Empty));
+                HF_OrdersController.Instance.PassengerServed(passengerId);
             }
             LocalDestroy();
         } else {
