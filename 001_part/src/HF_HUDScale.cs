@@ -27,30 +27,30 @@ public class HF_HUDScale : MonoBehaviour
 			// An aspect of exactly 1.34 triggers neither branch, so the current state is kept.
 			if (Camera.main.aspect < 1.34f)
 			{
-				foreach (Transform y in this.HUD)
+				foreach (Transform hudElement in this.HUD)
 				{
-					y.localScale *= this.scaleMultiplier;
+					hudElement.localScale *= this.scaleMultiplier;
 				}
-				foreach (tk2dCameraAnchor tk2dCameraAnchor in this.anchors)
+				foreach (tk2dCameraAnchor anchor in this.anchors)
 				{
 					// Anchor offsets are scaled too, otherwise enlarged elements would keep their
 					// unscaled distance from the screen edge.
-					tk2dCameraAnchor.AnchorOffsetPixels *= this.scaleMultiplier;
+					anchor.AnchorOffsetPixels *= this.scaleMultiplier;
 				}
 				this.scaled = true;
 			}
 		}
 		else if (Camera.main.aspect > 1.34f)
 		{
-			foreach (Transform y2 in this.HUD)
+			foreach (Transform hudElement in this.HUD)
 			{
 				// Dividing restores the original scale only if scaleMultiplier is nonzero and
 				// unchanged since the multiply.
-				y2.localScale /= this.scaleMultiplier;
+				hudElement.localScale /= this.scaleMultiplier;
 			}
-			foreach (tk2dCameraAnchor tk2dCameraAnchor2 in this.anchors)
+			foreach (tk2dCameraAnchor anchor in this.anchors)
 			{
-				tk2dCameraAnchor2.AnchorOffsetPixels /= this.scaleMultiplier;
+				anchor.AnchorOffsetPixels /= this.scaleMultiplier;
 			}
 			this.scaled = false;
 		}
