@@ -260,8 +260,8 @@ public class HF_UILocationsPack : MapElement
 			notAvailable.SetActive(false);
 		}
 
-		tk2dButton tk2dButton = GetComponent<tk2dButton>();
-		tk2dButton.scaleOnButtonDown = true;
+		tk2dButton packButton = GetComponent<tk2dButton>();
+		packButton.scaleOnButtonDown = true;
 		
 		completedOutline.SetActive(HF_ProfileController.Instance.CurrentProfile.GetPackComplete(number));
 
